@@ -1,0 +1,8 @@
+/// <summary>
+/// A prize, given as a type tag and an amount.
+/// </summary>
+public class CashGrindPrize
+{
+    public string type;
+    public long value;
+}

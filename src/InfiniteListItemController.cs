@@ -1,0 +1,6 @@
+/// <summary>
+/// Base type for item controllers so InfiniteList can constrain them with new().
+/// </summary>
+public class InfiniteListItemController<TModel> : Controller<TModel> where TModel : Model
+{
+}

@@ -1,0 +1,10 @@
+public class MaintenanceInfo
+{
+	public string Error;
+
+	public bool InProgress;
+
+	public long Start;
+
+	public long End;
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+/// <summary>
+/// Checks an email and password pair before registration; success returns the email that was sent,
+/// not data from the reply.
+/// </summary>
+public class NewAccountValidationFeed : GDAPIDataFeed
+{
+    public NewAccountValidationFeed(string xmlHost, int gameNumber) : base(xmlHost, gameNumber)
+    {
+    }
+
+    public void RequestAsync(Action<string> onSuccess, Action<string> onError, string email, string pass)
+    {
+        SortedDictionary<string, List<string>> urlNames = new SortedDictionary<string, List<string>>();
+
+        urlNames.Add("action", GetSingleURLElement("AccountValidation"));
+        urlNames.Add("_email", GetSingleURLElement(email));
+        urlNames.Add("_pass", GetSingleURLElement(pass));
+        urlNames.Add("aff", GetSingleURLElement("0"));
+
+        string url = FormatFeedURL(urlNames, useHttps: true);
+
+        Singleton<DataFeedDownloader>.Instance.RequestFeedDataAsync(url, (result) =>
+        {
+            Parse(result, onSuccess, onError, email);
+        });
+    }
+
+    void Parse(string payload, Action<string> onSuccess, Action<string> onError, string email)
+    {
+        JObject outcomes = JObject.Parse(payload);
+
+        JToken proceeded = outcomes.GetValue("errors");
+
+        // Unlike the registration feed, this reads Type directly, so a reply without errors throws
+        // here instead of failing the is check.
+        if (proceeded.Type == JTokenType.Array)
+        {
+            JArray array = proceeded as JArray;
+
+            // An empty array means the reply cannot be read, not that the check passed.
+            if (array.Count == 0)
+            {
+                onError("Unknown Error. Try again.");
+            }
+            else
+            {
+                JObject errorMsg = array.GetItem(0) as JObject;
+
+                if (errorMsg.Value<int>("error") == 0)
+                {
+                    onSuccess(email);
+                }
+                else
+                {
+                    onError(errorMsg.Value<string>("msg"));
+                }
+            }
+        }
+        else
+        {
+            if (!proceeded.HasValues)
+            {
+                onError("Unknown Error. Try again.");
+            }
+            else
+            {
+                if (proceeded.Value<int>("error") == 0)
+                {
+                    onSuccess(email);
+                }
+                else
+                {
+                    onError(proceeded.Value<string>("msg"));
+                }
+            }
+        }
+    }    
+}

@@ -1,0 +1,8 @@
+public enum ScrollAnchorType
+{
+    /// <summary>
+    /// Which end of a scroll view to anchor to.
+    /// </summary>
+    TOP = 0,
+    BOTTOM = 1
+}

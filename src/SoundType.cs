@@ -1,0 +1,8 @@
+public enum SoundType
+{
+    /// <summary>
+    /// Music or sound effects.
+    /// </summary>
+    MUSIC,
+    SFX
+}

@@ -1,0 +1,7 @@
+public enum TableActionType
+{
+    /// <summary>
+    /// Only one value, 0.
+    /// </summary>
+    TIMEOUT_SITOUT
+}

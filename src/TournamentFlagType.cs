@@ -1,0 +1,27 @@
+/// <summary>
+/// Values 1 to 19 count up in order. The SPECIAL_TYPE_ members are named as bits, but their values
+/// are the same kind as the other entries.
+/// </summary>
+public enum TournamentFlagType
+{
+    NONE = 0,
+    CAN_JOIN_TOURNAMENT_BUTTON = 1,
+    CAN_LEAVE_TOURNAMENT_BUTTON = 2,
+    CAN_LEAVE_TOURNAMENT_BUTTON_SETTING = 3,
+    SIGNUP_REQUIREMENT_VIP = 4,
+    SIGNUP_REQUIREMENT_VIP_GOLD = 5,
+    SIGNUP_REQUIREMENT_CHIEF = 6,
+    SIGNUP_REQUIREMENT_LORD = 7,
+    SIGNUP_REQUIREMENT_ACE = 8,
+    DAILY_REPETITION_TOURNAMENT = 9,
+    SPECIAL_TOURNAMENT = 10,
+    GAMETYPE_OMAHA = 11,
+    GAMETYPE_5CARD_DRAW = 12,
+    RANDOM_PRIZE_POOL = 13,
+    JACKPOT_ARENA = 14,
+    PROMOTED_TOURNAMENT = 15,
+    SPECIAL_TYPE_1_BIT = 16,
+    SPECIAL_TYPE_2_BIT = 17,
+    SPECIAL_TYPE_3_BIT = 18,
+    SPECIAL_TYPE_4_BIT = 19
+}

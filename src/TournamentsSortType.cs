@@ -1,0 +1,9 @@
+public enum TournamentsSortType
+{
+    /// <summary>
+    /// NAME is 0 and is the default sort.
+    /// </summary>
+    NAME,
+    BUYIN,
+    TOURNAMENT_START
+}
