@@ -310,7 +310,7 @@ public class AppLifeCycleMobile : AppLifeCycle
                 nextAuthError = string.Format(LocalizationManager.GetText("IDS_MOBILE_ACCOUNT_TRANSFER_FAILED"),
                     errorCode, errorMessage);
                 Singleton<MobileAuthenticationViewsManager>.Instance.ShowChooseLoginView(nextAuthError,
-                    showPromoButton: true);
+                    loadingPanel: true);
 
                 // After a failed account transfer, the transfer target is cleared and the app logs
                 // in again with the stored guest account.

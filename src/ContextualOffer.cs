@@ -163,7 +163,7 @@ public class ContextualOffer : MonoBehaviour
 			{
 				// For chips, bundles join the candidates so a bundle can win the closest-value
 				// match.
-				var items = Singleton<ShopService>.Instance.GetItems(_offerCategory == ShopModel.ShopCategory.GAMECHIPS ? IAPItem.ItemType.CHIPS : IAPItem.ItemType.GOLD);
+				var items = Singleton<ShopService>.Instance.GetItems(_offerCategory == ShopModel.ShopCategory.GAMECHIPS ? IAPItem.ItemType.GAME_CHIPS : IAPItem.ItemType.GOLD);
 				if (_offerCategory == ShopModel.ShopCategory.GAMECHIPS)
 				{
 					items.AddRange(Singleton<ShopService>.Instance.GetItems(IAPItem.ItemType.BUNDLE));

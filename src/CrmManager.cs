@@ -25,7 +25,7 @@ public class CrmManager : Singleton<CrmManager>
 	private void OnIAPStatusChange(IAPStatus status)
 	{
 		//Show promotion which have not been added yet because of no Item Details
-		if (status == IAPStatus.OK)
+		if (status == IAPStatus.READY)
 		{
 			foreach (var keyValuePair in _deferredPromotions)
 			{
@@ -155,7 +155,7 @@ public class CrmManager : Singleton<CrmManager>
 				break;
 
 			case PromotionInfo.OPEN_TABLES:
-				StakesUtilities.OpenChooseStake(MobileAppParams.Instance.IsTexas ? GameType.TEXAS : GameType.OMAHA);
+				StakesUtilities.OpenChooseStake(MobileAppParams.Instance.IsTexas ? GameType.POKER_TEXAS : GameType.POKER_OMAHA);
 				break;
 		}
 	}
@@ -194,7 +194,7 @@ public class CrmManager : Singleton<CrmManager>
 	{
 		//Defer add if IAp details are not loaded
 
-		if (promotionInfo.Action == PromotionInfo.ACTION_BUY_ITEM && IAPManager.Instance.Status != IAPStatus.OK)
+		if (promotionInfo.Action == PromotionInfo.ACTION_BUY_ITEM && IAPManager.Instance.Status != IAPStatus.READY)
 		{
 			if (_deferredPromotions.ContainsKey(promotionInfo.PromotionId))
 			{

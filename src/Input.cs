@@ -1,14 +1,5 @@
 using UnityEngine;
 
-public enum Direction
-{
-    NONE,
-    DOWN,
-    UP,
-    LEFT,
-    RIGHT
-}
-
 public static class DirectionExtensions
 {
     public static bool IsHorizontal(this Direction direction)

@@ -2,6 +2,20 @@ using UnityEngine;
 
 public static class JackpotArenaUtilities
 {
+	/// <summary>
+	/// Arena type of the cheapest arena, and the buy-in and prize kinds of the arenas.
+	/// </summary>
+	public const string BRONZE = "bronze";
+	public const string GC = "gc";
+	public const string GIFT_POINTS = "gift_points";
+	public const string ARENA_GRIND_POINTS = "arena_grind_points";
+
+	/// <summary>
+	/// Values of JackpotArenaConfig.Round, and the index of each round in an arena's list of rounds.
+	/// </summary>
+	public const int ROUND_PRELIMINARY = 0;
+	public const int ROUND_JACKPOT = 1;
+
 	public static string GetArenaTypeIDSFromType(string arenaType)
 	{
 		// Names follow the position in JackpotArenaTypes: 0 bronze, 1 silver, 2 golden; unknown

@@ -7,4 +7,5 @@ public enum LoginType
     GarvoTia,
     Facebook,
     Guest,
+    Google,
 }

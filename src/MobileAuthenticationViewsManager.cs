@@ -136,7 +136,7 @@ public class MobileAuthenticationViewsManager : Singleton<MobileAuthenticationVi
     /// <summary>
     /// loadingPanel keeps the fade on, so an operation in progress can continue behind this view.
     /// </summary>
-    public void ShowChooseLoginView(string message, bool loadingPanel)
+    public void ShowChooseLoginView(string message, bool loadingPanel = false)
     {
         UpdateFade(loadingPanel);
         _backButtonCanvasGroup.alpha = 0;

@@ -1,15 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Lets the news panel hold items of any model type and report their promotion ID.
-/// </summary>
-public interface INewsItemView
-{
-	Transform GetTransform();
-
-	string GetPromotionID();
-}
-
 public abstract class NewsItemView<TModel, TController> : View<TModel, TController>, INewsItemView where TController : Controller<TModel> where TModel : Model
 {
 	/// <summary>

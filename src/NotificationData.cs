@@ -1,8 +1,16 @@
 /// <summary>
-/// Pairs a notification with the time it was added.
+//	Вспомогательный класс для хранения информации об уведомлениях.
 /// </summary>
 public class NotificationData
 {
-	public BaseNotification Notification;
-	public float AddTime;
+	/// <summary>
+	/// Either field may be read only after AddNotification has set both; AddTime comes from Unity's
+	/// Time.time, so it counts seconds since startup, not wall-clock time.
+	/// </summary>
+	public BaseNotification Notification;	/// <summary>
+											/// Ссылка на уведомление.
+											/// </summary>
+	public float AddTime;					/// <summary>
+											/// Время, когда уведомление было добавлено.
+											/// </summary>
 }

@@ -103,7 +103,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 		/// </summary>
 		protected override void Bind()
 		{
-			string playerId		= Singleton<MobileAppParams>.Instance.GetSessionParams().PlayerID;
+			string playerId		= Singleton<MobileAppParams>.Instance.GetSessionParams().PlayerID.ToString();
 			string version 		= Application.version; // Sets version number in Unity under Player/Other/Version
 			string deviceType	= SystemInfo.deviceType.ToString();
 			string deviceModel	= SystemInfo.deviceModel;

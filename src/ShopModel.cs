@@ -11,6 +11,7 @@ public class ShopModel : Model
         SPECIAL_OFFER,
         GAMECHIPS,
         GOLD,
+        VIP,
     }
 
     public ObservableField< ShopCategory> ActiveShopType = new ObservableField<ShopCategory>(ShopCategory.SPECIAL_OFFER);

@@ -23,7 +23,7 @@ public class ShopService : Singleton<ShopService>
 
 	public bool IsShopReadyToShow()
 	{
-		return Singleton<IAPManager>.Instance.Status == IAPStatus.Initialized && _gamechipsBundleReady && _goldBundleReady;
+		return Singleton<IAPManager>.Instance.Status == IAPStatus.READY && _gamechipsBundleReady && _goldBundleReady;
 	}
 
 	public void UpdateVipData(List<VipBundle> vipBundles)
@@ -162,7 +162,7 @@ public class ShopService : Singleton<ShopService>
 
 	void UpdatePurchaseResult(string id, IAPPurchaseResult result)
 	{
-		if (result == IAPPurchaseResult.Success)
+		if (result == IAPPurchaseResult.OK)
 		{
 			var item = Singleton<IAPManager>.Instance.GetItem(id);
 			if (item != null)
@@ -174,9 +174,9 @@ public class ShopService : Singleton<ShopService>
 
 	void OnIAPStatusChange(IAPStatus status)
 	{
-		// Bundle requests go out only once IAP reports Initialized, with the values of the store
+		// Bundle requests go out only once IAP reports READY, with the values of the store
 		// items.
-		if (status != IAPStatus.Initialized) return;
+		if (status != IAPStatus.READY) return;
 
 		List<IAPItemDetails> gamechipDetails = Singleton<IAPManager>.Instance.GetItems(item => item.Service == IAPService.Gamechips);
 		GetShopBundle(gamechipDetails.ConvertAll(x => x.Value).ToArray(), GAMECHIPS_CURRENCY);

@@ -41,7 +41,7 @@ public class ShopTile : MonoBehaviour
     /// index picks the icon; out-of-range or negative values fall back to the last sprite, so
     /// _indexSprites must not be empty.
     /// </summary>
-    public void SetData(string id, int bonusPercent, int vipPoints, string price, long oldValue, long newValue, bool isMostPopular, bool isBestValue, int index)
+    public void SetData(string id, int bonusPercent, int vipPoints, string price, long oldValue, long newValue, bool isMostPopular = false, bool isBestValue = false, int index = -1)
     {
         _id = id;
         _bonus.text = "+" + bonusPercent + "%";

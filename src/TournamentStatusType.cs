@@ -8,7 +8,8 @@ public enum TournamentStatusType
     SIGNUP = 2,
     LATE_SIGNUP = 3,
     AFTER_SIGNUP = 4,
-    ROUND = 5,
-    CLOSE = 6,
-    ABORT = 7
+    PUSH_TABLES = 5,
+    ROUND = 6,
+    CLOSE = 7,
+    ABORT = 8
 }

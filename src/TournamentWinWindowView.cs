@@ -51,7 +51,7 @@ public class TournamentWinWindowView : BaseWindowView<TournamentWinWindowModel, 
         // after buy-in and category are set.
         UpdatePrizes();
         UpdateDescription();
-        _contextOfferWindowPanel.UpdateBuyIn(Model.BuyIn);
+        _contextOfferWindowPanel.UpdateBuyIn((long)Model.BuyIn);
         _contextOfferWindowPanel.SetOfferCategory(Model.OfferCategory);
         _contextOfferWindowPanel.SendAnalytic();
     }

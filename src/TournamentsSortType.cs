@@ -5,5 +5,6 @@ public enum TournamentsSortType
     /// </summary>
     NAME,
     BUYIN,
-    TOURNAMENT_START
+    TOURNAMENT_START,
+    PLAYERS_SIGNED
 }

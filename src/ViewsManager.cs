@@ -120,7 +120,7 @@ public class ViewsManager : Singleton<ViewsManager>
     {
         ShowDashboardView(_configurator.TournamentsView);
     }
-    public void ShowTournamentListView(TournamentsFilterType filterType, int tournamentId = -1)
+    public void ShowTournamentListView(TournamentsFilterType filterType = TournamentsFilterType.NONE, int tournamentId = -1)
     {
         TournamentListModel tournamentListModel = Singleton<DashboardModelsContainer>.Instance.TournamentListModel;
         tournamentListModel.Filter = filterType;
@@ -131,7 +131,7 @@ public class ViewsManager : Singleton<ViewsManager>
             tournamentListModel.Update();
         ShowDashboardView(_configurator.TournamentsListView);
     }
-    public void ShowProfileView(int page)
+    public void ShowProfileView(int page = 0)
     {
         // Reads the current view before switching, so friends visibility reflects whether the
         // career view was already open.

@@ -26,6 +26,11 @@ public class VirtualLobbyConnection : Connection
         SendMessage(ConnectionMessageSerializer.SerializeMessage<int, int>(MessageType.IGM_SEAT_RESERVATION_CANCEL, roomId, tableId));
     }
     
+    public void SendQuickStartMessage(int stakeId, GameType gameType, long buyIn)
+    {
+        SendMessage(ConnectionMessageSerializer.SerializeMessage<int, int, long>(MessageType.IGM_QUICK_START, stakeId, (int)gameType, buyIn));
+    }
+
     public void SendClientIdentificationMessage()
     {
         SendMessage(ConnectionMessageSerializer.SerializeMessage<string, string>(MessageType.IGM_CLIENT_IDENTIFICATION,

@@ -1,0 +1,6 @@
+/// <summary>
+/// Controller for views that have no logic of their own.
+/// </summary>
+public class EmptyController<TModel> : Controller<TModel>
+{
+}

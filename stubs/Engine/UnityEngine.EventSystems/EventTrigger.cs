@@ -1,0 +1,101 @@
+// Stand-in for Unity's UnityEngine.EventSystems.EventTrigger: receives pointer events and calls the
+// entries registered for that event type.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
+		IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+	{
+		[Serializable]
+		public class TriggerEvent : UnityEvent<BaseEventData>
+		{
+		}
+
+		[Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID = EventTriggerType.PointerClick;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+
+		private List<Entry> _delegates;
+
+		public List<Entry> triggers
+		{
+			get
+			{
+				if (_delegates == null)
+				{
+					_delegates = new List<Entry>();
+				}
+				return _delegates;
+			}
+			set { _delegates = value; }
+		}
+
+		private void Execute(EventTriggerType id, BaseEventData eventData)
+		{
+			foreach (Entry entry in triggers.ToArray())
+			{
+				if (entry.eventID == id && entry.callback != null)
+				{
+					entry.callback.Invoke(eventData);
+				}
+			}
+		}
+
+		public virtual void OnPointerEnter(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerEnter, eventData);
+		}
+
+		public virtual void OnPointerExit(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerExit, eventData);
+		}
+
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerDown, eventData);
+		}
+
+		public virtual void OnPointerUp(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerUp, eventData);
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.PointerClick, eventData);
+		}
+
+		public virtual void OnBeginDrag(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.BeginDrag, eventData);
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.Drag, eventData);
+		}
+
+		public virtual void OnEndDrag(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.EndDrag, eventData);
+		}
+
+		public virtual void OnScroll(PointerEventData eventData)
+		{
+			Execute(EventTriggerType.Scroll, eventData);
+		}
+
+		/// <summary>Called when the object is selected (an input field gets focus).</summary>
+		public virtual void OnSelect(BaseEventData eventData)
+		{
+			Execute(EventTriggerType.Select, eventData);
+		}
+	}
+}

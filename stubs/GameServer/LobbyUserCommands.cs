@@ -1,0 +1,471 @@
+// Stand-in for the game server: the lobby's pushes and its answers to user commands (int32 command, int32
+// value; the client's UserCommandType values) and to quick start, computed from LobbyState.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+public static class LobbyUserCommands
+{
+	// The client's UserCommandType values.
+	public const int TournamentJoin = 4;
+	public const int TournamentLeave = 5;
+	public const int CheckForReincarnationBonus = 36;
+	public const int AddToFriendsInvitation = 46;
+	public const int AddToFriendsInvitationAccept = 47;
+	public const int RemoveFromFriends = 48;
+	public const int ReserveRandomSeat = 51;
+	public const int PromotionClaim = 55;
+	public const int AbTestInfoGet = 56;
+	public const int TournamentPokerConfig = 60;
+
+	/// <summary>Below this many chips the reincarnation bonus tops the player up.</summary>
+	public const long ReincarnationThreshold = 500;
+	public const long ReincarnationBonus = 1000;
+
+	/// <summary>The A/B tests every player is in; the group follows the player id.</summary>
+	public static readonly string[] AbTests = { "unity_lobby_button" };
+
+	public static void Handle(TcpSession session, int command, int value)
+	{
+		switch (command)
+		{
+			case AbTestInfoGet:
+				SendAbTests(session);
+				break;
+			case PromotionClaim:
+				LobbyGameLogic.ClaimPromotion(session, value);
+				break;
+			case CheckForReincarnationBonus:
+				CheckReincarnation(session);
+				break;
+			case TournamentPokerConfig:
+				SendPokerConfig(session, value);
+				break;
+			case TournamentJoin:
+				JoinTournament(session, value);
+				break;
+			case TournamentLeave:
+				LeaveTournament(session, value);
+				break;
+			case AddToFriendsInvitation:
+				InviteFriend(session, value);
+				break;
+			case AddToFriendsInvitationAccept:
+				AcceptFriend(session, value);
+				break;
+			case RemoveFromFriends:
+				RemoveFriend(session, value);
+				break;
+			case ReserveRandomSeat:
+				SendTicket(session, value);
+				break;
+			default:
+				Console.WriteLine("Lobby: no answer for user command " + command + " (" + value + ")");
+				break;
+		}
+	}
+
+	/// <summary>What the lobby sends right after the session data.</summary>
+	public static void SendLobbyStart(TcpSession session)
+	{
+		SendTokens(session);
+		foreach (LobbyStake stake in LobbyStake.Configured)
+		{
+			session.Send(TcpWire.Build(TcpMessageType.IGM_TABLE, stake.Write));
+		}
+		session.Send(TournamentsMessage(session));
+		session.Send(SignedMessage(session));
+		session.Send(FriendsMessage(session));
+		session.Send(MaintenanceMessage());
+		LobbyGameLogic.SendAutoStakes(session);
+		LobbyGameLogic.SendServerTime(session);
+		NotifyFriendsOfPresence(session.Account.Id);
+	}
+
+	/// <summary>IGM_GAME_TOKENS: int64 chips, int32 gold, int32 bronze, silver and golden tickets.</summary>
+	public static void SendTokens(TcpSession session)
+	{
+		LobbyPlayer player = session.Player;
+		session.Send(TcpWire.Build(TcpMessageType.IGM_GAME_TOKENS, w =>
+		{
+			lock (AccountStore.SyncRoot)
+			{
+				w.Write(player.Account.Chips);
+				w.Write(player.Account.Gold);
+			}
+			w.Write(player.BronzeTickets);
+			w.Write(player.SilverTickets);
+			w.Write(player.GoldenTickets);
+		}));
+	}
+
+	public static void SendTokensToPlayer(int accountId)
+	{
+		foreach (TcpSession session in LobbyState.LobbySessions(accountId))
+		{
+			SendTokens(session);
+		}
+	}
+
+	/// <summary>IGM_TOURNAMENTS: int32 count, then the tournament configs as this player sees them.</summary>
+	public static byte[] TournamentsMessage(TcpSession session)
+	{
+		return TcpWire.Build(TcpMessageType.IGM_TOURNAMENTS, w =>
+		{
+			lock (LobbyState.SyncRoot)
+			{
+				w.Write(LobbyState.Tournaments.Count);
+				foreach (LobbyTournament tournament in LobbyState.Tournaments)
+				{
+					tournament.WriteConfig(w, session.Account.Id);
+				}
+			}
+		});
+	}
+
+	/// <summary>IGM_TOURNAMENTS_SIGNED: int32 count, then the ids of the tournaments the player signed up for.</summary>
+	public static byte[] SignedMessage(TcpSession session)
+	{
+		return TcpWire.Build(TcpMessageType.IGM_TOURNAMENTS_SIGNED, w =>
+		{
+			lock (LobbyState.SyncRoot)
+			{
+				List<int> ids = LobbyState.Tournaments.Where(t => t.Signed.Contains(session.Account.Id)).Select(t => t.Id).ToList();
+				w.Write(ids.Count);
+				foreach (int id in ids)
+				{
+					w.Write(id);
+				}
+			}
+		});
+	}
+
+	/// <summary>IGM_GAME_MAINTENANCE_TIMES: int64 start and end (Unix seconds), 0 and 0 when none.</summary>
+	public static byte[] MaintenanceMessage()
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		int seconds = Maintenance.Seconds();
+		long start = 0;
+		long end = 0;
+		if (seconds > 0)
+		{
+			start = now;
+			end = now + seconds;
+		}
+		else if (seconds < 0)
+		{
+			start = now - seconds;
+			end = start + Maintenance.DefaultSeconds;
+		}
+		return TcpWire.Build(TcpMessageType.IGM_GAME_MAINTENANCE_TIMES, w =>
+		{
+			w.Write(start);
+			w.Write(end);
+		});
+	}
+
+	/// <summary>A friend record: int32 id, nick, online flag, int32 count of tables (GID, fast-poker flag).</summary>
+	public static void WriteFriend(BinaryWriter w, Account friend)
+	{
+		w.Write(friend.Id);
+		w.WriteUtf(friend.Nick);
+		w.Write(LobbyState.IsOnline(friend.Id));
+		w.Write(0);
+	}
+
+	public static byte[] FriendsMessage(TcpSession session)
+	{
+		List<Account> friends;
+		lock (LobbyState.SyncRoot)
+		{
+			friends = session.Player.Friends.Select(AccountStore.FindById).Where(a => a != null).ToList();
+		}
+		return TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIENDS, w =>
+		{
+			w.Write(friends.Count);
+			foreach (Account friend in friends)
+			{
+				WriteFriend(w, friend);
+			}
+		});
+	}
+
+	/// <summary>Tells the player's friends (their lobbies) the player's current record.</summary>
+	public static void NotifyFriendsOfPresence(int accountId)
+	{
+		Account account = AccountStore.FindById(accountId);
+		if (account == null)
+		{
+			return;
+		}
+		List<int> friends;
+		lock (LobbyState.SyncRoot)
+		{
+			friends = LobbyState.Player(account).Friends.ToList();
+		}
+		foreach (int friendId in friends)
+		{
+			LobbyState.SendToPlayer(friendId, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, account)));
+		}
+	}
+
+	/// <summary>ab_tests: [{"ab-test": name, "group": "a"|"b"}].</summary>
+	public static void SendAbTests(TcpSession session)
+	{
+		string group = session.Account.Id % 2 == 0 ? "a" : "b";
+		var tests = AbTests.Select(name => new Dictionary<string, string> { { "ab-test", name }, { "group", group } }).ToList();
+		session.SendGameLogic("ab_tests", System.Text.Json.JsonSerializer.Serialize(tests));
+	}
+
+	private static void CheckReincarnation(TcpSession session)
+	{
+		long credited = 0;
+		lock (AccountStore.SyncRoot)
+		{
+			if (session.Account.Chips < ReincarnationThreshold)
+			{
+				session.Account.Chips += ReincarnationBonus;
+				credited = ReincarnationBonus;
+			}
+		}
+		if (credited > 0)
+		{
+			session.Send(TcpWire.Build(TcpMessageType.IGM_BONUS_RECEIVED, w =>
+			{
+				w.WriteUtf("reincarnation");
+				w.Write(credited);
+			}));
+			SendTokensToPlayer(session.Account.Id);
+		}
+	}
+
+	private static void SendPokerConfig(TcpSession session, int tournamentId)
+	{
+		LobbyTournament tournament = LobbyState.Tournament(tournamentId);
+		if (tournament == null)
+		{
+			return;
+		}
+		session.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_POKER_CONFIG, w =>
+		{
+			lock (LobbyState.SyncRoot)
+			{
+				tournament.WritePokerConfig(w);
+			}
+		}));
+	}
+
+	private static void JoinTournament(TcpSession session, int tournamentId)
+	{
+		LobbyTournament tournament = LobbyState.Tournament(tournamentId);
+		if (tournament == null)
+		{
+			return;
+		}
+		Account account = session.Account;
+		lock (LobbyState.SyncRoot)
+		{
+			if (tournament.Status != LobbyTournament.StatusSignup || tournament.Signed.Contains(account.Id)
+				|| tournament.Signed.Count >= tournament.PlayersMax)
+			{
+				return;
+			}
+			lock (AccountStore.SyncRoot)
+			{
+				if (account.Chips < (long)tournament.BuyIn)
+				{
+					return;
+				}
+				account.Chips -= (long)tournament.BuyIn;
+			}
+			tournament.Signed.Add(account.Id);
+		}
+		TournamentChanged(tournament, account);
+		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
+		{
+			room.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_PLAYER, w =>
+			{
+				w.Write(tournamentId);
+				tournament.WritePlayer(w, account);
+			}));
+		}
+	}
+
+	private static void LeaveTournament(TcpSession session, int tournamentId)
+	{
+		LobbyTournament tournament = LobbyState.Tournament(tournamentId);
+		if (tournament == null)
+		{
+			return;
+		}
+		Account account = session.Account;
+		lock (LobbyState.SyncRoot)
+		{
+			if (tournament.Status != LobbyTournament.StatusSignup || !tournament.Signed.Remove(account.Id))
+			{
+				return;
+			}
+			lock (AccountStore.SyncRoot)
+			{
+				account.Chips += (long)tournament.BuyIn;
+			}
+		}
+		TournamentChanged(tournament, account);
+		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
+		{
+			room.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_PLAYER_REMOVE, w =>
+			{
+				w.Write(tournamentId);
+				w.Write(account.Id);
+			}));
+		}
+	}
+
+	/// <summary>After a sign-up change: the player's signed list and balance, and the tournament's state to every lobby.</summary>
+	private static void TournamentChanged(LobbyTournament tournament, Account account)
+	{
+		LobbyState.SendToPlayer(account.Id, SignedMessage);
+		SendTokensToPlayer(account.Id);
+		LobbyState.Broadcast(s => TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_SERVER, w =>
+		{
+			lock (LobbyState.SyncRoot)
+			{
+				tournament.WriteServer(w, s.Account.Id);
+			}
+		}));
+	}
+
+	/// <summary>IGM_TOURNAMENT_PLAYERS on a tournament room: the id, an int32 count, then the players.</summary>
+	public static void SendTournamentPlayers(TcpSession session, int tournamentId)
+	{
+		LobbyTournament tournament = LobbyState.Tournament(tournamentId);
+		if (tournament == null)
+		{
+			return;
+		}
+		List<Account> players;
+		lock (LobbyState.SyncRoot)
+		{
+			players = tournament.Signed.Select(AccountStore.FindById).Where(a => a != null).ToList();
+		}
+		session.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_PLAYERS, w =>
+		{
+			w.Write(tournamentId);
+			w.Write(players.Count);
+			foreach (Account player in players)
+			{
+				tournament.WritePlayer(w, player);
+			}
+		}));
+	}
+
+	/// <summary>IGM_FRIEND_ADD_INVITATION (the inviter's PlayerInfoMini) to the invited player's lobby.</summary>
+	private static void InviteFriend(TcpSession session, int playerId)
+	{
+		Account invited = AccountStore.FindById(playerId);
+		if (invited == null || invited.Id == session.Account.Id)
+		{
+			return;
+		}
+		lock (LobbyState.SyncRoot)
+		{
+			LobbyState.Player(invited).PendingInvitationsFrom.Add(session.Account.Id);
+		}
+		Account inviter = session.Account;
+		LobbyState.SendToPlayer(invited.Id, s => TcpWire.Build(TcpMessageType.IGM_FRIEND_ADD_INVITATION, w =>
+		{
+			w.Write(inviter.Id);
+			w.WriteUtf(inviter.Nick);
+		}));
+	}
+
+	private static void AcceptFriend(TcpSession session, int inviterId)
+	{
+		Account inviter = AccountStore.FindById(inviterId);
+		if (inviter == null)
+		{
+			return;
+		}
+		Account account = session.Account;
+		lock (LobbyState.SyncRoot)
+		{
+			LobbyPlayer player = LobbyState.Player(account);
+			if (!player.PendingInvitationsFrom.Remove(inviterId))
+			{
+				return;
+			}
+			player.Friends.Add(inviterId);
+			LobbyState.Player(inviter).Friends.Add(account.Id);
+		}
+		LobbyState.SendToPlayer(account.Id, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, inviter)));
+		LobbyState.SendToPlayer(inviterId, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, account)));
+	}
+
+	private static void RemoveFriend(TcpSession session, int friendId)
+	{
+		Account account = session.Account;
+		Account friend = AccountStore.FindById(friendId);
+		lock (LobbyState.SyncRoot)
+		{
+			if (!LobbyState.Player(account).Friends.Remove(friendId))
+			{
+				return;
+			}
+			if (friend != null)
+			{
+				LobbyState.Player(friend).Friends.Remove(account.Id);
+			}
+		}
+		LobbyState.SendToPlayer(account.Id, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(friendId)));
+		LobbyState.SendToPlayer(friendId, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(account.Id)));
+	}
+
+	/// <summary>Quick start at a stake: a seat ticket at a new table of that stake.</summary>
+	public static void QuickStart(TcpSession session, int stakesId, int gameType, long buyIn)
+	{
+		LobbyStake stake = LobbyStake.Find(stakesId, gameType);
+		if (stake == null)
+		{
+			Console.WriteLine("Lobby: quick start at unknown stake " + stakesId + "/" + gameType);
+			return;
+		}
+		SendTicket(session, LobbyState.NewTableId());
+	}
+
+	/// <summary>
+	/// IGM_FAST_CONNECT with a TicketReconnection: GID, PlayerInfoTable (table id, seat -1), keep-limit flag, host,
+	/// int32 count of uint16 ports. The table's own server part answers the table connection.
+	/// </summary>
+	public static void SendTicket(TcpSession session, int tableId)
+	{
+		session.Send(TcpWire.Build(TcpMessageType.IGM_FAST_CONNECT, w =>
+		{
+			w.WriteUtf("T" + tableId);
+			w.Write(tableId);
+			w.Write(-1);
+			w.Write(false);
+			w.WriteUtf(TcpSide.Host);
+			w.Write(TcpSide.Ports.Length);
+			foreach (int port in TcpSide.Ports)
+			{
+				w.Write((ushort)port);
+			}
+		}));
+	}
+
+	/// <summary>IGM_SOCIAL_EVENT "invited to table" to the invited player's lobby.</summary>
+	public static void InviteToTable(TcpSession session, int playerId, int tableId)
+	{
+		Account inviter = session.Account;
+		LobbyState.SendToPlayer(playerId, s => TcpWire.Build(TcpMessageType.IGM_SOCIAL_EVENT, w =>
+		{
+			w.Write(1);
+			w.Write(inviter.Id);
+			w.WriteUtf(inviter.Nick);
+			w.WriteUtf(string.Empty);
+			w.Write(tableId);
+			w.Write(60u);
+		}));
+	}
+}
