@@ -20,6 +20,15 @@ public class CardSetRenderer : MonoBehaviour
     private readonly List<Vector3> _restPositions = new List<Vector3>();
     private CardSet _cardSet;
 
+    private void Awake()
+    {
+        // A card prefab kept under the renderer is only a template.
+        if (_cardPrefab != null && _cardPrefab.transform.parent == transform && !_cardRenderers.Contains(_cardPrefab))
+        {
+            _cardPrefab.gameObject.SetActive(false);
+        }
+    }
+
     public CardSet CardSet
     {
         get { return _cardSet; }

@@ -167,6 +167,6 @@ public class ClientSettingsService : Singleton<ClientSettingsService> {
 		string type;
 		string message;
 		GameLogicClientSettingsCommand.FormatSetSettings(settings, out type, out message);
-		Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendGameLogicMessage(type, message);
+		Singleton<ConnectionManager>.Instance.VirtualLobbyConnection?.SendGameLogicMessage(type, message);
     }
 }

@@ -55,11 +55,6 @@ public class Connection
     /// </summary>
     public bool IsAccepted { get; private set; }
 
-    public ConnectionConfig Config
-    {
-        get { return _connectionConfig; }
-    }
-
     public virtual void Connect()
     {
         _closed = false;
@@ -141,6 +136,7 @@ public class Connection
 
     public virtual void SendAccessMessage()
     {
+        Debug.Log(GetType().Name + ": access sent for " + _connectionConfig.Login);
         SendMessage(ConnectionMessageSerializer.SerializeMessage<ConnectionConfig, byte, TableConfig>(MessageType.IGM_ACCESS,
             _connectionConfig, 0, null));
     }
@@ -157,6 +153,7 @@ public class Connection
 
     public void SendGameLogicMessage(string command, string json)
     {
+        Debug.Log(GetType().Name + ": sends " + command);
         SendMessage(ConnectionMessageSerializer.SerializeGameLogicMessage(command, json));
     }
 
@@ -165,6 +162,7 @@ public class Connection
     /// </summary>
     public void AccessAccepted()
     {
+        Debug.Log(GetType().Name + ": access accepted");
         IsAccepted = true;
         if (ConnectionAccepted != null)
         {
@@ -224,6 +222,7 @@ public class Connection
                 stream.OnError = OnStreamError;
                 _dataStream = stream;
                 _connected = true;
+                Debug.Log(GetType().Name + ": connected to " + _hostName + ":" + port);
                 yield return ReceiveLoop();
                 yield break;
             }
@@ -303,6 +302,11 @@ public class Connection
 
     private void OnStreamClosed()
     {
+        // What came before the close is still handled (a reject's reason, a last message).
+        if (!_closed && _dataStream != null)
+        {
+            ReceiveAvailable();
+        }
         _closed = true;
         _connected = false;
         _dataStream = null;
@@ -328,6 +332,7 @@ public class Connection
         }
 
         _closedRaised = true;
+        Debug.Log(GetType().Name + ": closed");
         if (ConnectionClosed != null)
         {
             ConnectionClosed();

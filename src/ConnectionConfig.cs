@@ -21,14 +21,6 @@ public class ConnectionConfig : NetStructure
     public int GameInstance;
     public int TournamentID;
 
-    public ConnectionConfig CopyFor(byte service, int tournamentId)
-    {
-        var copy = (ConnectionConfig)MemberwiseClone();
-        copy.Service = service;
-        copy.TournamentID = tournamentId;
-        return copy;
-    }
-
     public override void Deserialize(BinaryReader reader)
     {
         Service = reader.ReadByte();

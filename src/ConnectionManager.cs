@@ -70,6 +70,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
 
         // A later Initialize makes the answer of an earlier one stale.
         int request = ++_roomsRequest;
+        Debug.Log("ConnectionManager: asking the room list for " + login);
         string url = xmlHost + "/rooms?game_number=" + gameNumber + "&room=" + virtualLobbyRoom;
         Singleton<DataFeedDownloader>.Instance.RequestFeedDataAsync(url,
             data => OnRoomsData(request, data), () => OnRoomsFailed(request), ROOMS_FEED_RETRIES);
@@ -87,10 +88,18 @@ public class ConnectionManager : Singleton<ConnectionManager>
 
         GetOldVersion = false;
 
+        Debug.Log("ConnectionManager: connecting to the lobby at " + _host + ":" + string.Join(",", _ports));
         var connection = new VirtualLobbyConnection(CreateConfig(ConnectionConfig.SERVICE_LOBBY, 0), _host, _ports);
         connection.ConnectionAccepted = connected;
         connection.ConnectionClosed = closed;
-        connection.ConnectionReject = reject;
+        connection.ConnectionReject = message =>
+        {
+            Debug.Log("ConnectionManager: lobby access rejected: " + message);
+            if (reject != null)
+            {
+                reject(message);
+            }
+        };
         VirtualLobbyConnection = connection;
         connection.Connect();
     }
@@ -205,6 +214,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
 
     public void CloseAllConnections()
     {
+        Debug.Log("ConnectionManager: closing all connections");
         foreach (TableConnection connection in new List<TableConnection>(_tableConnections))
         {
             RemoveTableConnection(connection);
@@ -277,6 +287,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
             return;
         }
 
+        Debug.Log("ConnectionManager: rooms ready");
         if (_roomsReady != null)
         {
             _roomsReady();
@@ -287,6 +298,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
     {
         if (request == _roomsRequest && _roomsFailed != null)
         {
+            Debug.LogWarning("ConnectionManager: no room list");
             _roomsFailed();
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>
@@ -37,21 +38,31 @@ public class DataFeedDownloader : Singleton<DataFeedDownloader>
 			{
 				yield return new WaitForSeconds(RETRY_DELAY);
 			}
+			Debug.Log("DataFeedDownloader: " + (postData == null ? "GET " : "POST ") + HidePasswords(url));
 			WWW request = postData == null ? new WWW(url) : new WWW(url, Encoding.UTF8.GetBytes(postData));
 			yield return request;
 			if (string.IsNullOrEmpty(request.error))
 			{
+				Debug.Log("DataFeedDownloader: answered, " + (request.text ?? string.Empty).Length + " chars");
 				if (onData != null)
 				{
 					onData(request.text);
 				}
 				yield break;
 			}
-			Debug.LogWarning("DataFeedDownloader: " + url + " failed: " + request.error);
+			Debug.LogWarning("DataFeedDownloader: " + HidePasswords(url) + " failed: " + request.error);
 		}
 		if (onFail != null)
 		{
 			onFail();
 		}
+	}
+
+	/// <summary>
+	/// The URL for the log, with the values of password parameters (_pass, _pass_repeat) hidden.
+	/// </summary>
+	private static string HidePasswords(string url)
+	{
+		return Regex.Replace(url, @"([?&]_pass[a-z_]*=)[^&]*", "$1***");
 	}
 }

@@ -12,6 +12,7 @@ using UnityEngine;
 public class GameTableView : View<GameTableModel, EmptyController<GameTableModel>>
 {
     private const int DEFAULT_TIME_TO_MOVE = 15;
+    private const float DEALER_BUTTON_DISTANCE = 0.7f;
 
     [SerializeField] private GameTablePlayerSlotView _playerSlotPrefab;
     [SerializeField] private GameTableHeroSlotView _heroSlot;
@@ -20,12 +21,6 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     [SerializeField] private CardSetRenderer _boardCardsRenderer;
     [SerializeField] private RectTransform _dealerButton;
     [SerializeField] private GameTableCloudChatContainerView _cloudChatContainer;
-    [SerializeField] private TransformSet _2TransformSetPrefab;
-    [SerializeField] private TransformSet _6TransformSetPrefab;
-    [SerializeField] private TransformSet _10TransformSetPrefab;
-    [SerializeField] private TransformSet _2DealerTransformSetPrefab;
-    [SerializeField] private TransformSet _6DealerTransformSetPrefab;
-    [SerializeField] private TransformSet _10DealerTransformSetPrefab;
 
     private readonly List<GameTablePlayerSlotModel> _slotModels = new List<GameTablePlayerSlotModel>();
     private readonly List<GameTablePlayerSlotView> _playerSlots = new List<GameTablePlayerSlotView>();
@@ -66,11 +61,6 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     public TableInfoModel TableInfoModel
     {
         get { return _tableInfoModel; }
-    }
-
-    public GameTableLogic GameTableLogic
-    {
-        get { return _logic; }
     }
 
     /// <summary>
@@ -168,6 +158,7 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
         }
 
         _handRunning = _logic.HandRunning;
+        _cloudChatContainer.Model = _cloudChatModel;
 
         _logic.Changed += OnTableChanged;
         _logic.SlotChanged += OnSlotChanged;
@@ -445,10 +436,6 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
         UpdateTableInfo();
 
         _cloudChatModel.IsHeroOnTable.Value = _heroSeat >= 0;
-        if (_cloudChatContainer.Model == null && _slotCount != TableSlotCount.NONE)
-        {
-            _cloudChatContainer.Model = _cloudChatModel;
-        }
     }
 
     private void StartHand()
@@ -481,10 +468,14 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
 
         _slotCount = slotCount;
         Transform slotsParent = _slotsPanel != null ? (Transform)_slotsPanel : transform;
-        _seatTransforms = GameTableViewUtilities.CreateSlotTransforms(_seatTransforms, slotCount, _2TransformSetPrefab, _6TransformSetPrefab,
-            _10TransformSetPrefab, slotsParent);
-        _dealerTransforms = GameTableViewUtilities.CreateSlotTransforms(_dealerTransforms, slotCount, _2DealerTransformSetPrefab,
-            _6DealerTransformSetPrefab, _10DealerTransformSetPrefab, slotsParent);
+        // The seats stand round the table (no layout prefab: the positions are laid out).
+        _seatTransforms = GameTableViewUtilities.CreateSlotTransforms(_seatTransforms, slotCount, null, null, null, slotsParent);
+        _dealerTransforms = GameTableViewUtilities.CreateSlotTransforms(_dealerTransforms, slotCount, null, null, null, slotsParent);
+        // The dealer button stands between a seat and the middle of the table.
+        foreach (RectTransform dealerPosition in _dealerTransforms.Transforms)
+        {
+            dealerPosition.localPosition = dealerPosition.localPosition * DEALER_BUTTON_DISTANCE;
+        }
 
         int count = (int)slotCount;
         while (_playerSlots.Count < count)
@@ -588,7 +579,8 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     {
         for (int i = 0; i < _slotModels.Count; i++)
         {
-            UpdateSlot(i);
+            int seat = i;
+            Safe(() => UpdateSlot(seat));
         }
 
         UpdateDealerButton();
@@ -713,6 +705,12 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
         _tableInfoModel.SmallBlind = _logic.SmallBlind;
         _tableInfoModel.BigBlind = _logic.BigBlind;
         _tableInfoModel.TournamentName = _logic.TableName;
+        TournamentData tournament = _logic.IsTournamentTable ? Singleton<TournamentsManager>.Instance.GetTournamentData(_logic.TournamentID) : null;
+        if (tournament != null)
+        {
+            _tableInfoModel.TournamentPrize.Value = tournament.PotTotal;
+            _tableInfoModel.TournamentStatus.Value = tournament.TournamentStatus;
+        }
         _tableInfoModel.TableGID.Value = _tableGID;
     }
 
@@ -802,16 +800,12 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
         model.ActiveStandUpButton.Value = seated;
         model.ActiveRestButton.Value = seated && !sittingOut;
         model.ActiveBackButton.Value = sittingOut;
-        model.ActiveWaitingButton.Value = !seated && tableFull && _logic.IsCashTable;
-        if (!tableFull || seated)
-        {
-            model.PlayerIsWaiting.Value = false;
-        }
-
-        model.RebuyButtonLabelIDS.Value = _logic.IsTournamentTable && _logic.HeroActionButtons[(int)TablePlayerActionType.ADDON]
+        bool waiting = model.PlayerIsWaiting.Value && !seated && tableFull;
+        SetLabelledButton(model.ActiveWaitingButton, !seated && tableFull && _logic.IsCashTable, () => model.PlayerIsWaiting.Value = waiting);
+        string rebuyLabel = _logic.IsTournamentTable && _logic.HeroActionButtons[(int)TablePlayerActionType.ADDON]
             ? "IDS_BOARD_ACTION_ADDON"
             : "IDS_BOARD_ACTION_REBUY";
-        model.ActiveRebuyButton.Value = canRebuy;
+        SetLabelledButton(model.ActiveRebuyButton, canRebuy, () => model.RebuyButtonLabelIDS.Value = rebuyLabel);
         model.ActiveLeaveTableButton.ForceValue = true;
 
         GameActionPanelState state;
@@ -830,6 +824,36 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
         }
 
         model.ActionPanelState.Value = state;
+    }
+
+    /// <summary>
+    /// The action panel finds a button's label only while the button is shown, so a label changes
+    /// while its button is shown: before hiding it, or after showing it.
+    /// </summary>
+    private static void SetLabelledButton(ObservableField<bool> active, bool show, Action setLabel)
+    {
+        if (show)
+        {
+            active.Value = true;
+            setLabel();
+        }
+        else
+        {
+            if (active.Value)
+            {
+                setLabel();
+            }
+
+            active.Value = false;
+        }
+    }
+
+    /// <summary>
+    /// The action panel's model again from the table's logic (after the panel was bound to it).
+    /// </summary>
+    public void RefreshActionPanel()
+    {
+        Safe(UpdateActionPanel);
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One mission card: description, progress, prize, and the claim and abort buttons. A click
+/// One mission card: description, progress, prize, and the claim, abort and cancel (failed) buttons. A click
 /// disables the buttons until the server's answer brings the mission in the slot back.
 /// </summary>
 public class MissionCardView : MonoBehaviour
@@ -16,6 +16,7 @@ public class MissionCardView : MonoBehaviour
     [SerializeField] private Text _prize;
     [SerializeField] private Button _claimButton;
     [SerializeField] private Button _abortButton;
+    [SerializeField] private Button _cancelButton;
     [SerializeField] private GameObject _lockedPanel;
 
     private MissionModel _model;
@@ -49,6 +50,8 @@ public class MissionCardView : MonoBehaviour
 
         bool locked = _model.Group == GROUP_LOCKED || _model.Group == GROUP_WAITING;
         bool completed = _model.Target > 0 && _model.Counter >= _model.Target;
+        // Failed: the deadline passed before the target was reached; only cancelling frees the slot.
+        bool failed = !locked && !completed && _model.DeadlineTimestamp > 0 && _model.DeadlineTimestamp <= TimeUtils.GetCurrentServerTime();
 
         _description.text = _model.Description;
         _progress.text = Mathf.Min(_model.Counter, _model.Target) + "/" + _model.Target;
@@ -59,7 +62,9 @@ public class MissionCardView : MonoBehaviour
         _lockedPanel.SetActive(locked);
 
         _claimButton.interactable = !locked && completed;
-        _abortButton.interactable = !locked && !completed && _model.Abortable &&
+        _cancelButton.gameObject.SetActive(failed);
+        _cancelButton.interactable = failed;
+        _abortButton.interactable = !locked && !completed && !failed && _model.Abortable &&
                                     Singleton<DashboardModelsContainer>.Instance.MissionsModel.AbortMission;
     }
 
@@ -67,12 +72,14 @@ public class MissionCardView : MonoBehaviour
     {
         _claimButton.onClick.AddListener(OnClaimClick);
         _abortButton.onClick.AddListener(OnAbortClick);
+        _cancelButton.onClick.AddListener(OnCancelClick);
     }
 
     private void OnDestroy()
     {
         _claimButton.onClick.RemoveListener(OnClaimClick);
         _abortButton.onClick.RemoveListener(OnAbortClick);
+        _cancelButton.onClick.RemoveListener(OnCancelClick);
     }
 
     private void OnClaimClick()
@@ -97,10 +104,22 @@ public class MissionCardView : MonoBehaviour
         Singleton<MissionService>.Instance.AbortMission(_model.Slot);
     }
 
+    private void OnCancelClick()
+    {
+        if (_model == null || _requestSent)
+        {
+            return;
+        }
+
+        SetRequestSent();
+        Singleton<MissionService>.Instance.CancelFailedMission(_model.Slot);
+    }
+
     private void SetRequestSent()
     {
         _requestSent = true;
         _claimButton.interactable = false;
         _abortButton.interactable = false;
+        _cancelButton.interactable = false;
     }
 }

@@ -37,12 +37,14 @@ public class NetworkAvailabilityChecker : Singleton<NetworkAvailabilityChecker>
                 yield return new WaitForSeconds(RETRY_DELAY);
             }
 
+            Debug.Log("NetworkAvailabilityChecker: checking " + xmlHost);
             WWW request = new WWW(xmlHost);
             yield return request;
 
             error = request.error;
             if (HostAnswered(error))
             {
+                Debug.Log("NetworkAvailabilityChecker: " + xmlHost + " answers");
                 _check = null;
                 if (onAvailable != null)
                 {

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,17 +27,18 @@ public class PlayerSlotView<TModel, TController> : View<TModel, TController>
             SlotState lastState = _currentState;
             _currentState = value;
 
-            UpdateSitButton();
-            UpdatePlayerAvatar();
-            UpdatePlayerGrindItem();
-            UpdateInfoPanel();
-            UpdateMoneyField();
-            UpdateCards();
-            UpdateActionLabel(lastState);
-            UpdateTimerView();
-            UpdateWinPercentView();
-            UpdateWinView();
-            UpdateContextMenu();
+            // Each part of the seat follows on its own: one failing part does not stop the others.
+            Run(UpdateSitButton);
+            Run(UpdatePlayerAvatar);
+            Run(UpdatePlayerGrindItem);
+            Run(UpdateInfoPanel);
+            Run(UpdateMoneyField);
+            Run(UpdateCards);
+            Run(() => UpdateActionLabel(lastState));
+            Run(UpdateTimerView);
+            Run(UpdateWinPercentView);
+            Run(UpdateWinView);
+            Run(UpdateContextMenu);
         }
     }
 
@@ -50,6 +52,18 @@ public class PlayerSlotView<TModel, TController> : View<TModel, TController>
     {
         base.Unbind();
         Model.Nick.RemoveAllListeners(this);
+    }
+
+    private static void Run(Action update)
+    {
+        try
+        {
+            update();
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
     }
 
     protected virtual void StopTimer()

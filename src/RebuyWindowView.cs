@@ -49,7 +49,6 @@ public class RebuyWindowView : BaseWindowView<RebuyWindowModel, RebuyWindowContr
 
         // Bit 9 decides the bankrupt path here and the decline-on-back path in OnBackAction.
         var isBankrupt = Model.TableActionButtons[9];
-        Model.OurMoney.AddListener(UpdateButtons, true);
         // The double price appears only on the double rebuy label; the add-on labels show the
         // single rebuy price.
         var doubleRebuy = Utilities.FormatMoneyShort(Model.Rebuy * 2, String.Empty, String.Empty);
@@ -62,6 +61,7 @@ public class RebuyWindowView : BaseWindowView<RebuyWindowModel, RebuyWindowContr
         addonLabel.SetParameters(new System.Collections.Generic.List<string> { "(" + rebuy + ")" });
         var rebuyAddonLabel = _rebuyAddonButton.GetComponentInChildren<LocalizableText>();
         rebuyAddonLabel.SetParameters(new System.Collections.Generic.List<string> { "(" + rebuy + ")" });
+        Model.OurMoney.AddListener(UpdateButtons, true);
 
         // The window deadline is server time plus a delay; only the first two branches start a
         // timer, so plain rebuys never auto-close.

@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 
 /// <summary>
 /// The server's answer to the access message: player id, session id, new-user flags, the server
@@ -33,6 +34,7 @@ public class SessionDataMessageHandler : MessageHandler
 
         if (_connection is VirtualLobbyConnection)
         {
+            Debug.Log("SessionDataMessageHandler: session data for player " + playerId);
             Singleton<MobileAppParams>.Instance.SetSessionParams(playerId, sid, newUserInfo);
         }
 

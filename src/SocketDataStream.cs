@@ -293,6 +293,12 @@ public class SocketDataStream : DataStream
                     break;
                 }
             }
+            // Set by a zero-byte read: the peer closed, and a new receive would read nothing again.
+            if (_socket != null && !_pendingClosing)
+            {
+                OnClose?.Invoke();
+                break;
+            }
         }
     }
 

@@ -97,7 +97,19 @@ public class TablesView : MonoBehaviour
             GameActionPanelModel model = tableView != null ? tableView.ActionPanelModel : null;
             if (!ReferenceEquals(_gameActionPanelView.Model, model))
             {
+                if (model != null)
+                {
+                    // The panel sets the waiting and rebuy labels as it binds, which it can only do
+                    // while these buttons are shown; the table puts them right after.
+                    model.ActiveWaitingButton.Value = true;
+                    model.ActiveRebuyButton.Value = true;
+                }
+
                 Safe(() => _gameActionPanelView.Model = model);
+                if (tableView != null)
+                {
+                    tableView.RefreshActionPanel();
+                }
             }
         }
 

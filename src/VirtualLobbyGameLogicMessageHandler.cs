@@ -24,10 +24,8 @@ public class VirtualLobbyGameLogicMessageHandler : MessageHandler
             { "crm_promotion_info", (connection, command, payload) => Singleton<CrmService>.Instance.Parse(payload) },
             { "missions", (connection, command, payload) =>
                 Singleton<MissionService>.Instance.DownloadData(JsonConvert.DeserializeObject<MissionConfigList>(payload)) },
-            { "vip_program_config", (connection, command, payload) =>
-                Singleton<VIPManager>.Instance.Configs = JsonConvert.DeserializeObject<List<VIPProgramConfig>>(payload) },
-            { "vip_program_info", (connection, command, payload) =>
-                Singleton<VIPManager>.Instance.UpdateVIPStatus(JsonConvert.DeserializeObject<VIPProgramInfo>(payload)) },
+            { "vip_program_config", UpdateVipConfig },
+            { "vip_program_info", UpdateVipStatus },
             { "vip_bundles", (connection, command, payload) =>
                 Singleton<ShopService>.Instance.UpdateVipData(JsonConvert.DeserializeObject<List<VipBundle>>(payload)) },
             { GameLogicClientSettingsCommand.COMMAND, GameLogicClientSettingsCommand.Execute },
@@ -52,6 +50,7 @@ public class VirtualLobbyGameLogicMessageHandler : MessageHandler
             return false;
         }
 
+        Debug.Log("Game logic answer: " + command);
         consumer(connection, command, payload);
         return true;
     }
@@ -115,6 +114,41 @@ public class VirtualLobbyGameLogicMessageHandler : MessageHandler
         }
 
         model.JackpotArenaBonusTypeConfig = data["bonus_timestamps"].ToObject<Dictionary<string, long>>();
+        UpdateArenaButtons(model);
+    }
+
+    /// <summary>
+    /// The play view's arena buttons (prize pool, open and close times, free entry, tickets) from the
+    /// jackpot rounds; then the play and choose-arena models' listeners.
+    /// </summary>
+    private static void UpdateArenaButtons(JackpotArenaModel model)
+    {
+        DashboardModelsContainer container = Singleton<DashboardModelsContainer>.Instance;
+        foreach (string arenaType in model.JackpotArenaTypes)
+        {
+            PlayArenaButtonModel button = container.PlayModel.GetArenaButtonModel(arenaType);
+            JackpotArenaConfig jackpot = model.JackpotArenaTypeConfig[arenaType].Find(x => x.Round == JackpotArenaUtilities.ROUND_JACKPOT);
+            button.MaxPrizePool = jackpot != null && jackpot.IsActive && jackpot.Prizes != null && jackpot.Prizes.Count > 0 ? jackpot.GetMaxPrize() : 0;
+            button.OpenTimestamp = jackpot != null ? jackpot.StartingTimestamp : 0;
+            button.CloseTimestamp = jackpot != null ? jackpot.ClosingTimestamp : 0;
+            long freeEntry;
+            button.CanHaveFreeEntry = model.JackpotArenaBonusTypeConfig.TryGetValue(arenaType, out freeEntry);
+            button.FreeEntryTimestamp = freeEntry;
+            button.TicketsCount = JackpotArenaUtilities.GetTicketCount(arenaType);
+        }
+        if (container.PlayModel.ArenaOrder.Count == 0)
+        {
+            container.PlayModel.ArenaOrder.AddRange(model.JackpotArenaTypes);
+        }
+
+        foreach (Action listener in new[] { container.PlayModel.OnArenaInfoUpdated, container.PlayModel.OnArenaBonusUpdated,
+            container.ChooseArenaModel.OnArenaInfoUpdated, container.ChooseArenaModel.OnArenaBonusUpdated })
+        {
+            if (listener != null)
+            {
+                listener();
+            }
+        }
     }
 
     /// <summary>
@@ -144,6 +178,47 @@ public class VirtualLobbyGameLogicMessageHandler : MessageHandler
         if (model.BonusStatusReady != null)
         {
             model.BonusStatusReady();
+        }
+    }
+
+    /// <summary>
+    /// [VIPProgramConfig]: the levels; the VIP page's model gets their benefits.
+    /// </summary>
+    private static void UpdateVipConfig(Connection connection, string command, string payload)
+    {
+        List<VIPProgramConfig> configs = JsonConvert.DeserializeObject<List<VIPProgramConfig>>(payload);
+        Singleton<VIPManager>.Instance.Configs = configs;
+        VipProgramModel model = Singleton<DashboardModelsContainer>.Instance.VipProgramModel;
+        model.LevelsInfo = configs.ConvertAll(c => new VipProgramModel.LevelInfo
+        {
+            LevelBonus = c.level_bonus,
+            HappyHoursPercent = c.happy_hours_percent,
+            DailyBonusFactor = c.daily_bonus_factor,
+            MissionsFactor = c.missions_factor,
+            GrindCaseFactor = c.grind_case_factor,
+            FreeArenaName = c.free_arena,
+        });
+        if (model.OnConfigReady != null)
+        {
+            model.OnConfigReady();
+        }
+    }
+
+    /// <summary>
+    /// VIPProgramInfo: the player's level, points and prizes to claim, for the manager and the VIP page.
+    /// </summary>
+    private static void UpdateVipStatus(Connection connection, string command, string payload)
+    {
+        VIPProgramInfo status = JsonConvert.DeserializeObject<VIPProgramInfo>(payload);
+        VipProgramModel model = Singleton<DashboardModelsContainer>.Instance.VipProgramModel;
+        model.VipLevel = status.CurrentLevel;
+        model.CurrentPoints = (int)status.Points;
+        model.LevelPoints = (int)status.PointRequired;
+        model.ClaimPrizes = status.Prizes != null && status.Prizes.Count > 0;
+        Singleton<VIPManager>.Instance.UpdateVIPStatus(status);
+        if (model.OnDataChanged != null)
+        {
+            model.OnDataChanged();
         }
     }
 

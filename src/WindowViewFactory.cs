@@ -387,6 +387,7 @@ public class WindowViewFactory : Singleton<WindowViewFactory>
         model.TemplateId = templateId;
         // Round is -1 for anything that is not a jackpot arena.
         model.Round = (jackpotArena != null) ? jackpotArena.Round : -1;
+        model.IsJackpotArena = jackpotArena != null;
         model.BuyIn = (tournamentData != null) ? tournamentData.BuyIn : 0;
         model.OfferCategory = offerCategory;
         model.Placement = results.CurrentPlace;

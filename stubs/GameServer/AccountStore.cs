@@ -22,6 +22,7 @@ public class Account
 	/// <summary>The Facebook token bound to this account (social login or guest transfer), or null.</summary>
 	public string FacebookToken;
 	public int LoginCount;
+	public int KeepAlives;
 	public DateTime LastSeen;
 	public byte[] Photo;
 	public string PhotoFileName;

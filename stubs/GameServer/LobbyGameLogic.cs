@@ -58,10 +58,13 @@ public static class LobbyGameLogic
 		}
 	}
 
-	/// <summary>The CRM promotions offered to every player until claimed: id, shop location, chips credited on claim.</summary>
-	public static readonly (int id, string title, string location, long chips)[] Promotions =
+	/// <summary>The CRM promotions offered to every player until claimed: id, action (its item, URL or location), chips credited on claim.</summary>
+	public static readonly (int id, string title, string action, string followUp, string location, long chips)[] Promotions =
 	{
-		(1, "Welcome chips", "OPEN_SHOP_GAMECHIPS", 2000),
+		(1, "Welcome chips", "OPEN_SHOP", null, "OPEN_SHOP_GAMECHIPS", 2000),
+		(2, "Chips pack", "BUY_ITEM", "com.example.poker.texas.chips1", null, 0),
+		(3, "Our forum", "OPEN_URL", "http://forum.poker.example/", null, 0),
+		(4, "VIP benefits", "OPEN_LOCATION", null, "OPEN_VIP_BENEFITS", 0),
 	};
 
 	/// <summary>
@@ -81,8 +84,8 @@ public static class LobbyGameLogic
 				{
 					{ "promotion_id", promotion.id },
 					{ "banner_url", CrmBanners.UrlFor(promotion.id) },
-					{ "action_type", "OPEN_SHOP" },
-					{ "payload", new Dictionary<string, object> { { "view_type", 0 }, { "location", promotion.location }, { "autoclaim", false }, { "claim", true } } },
+					{ "action_type", promotion.action },
+					{ "payload", new Dictionary<string, object> { { "view_type", 0 }, { "location", promotion.location }, { "follow_up_action", promotion.followUp }, { "autoclaim", false }, { "claim", true } } },
 					{ "end_timestamp", end },
 				});
 			}
@@ -95,7 +98,7 @@ public static class LobbyGameLogic
 	{
 		foreach (var promotion in Promotions)
 		{
-			CrmBanners.Register(promotion.id, promotion.title, promotion.chips + " chips are waiting for you.", "Claim");
+			CrmBanners.Register(promotion.id, promotion.title, promotion.chips + " chips are waiting for you.", promotion.action == "BUY_ITEM" ? "Buy for {0}" : "Claim");
 		}
 	}
 
@@ -255,7 +258,7 @@ public static class LobbyGameLogic
 					prize_value = m.PrizeValue,
 					deadline_timestamp = m.DeadlineTimestamp,
 					vip_points = m.VipPoints,
-					abortable = m.Abortable ? 1 : 0,
+					abortable = m.Abortable ? 0 : 1, // the client's MissionAbortable: 0 allows aborting
 				}).ToList(),
 				abort_block_timestamp = player.MissionAbortBlockUntil,
 			});
@@ -516,6 +519,12 @@ public static class LobbyGameLogic
 					level,
 					points_required = LobbyPlayer.VipPointsRequired(level),
 					prizes = new[] { new { type = "gc", value = LobbyPlayer.VipPrize(level) } },
+					level_bonus = LobbyPlayer.VipPrize(level),
+					happy_hours_percent = 100 + 10 * level,
+					daily_bonus_factor = 1 + 0.25 * level,
+					missions_factor = 1 + 0.1 * level,
+					grind_case_factor = 1 + 0.2 * level,
+					free_arena = LobbyBonuses.ArenaTypes[Math.Min(level / 2, LobbyBonuses.ArenaTypes.Length - 1)],
 				}).ToList()));
 				break;
 			case "info":

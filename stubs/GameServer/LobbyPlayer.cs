@@ -29,6 +29,11 @@ public class LobbyPlayer
 	public int VipLevel;
 	public long VipPoints;
 	public bool VipClaimed;
+	/// <summary>Daily bonus: days claimed in the current week, and when the next claim opens (0: now).</summary>
+	public int BonusDaysClaimed;
+	public long BonusNextAt;
+	/// <summary>When each arena type's free ticket comes (Unix seconds), set on first use.</summary>
+	public readonly Dictionary<string, long> FreeTicketAt = new Dictionary<string, long>();
 	/// <summary>CRM promotions (LobbyGameLogic.Promotions ids) the player has claimed.</summary>
 	public readonly HashSet<int> ClaimedPromotions = new HashSet<int>();
 

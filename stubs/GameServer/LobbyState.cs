@@ -7,7 +7,7 @@ public static class LobbyState
 {
 	public static readonly object SyncRoot = new object();
 
-	public static readonly List<LobbyTournament> Tournaments = LobbyTournament.CreateConfigured();
+	public static readonly List<LobbyTournament> Tournaments = TournamentPlay.WithArenas(LobbyTournament.CreateConfigured());
 
 	private static readonly Dictionary<int, LobbyPlayer> _players = new Dictionary<int, LobbyPlayer>();
 
@@ -76,6 +76,15 @@ public static class LobbyState
 		{
 			return _sessions.FindAll(s => s.Service == TcpSession.ServiceLobby && s.Account != null
 				&& (accountId <= 0 || s.Account.Id == accountId));
+		}
+	}
+
+	/// <summary>The accepted table sessions of a player.</summary>
+	public static List<TcpSession> TableSessions(int accountId)
+	{
+		lock (SyncRoot)
+		{
+			return _sessions.FindAll(s => s.Service == TcpSession.ServiceTable && s.Account != null && s.Account.Id == accountId);
 		}
 	}
 

@@ -116,7 +116,7 @@ public class LobbyTournament
 		w.WriteUtf("gc");
 		w.Write(EntryFee);
 		w.Write(MaintenanceFee);
-		w.Write(0UL);
+		w.Write(EntryFee); // rebuys cost the entry fee (TableGame.UserCommand)
 		w.Write(0UL);
 		w.Write(Pot);
 		w.Write(0);
@@ -201,11 +201,7 @@ public class LobbyTournament
 
 		// Clock: elapsed, current level, next round estimate, games before break / resume.
 		w.Write(1);
-		w.Write(0L);
-		w.Write(0);
-		w.Write(Start);
-		w.Write(0);
-		w.Write(0);
+		TournamentPlay.WriteClock(w, this);
 
 		// Misc: structure name, players per table, betting limit, stacks, time bank, time per move.
 		w.Write(1);

@@ -8,16 +8,19 @@ using System.Linq;
 public static class LobbyUserCommands
 {
 	// The client's UserCommandType values.
-	public const int TournamentJoin = 4;
-	public const int TournamentLeave = 5;
-	public const int CheckForReincarnationBonus = 36;
-	public const int AddToFriendsInvitation = 46;
-	public const int AddToFriendsInvitationAccept = 47;
-	public const int RemoveFromFriends = 48;
-	public const int ReserveRandomSeat = 51;
-	public const int PromotionClaim = 55;
-	public const int AbTestInfoGet = 56;
-	public const int TournamentPokerConfig = 60;
+	public const int TournamentJoin = (int)UserCommandType.EUCMD_TOURNAMENT_JOIN;
+	public const int TournamentLeave = (int)UserCommandType.EUCMD_TOURNAMENT_LEAVE;
+	public const int CheckForReincarnationBonus = (int)UserCommandType.EUCMD_CHECK_FOR_REINCARNATION_BONUS;
+	public const int AddToFriendsInvitation = (int)UserCommandType.EUCMD_ADD_TO_FRIENDS_INVITATION;
+	public const int AddToFriendsInvitationAccept = (int)UserCommandType.EUCMD_ADD_TO_FRIENDS_INVITATION_ACCEPT;
+	public const int RemoveFromFriends = (int)UserCommandType.EUCMD_REMOVE_FROM_FRIENDS;
+	public const int ReserveRandomSeat = (int)UserCommandType.EUCMD_RESERVE_RANDOM_SEAT;
+	public const int ProgressiveDailyBonusInfoGet = (int)UserCommandType.EUCMD_PROGRESSIVE_DAILY_BONUS_INFO_GET;
+	public const int ProgressiveDailyBonusClaim = (int)UserCommandType.EUCMD_PROGRESSIVE_DAILY_BONUS_CLAIM;
+	public const int PromotionClaim = (int)UserCommandType.EUCMD_PROMOTION_CLAIM;
+	public const int JackpotArenaInfoGet = (int)UserCommandType.EUCMD_JACKPOT_ARENA_INFO_GET;
+	public const int AbTestInfoGet = (int)UserCommandType.EUCMD_ABTEST_INFO_GET;
+	public const int TournamentPokerConfig = (int)UserCommandType.EUCMD_TOURNAMENT_POKER_CONFIG;
 
 	/// <summary>Below this many chips the reincarnation bonus tops the player up.</summary>
 	public const long ReincarnationThreshold = 500;
@@ -32,6 +35,15 @@ public static class LobbyUserCommands
 		{
 			case AbTestInfoGet:
 				SendAbTests(session);
+				break;
+			case ProgressiveDailyBonusInfoGet:
+				LobbyBonuses.SendProgressiveBonus(session);
+				break;
+			case ProgressiveDailyBonusClaim:
+				LobbyBonuses.ClaimProgressiveBonus(session);
+				break;
+			case JackpotArenaInfoGet:
+				LobbyBonuses.SendJackpotArenas(session);
 				break;
 			case PromotionClaim:
 				LobbyGameLogic.ClaimPromotion(session, value);
@@ -48,6 +60,11 @@ public static class LobbyUserCommands
 			case TournamentLeave:
 				LeaveTournament(session, value);
 				break;
+			case (int)UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE:
+			case (int)UserCommandType.UNLOCK_USER_TOURNAMENT:
+			case (int)UserCommandType.UNLOCK_USER_TOURNAMENT_FREE_ENTRY:
+				TournamentPlay.Handle(session, command, value);
+				break;
 			case AddToFriendsInvitation:
 				InviteFriend(session, value);
 				break;
@@ -58,7 +75,7 @@ public static class LobbyUserCommands
 				RemoveFriend(session, value);
 				break;
 			case ReserveRandomSeat:
-				SendTicket(session, value);
+				TableServer.ReserveSeat(session, value);
 				break;
 			default:
 				Console.WriteLine("Lobby: no answer for user command " + command + " (" + value + ")");
@@ -72,7 +89,7 @@ public static class LobbyUserCommands
 		SendTokens(session);
 		foreach (LobbyStake stake in LobbyStake.Configured)
 		{
-			session.Send(TcpWire.Build(TcpMessageType.IGM_TABLE, stake.Write));
+			session.Send(TcpWire.Build(MessageType.IGM_TABLE, stake.Write));
 		}
 		session.Send(TournamentsMessage(session));
 		session.Send(SignedMessage(session));
@@ -87,7 +104,7 @@ public static class LobbyUserCommands
 	public static void SendTokens(TcpSession session)
 	{
 		LobbyPlayer player = session.Player;
-		session.Send(TcpWire.Build(TcpMessageType.IGM_GAME_TOKENS, w =>
+		session.Send(TcpWire.Build(MessageType.IGM_GAME_TOKENS, w =>
 		{
 			lock (AccountStore.SyncRoot)
 			{
@@ -111,7 +128,7 @@ public static class LobbyUserCommands
 	/// <summary>IGM_TOURNAMENTS: int32 count, then the tournament configs as this player sees them.</summary>
 	public static byte[] TournamentsMessage(TcpSession session)
 	{
-		return TcpWire.Build(TcpMessageType.IGM_TOURNAMENTS, w =>
+		return TcpWire.Build(MessageType.IGM_TOURNAMENTS, w =>
 		{
 			lock (LobbyState.SyncRoot)
 			{
@@ -127,7 +144,7 @@ public static class LobbyUserCommands
 	/// <summary>IGM_TOURNAMENTS_SIGNED: int32 count, then the ids of the tournaments the player signed up for.</summary>
 	public static byte[] SignedMessage(TcpSession session)
 	{
-		return TcpWire.Build(TcpMessageType.IGM_TOURNAMENTS_SIGNED, w =>
+		return TcpWire.Build(MessageType.IGM_TOURNAMENTS_SIGNED, w =>
 		{
 			lock (LobbyState.SyncRoot)
 			{
@@ -158,7 +175,7 @@ public static class LobbyUserCommands
 			start = now - seconds;
 			end = start + Maintenance.DefaultSeconds;
 		}
-		return TcpWire.Build(TcpMessageType.IGM_GAME_MAINTENANCE_TIMES, w =>
+		return TcpWire.Build(MessageType.IGM_GAME_MAINTENANCE_TIMES, w =>
 		{
 			w.Write(start);
 			w.Write(end);
@@ -171,7 +188,7 @@ public static class LobbyUserCommands
 		w.Write(friend.Id);
 		w.WriteUtf(friend.Nick);
 		w.Write(LobbyState.IsOnline(friend.Id));
-		w.Write(0);
+		LobbyFriends.WriteTables(w, friend.Id);
 	}
 
 	public static byte[] FriendsMessage(TcpSession session)
@@ -181,7 +198,7 @@ public static class LobbyUserCommands
 		{
 			friends = session.Player.Friends.Select(AccountStore.FindById).Where(a => a != null).ToList();
 		}
-		return TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIENDS, w =>
+		return TcpWire.Build(MessageType.IGM_ONLINE_FRIENDS, w =>
 		{
 			w.Write(friends.Count);
 			foreach (Account friend in friends)
@@ -206,7 +223,7 @@ public static class LobbyUserCommands
 		}
 		foreach (int friendId in friends)
 		{
-			LobbyState.SendToPlayer(friendId, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, account)));
+			LobbyState.SendToPlayer(friendId, s => TcpWire.Build(MessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, account)));
 		}
 	}
 
@@ -231,7 +248,7 @@ public static class LobbyUserCommands
 		}
 		if (credited > 0)
 		{
-			session.Send(TcpWire.Build(TcpMessageType.IGM_BONUS_RECEIVED, w =>
+			session.Send(TcpWire.Build(MessageType.IGM_BONUS_RECEIVED, w =>
 			{
 				w.WriteUtf("reincarnation");
 				w.Write(credited);
@@ -247,7 +264,7 @@ public static class LobbyUserCommands
 		{
 			return;
 		}
-		session.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_POKER_CONFIG, w =>
+		session.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_POKER_CONFIG, w =>
 		{
 			lock (LobbyState.SyncRoot)
 			{
@@ -284,12 +301,13 @@ public static class LobbyUserCommands
 		TournamentChanged(tournament, account);
 		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
 		{
-			room.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_PLAYER, w =>
+			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER, w =>
 			{
 				w.Write(tournamentId);
 				tournament.WritePlayer(w, account);
 			}));
 		}
+		TournamentPlay.CheckStart(tournament);
 	}
 
 	private static void LeaveTournament(TcpSession session, int tournamentId)
@@ -314,7 +332,7 @@ public static class LobbyUserCommands
 		TournamentChanged(tournament, account);
 		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
 		{
-			room.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_PLAYER_REMOVE, w =>
+			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_REMOVE, w =>
 			{
 				w.Write(tournamentId);
 				w.Write(account.Id);
@@ -323,11 +341,11 @@ public static class LobbyUserCommands
 	}
 
 	/// <summary>After a sign-up change: the player's signed list and balance, and the tournament's state to every lobby.</summary>
-	private static void TournamentChanged(LobbyTournament tournament, Account account)
+	public static void TournamentChanged(LobbyTournament tournament, Account account)
 	{
 		LobbyState.SendToPlayer(account.Id, SignedMessage);
 		SendTokensToPlayer(account.Id);
-		LobbyState.Broadcast(s => TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_SERVER, w =>
+		LobbyState.Broadcast(s => TcpWire.Build(MessageType.IGM_TOURNAMENT_SERVER, w =>
 		{
 			lock (LobbyState.SyncRoot)
 			{
@@ -349,7 +367,7 @@ public static class LobbyUserCommands
 		{
 			players = tournament.Signed.Select(AccountStore.FindById).Where(a => a != null).ToList();
 		}
-		session.Send(TcpWire.Build(TcpMessageType.IGM_TOURNAMENT_PLAYERS, w =>
+		session.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYERS, w =>
 		{
 			w.Write(tournamentId);
 			w.Write(players.Count);
@@ -373,7 +391,7 @@ public static class LobbyUserCommands
 			LobbyState.Player(invited).PendingInvitationsFrom.Add(session.Account.Id);
 		}
 		Account inviter = session.Account;
-		LobbyState.SendToPlayer(invited.Id, s => TcpWire.Build(TcpMessageType.IGM_FRIEND_ADD_INVITATION, w =>
+		LobbyState.SendToPlayer(invited.Id, s => TcpWire.Build(MessageType.IGM_FRIEND_ADD_INVITATION, w =>
 		{
 			w.Write(inviter.Id);
 			w.WriteUtf(inviter.Nick);
@@ -398,8 +416,8 @@ public static class LobbyUserCommands
 			player.Friends.Add(inviterId);
 			LobbyState.Player(inviter).Friends.Add(account.Id);
 		}
-		LobbyState.SendToPlayer(account.Id, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, inviter)));
-		LobbyState.SendToPlayer(inviterId, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, account)));
+		LobbyState.SendToPlayer(account.Id, s => TcpWire.Build(MessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, inviter)));
+		LobbyState.SendToPlayer(inviterId, s => TcpWire.Build(MessageType.IGM_ONLINE_FRIEND, w => WriteFriend(w, account)));
 	}
 
 	private static void RemoveFriend(TcpSession session, int friendId)
@@ -417,20 +435,16 @@ public static class LobbyUserCommands
 				LobbyState.Player(friend).Friends.Remove(account.Id);
 			}
 		}
-		LobbyState.SendToPlayer(account.Id, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(friendId)));
-		LobbyState.SendToPlayer(friendId, s => TcpWire.Build(TcpMessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(account.Id)));
+		LobbyState.SendToPlayer(account.Id, s => TcpWire.Build(MessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(friendId)));
+		LobbyState.SendToPlayer(friendId, s => TcpWire.Build(MessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(account.Id)));
 	}
 
-	/// <summary>Quick start at a stake: a seat ticket at a new table of that stake.</summary>
+	/// <summary>Quick start at a stake: a seat ticket at a new table of that stake. Game type 11 (undefined, as the
+	/// play view's quick play sends it) is the client's own game: Omaha for game number 3001, else Hold'em.</summary>
 	public static void QuickStart(TcpSession session, int stakesId, int gameType, long buyIn)
 	{
-		LobbyStake stake = LobbyStake.Find(stakesId, gameType);
-		if (stake == null)
-		{
-			Console.WriteLine("Lobby: quick start at unknown stake " + stakesId + "/" + gameType);
-			return;
-		}
-		SendTicket(session, LobbyState.NewTableId());
+		if (gameType == 11) gameType = session.GameNumber == 3001 ? LobbyStake.GameOmaha : LobbyStake.GameTexas;
+		TableServer.QuickStart(session, stakesId, gameType, buyIn);
 	}
 
 	/// <summary>
@@ -439,7 +453,7 @@ public static class LobbyUserCommands
 	/// </summary>
 	public static void SendTicket(TcpSession session, int tableId)
 	{
-		session.Send(TcpWire.Build(TcpMessageType.IGM_FAST_CONNECT, w =>
+		session.Send(TcpWire.Build(MessageType.IGM_FAST_CONNECT, w =>
 		{
 			w.WriteUtf("T" + tableId);
 			w.Write(tableId);
@@ -458,7 +472,7 @@ public static class LobbyUserCommands
 	public static void InviteToTable(TcpSession session, int playerId, int tableId)
 	{
 		Account inviter = session.Account;
-		LobbyState.SendToPlayer(playerId, s => TcpWire.Build(TcpMessageType.IGM_SOCIAL_EVENT, w =>
+		LobbyState.SendToPlayer(playerId, s => TcpWire.Build(MessageType.IGM_SOCIAL_EVENT, w =>
 		{
 			w.Write(1);
 			w.Write(inviter.Id);

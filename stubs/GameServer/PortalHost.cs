@@ -33,6 +33,18 @@ public static class PortalHost
 		{
 			await MaintenanceSwitchAsync(context, query);
 		}
+		else if (path == DropRoute.Path)
+		{
+			await DropRoute.HandleAsync(context, query);
+		}
+		else if (path == LobbyProgress.Path)
+		{
+			await LobbyProgress.HandleAsync(context, query);
+		}
+		else if (path == AccountRoute.Path)
+		{
+			await AccountRoute.HandleAsync(context, query);
+		}
 		else if (path == "/rooms")
 		{
 			await Json(context, new Dictionary<string, object> { { "host", TcpSide.Host }, { "ports", TcpSide.Ports } });
@@ -111,6 +123,8 @@ public static class PortalHost
 				return Router.WriteAsync(context, 200, "text/xml", SocialLogin(query));
 			case "api_account_keeper":
 				return Router.WriteAsync(context, 200, "text/xml", KeepAlive(query.GetInt("player_id"), query.Get("sid")));
+			case "PlayerBasicInfo":
+				return Json(context, PortalProfile.BasicInfo(query));
 			case "SuccessLoginFeed":
 				return Router.WriteAsync(context, 200, "text/plain", SuccessLogin(query.GetInt("player_id")));
 			default:
@@ -278,6 +292,7 @@ public static class PortalHost
 		lock (AccountStore.SyncRoot)
 		{
 			account.LastSeen = DateTime.UtcNow;
+			account.KeepAlives++;
 		}
 		return Xml("result", "status", "ok");
 	}

@@ -49,7 +49,7 @@ public class TcpSession
 	{
 		try
 		{
-			Send(TcpWire.Build(TcpMessageType.IGM_ACCEPT, null));
+			Send(TcpWire.Build(MessageType.IGM_ACCEPT, null));
 			while (true)
 			{
 				byte[] message = TcpWire.ReadMessage(_stream);
@@ -73,7 +73,12 @@ public class TcpSession
 		finally
 		{
 			LobbyState.RemoveSession(this);
+			TableServer.Leave(this);
 			Close(true);
+			if ((Service == ServiceLobby || Service == ServiceTable) && Account != null)
+			{
+				LobbyUserCommands.NotifyFriendsOfPresence(Account.Id);
+			}
 		}
 	}
 
@@ -102,13 +107,13 @@ public class TcpSession
 		using (BinaryReader reader = new BinaryReader(new MemoryStream(message)))
 		{
 			reader.ReadInt32();
-			TcpMessageType type = (TcpMessageType)reader.ReadInt32();
-			if (type == TcpMessageType.IGM_CODE_OFF)
+			MessageType type = (MessageType)reader.ReadInt32();
+			if (type == MessageType.IGM_CODE_OFF)
 			{
 				CodeOff = true;
 				return true;
 			}
-			if (type == TcpMessageType.IGM_ACCESS)
+			if (type == MessageType.IGM_ACCESS)
 			{
 				return HandleAccess(reader);
 			}
@@ -118,29 +123,35 @@ public class TcpSession
 				return true;
 			}
 
+			if (Service == ServiceTable)
+			{
+				TableServer.Handle(this, type, reader);
+				return true;
+			}
+
 			switch (type)
 			{
-				case TcpMessageType.IGM_USER_COMMAND:
+				case MessageType.IGM_USER_COMMAND:
 					LobbyUserCommands.Handle(this, reader.ReadInt32(), reader.ReadInt32());
 					break;
-				case TcpMessageType.IGM_GAME_LOGIC_MESSAGE:
+				case MessageType.IGM_GAME_LOGIC_MESSAGE:
 					LobbyGameLogic.Handle(this, reader.ReadUtf(), reader.ReadUtf());
 					break;
-				case TcpMessageType.IGM_GAME_LOGIC_BIG_MESSAGE:
+				case MessageType.IGM_GAME_LOGIC_BIG_MESSAGE:
 					LobbyGameLogic.Handle(this, reader.ReadUtf(), reader.ReadBigUtf());
 					break;
-				case TcpMessageType.IGM_CLIENT_IDENTIFICATION:
+				case MessageType.IGM_CLIENT_IDENTIFICATION:
 					ClientName = reader.ReadUtf();
 					ClientSystem = reader.ReadUtf();
 					break;
-				case TcpMessageType.IGM_QUICK_START:
+				case MessageType.IGM_QUICK_START:
 					LobbyUserCommands.QuickStart(this, reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt64());
 					break;
-				case TcpMessageType.IGM_SEAT_RESERVATION_CANCEL:
+				case MessageType.IGM_SEAT_RESERVATION_CANCEL:
 					reader.ReadInt32();
 					reader.ReadInt32();
 					break;
-				case TcpMessageType.IGM_INVITE_PLAYER_TO_GAME:
+				case MessageType.IGM_INVITE_PLAYER_TO_GAME:
 					reader.ReadInt32();
 					LobbyUserCommands.InviteToTable(this, reader.ReadInt32(), reader.ReadInt32());
 					break;
@@ -216,13 +227,22 @@ public class TcpSession
 		{
 			LobbyUserCommands.SendTournamentPlayers(this, tournamentId);
 		}
+		else if (service == ServiceTable && !TableServer.Join(this))
+		{
+			Reject("This table is closed.");
+			return false;
+		}
+		else if (service == ServiceTable)
+		{
+			LobbyFriends.JoinedTable(this);
+		}
 		return true;
 	}
 
 	/// <summary>IGM_SESSION_DATA: int32 player id, session id, uint32 new-user flags, int64 server time, old-version text.</summary>
 	private void SendSessionData(Account account, string sid, uint newUserInfo, string oldVersionMessage)
 	{
-		Send(TcpWire.Build(TcpMessageType.IGM_SESSION_DATA, w =>
+		Send(TcpWire.Build(MessageType.IGM_SESSION_DATA, w =>
 		{
 			w.Write(account.Id);
 			w.WriteUtf(sid);
@@ -235,8 +255,14 @@ public class TcpSession
 	/// <summary>The reject message with its reason; the session then ends once the client closes (at most 5 s).</summary>
 	private void Reject(string reason)
 	{
-		Send(TcpWire.Build(TcpMessageType.IGM_CONNECTION_REJECT, w => w.WriteUtf(reason)));
+		Send(TcpWire.Build(MessageType.IGM_CONNECTION_REJECT, w => w.WriteUtf(reason)));
 		Close(false);
+	}
+
+	/// <summary>Ends the connection from outside (the stand-in's drop route): reset, so the client notices at once.</summary>
+	public void Drop()
+	{
+		Close(true);
 	}
 
 	/// <summary>

@@ -26,7 +26,15 @@ public static class TcpSide
 		LobbyGameLogic.RegisterPromotions();
 
 		TcpListener listener = new TcpListener(IPAddress.Loopback, port);
-		listener.Start();
+		try
+		{
+			listener.Start();
+		}
+		catch (SocketException e)
+		{
+			Console.Error.WriteLine("GameServer: cannot listen on 127.0.0.1:" + port + " (TCP): " + e.Message);
+			throw;
+		}
 		new Thread(() => AcceptLoop(listener)) { IsBackground = true, Name = "TcpSide accept" }.Start();
 
 		// Also on ::1, for a host name that resolves to it (the client prefers IPv6); skipped when unavailable.

@@ -1,5 +1,5 @@
 // Stand-in for the game server: the TCP wire format shared with the client. A message is an int32 total
-// length (these 4 bytes included), an int32 TcpMessageType, then the payload; little-endian; strings are a
+// length (these 4 bytes included), an int32 MessageType, then the payload; little-endian; strings are a
 // uint16 byte count then UTF-8 (big strings an int32 count); a structure argument is a presence byte then
 // its fields.
 using System;
@@ -31,7 +31,7 @@ public static class TcpWire
 		return message;
 	}
 
-	public static byte[] Build(TcpMessageType type, Action<BinaryWriter> payload)
+	public static byte[] Build(MessageType type, Action<BinaryWriter> payload)
 	{
 		using (MemoryStream stream = new MemoryStream())
 		using (BinaryWriter writer = new BinaryWriter(stream))
@@ -83,7 +83,7 @@ public static class TcpWire
 	public static byte[] GameLogic(string command, string json)
 	{
 		bool big = Encoding.UTF8.GetByteCount(json ?? string.Empty) > ushort.MaxValue;
-		return Build(big ? TcpMessageType.IGM_GAME_LOGIC_BIG_MESSAGE : TcpMessageType.IGM_GAME_LOGIC_MESSAGE, w =>
+		return Build(big ? MessageType.IGM_GAME_LOGIC_BIG_MESSAGE : MessageType.IGM_GAME_LOGIC_MESSAGE, w =>
 		{
 			w.WriteUtf(command);
 			if (big)

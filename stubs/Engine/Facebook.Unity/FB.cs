@@ -1,7 +1,10 @@
 // Stand-in for the Facebook SDK's Facebook.Unity.FB: a sign-in stand-in without network. Init calls back at
-// once; a login always succeeds with a new random token (the game server stand-in accepts any token).
+// once; a login always succeeds with the token of the device's Facebook user (made at the first login and kept
+// in the device's data folder, so the same user logs in again after a log-out or a restart; the game server
+// stand-in accepts any token and maps it to a player).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
 
@@ -51,7 +54,13 @@ namespace Facebook.Unity
 			}
 			else
 			{
-				AccessToken token = new AccessToken(Convert.ToHexString(RandomNumberGenerator.GetBytes(32)).ToLowerInvariant());
+				string file = Path.Combine(Application.persistentDataPath, "facebook_user_token");
+				if (!File.Exists(file))
+				{
+					Directory.CreateDirectory(Application.persistentDataPath);
+					File.WriteAllText(file, Convert.ToHexString(RandomNumberGenerator.GetBytes(32)).ToLowerInvariant());
+				}
+				AccessToken token = new AccessToken(File.ReadAllText(file));
 				AccessToken.CurrentAccessToken = token;
 				result = new LoginResult(token, null);
 			}

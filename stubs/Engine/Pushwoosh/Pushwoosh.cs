@@ -1,6 +1,6 @@
 // Stand-in for the Pushwoosh SDK's global class Pushwoosh: push registration and local notifications
 // without a device. Registering hands back a stand-in token; scheduled local notifications are kept and
-// logged, never shown.
+// logged, never shown; the device's user can open one that has fallen due on the engine's clock (OpenDueNotification).
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -16,7 +16,7 @@ public class Pushwoosh
 
 	private static Pushwoosh _instance;
 
-	private readonly Dictionary<int, KeyValuePair<string, DateTime>> _localNotifications = new Dictionary<int, KeyValuePair<string, DateTime>>();
+	private readonly SortedDictionary<int, KeyValuePair<string, float>> _localNotifications = new SortedDictionary<int, KeyValuePair<string, float>>();
 	private int _lastNotificationId;
 	private string _token;
 
@@ -80,10 +80,28 @@ public class Pushwoosh
 	public virtual int ScheduleLocalNotification(string text, int seconds)
 	{
 		int id = ++_lastNotificationId;
-		DateTime due = DateTime.UtcNow.AddSeconds(seconds);
-		_localNotifications[id] = new KeyValuePair<string, DateTime>(text, due);
-		Debug.Log("Pushwoosh stand-in: local notification " + id + " in " + seconds + " s (" + due.ToString("u") + "): " + text);
+		_localNotifications[id] = new KeyValuePair<string, float>(text, Time.realtimeSinceStartup + seconds);
+		Debug.Log("Pushwoosh stand-in: local notification " + id + " in " + seconds + " s: " + text);
 		return id;
+	}
+
+	/// <summary>The device's user opens the first scheduled notification that has fallen due: it is removed and
+	/// OnPushNotificationsOpened is raised with its text. False when none is due.</summary>
+	public bool OpenDueNotification()
+	{
+		foreach (KeyValuePair<int, KeyValuePair<string, float>> entry in _localNotifications)
+		{
+			if (entry.Value.Value <= Time.realtimeSinceStartup)
+			{
+				_localNotifications.Remove(entry.Key);
+				if (OnPushNotificationsOpened != null)
+				{
+					OnPushNotificationsOpened(entry.Value.Key);
+				}
+				return true;
+			}
+		}
+		return false;
 	}
 
 	public virtual void ClearLocalNotifications()

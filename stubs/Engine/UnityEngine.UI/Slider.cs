@@ -70,10 +70,9 @@ namespace UnityEngine.UI
 
 		private float ClampValue(float input)
 		{
-			// As Unity's slider, the range may be given reversed (min above max).
-			float low = Math.Min(_minValue, _maxValue);
-			float high = Math.Max(_minValue, _maxValue);
-			return Mathf.Clamp(input, low, high);
+			// As Unity's slider: Mathf.Clamp against min then max, so while min is above max (e.g. min
+			// set before max) the value goes to min.
+			return Mathf.Clamp(input, _minValue, _maxValue);
 		}
 	}
 }

@@ -54,6 +54,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Moves the clock forward by the given seconds, as if they had passed (waits and invokes that
+        /// fall due run on the next frame).</summary>
+        public static void Skip(float seconds) => Time.Skip(seconds);
+
         /// <summary>For tests: destroys every object (DontDestroyOnLoad ones too), stops coroutines and timers,
         /// restarts the clock, clears the quit flag and input, rereads PlayerPrefs; keeps the scene builders.</summary>
         public static void Reset()

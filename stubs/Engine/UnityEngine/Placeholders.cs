@@ -128,14 +128,32 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>A placeholder object asked for a component it lacks: add a blank one (concrete types only).</summary>
+        // Components that AddBlank added: the placeholder's guess at what the prefab held.
+        private static readonly ConditionalWeakTable<Component, object> AddedBlank = new ConditionalWeakTable<Component, object>();
+
+        /// <summary>A placeholder object asked for a component it lacks: add a blank one (concrete types only).
+        /// When a blank it added earlier is of a base class of the type asked for, the prefab held one component
+        /// of the derived type: the blank is replaced by it, keeping the values set on the blank's fields.</summary>
         internal static Component AddBlank(GameObject go, Type type)
         {
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface
                 || type.ContainsGenericParameters || Building.Contains(type))
                 return null;
             if (typeof(Transform).IsAssignableFrom(type)) return type.IsInstanceOfType(go.transform) ? go.transform : null;
-            return Lifecycle.AddComponent(go, type, true);
+            Component guessed = null;
+            foreach (Component c in go.ComponentList)
+                if (!c._destroyed && type.IsSubclassOf(c.GetType()) && AddedBlank.TryGetValue(c, out _)) guessed = c;
+            Component added = Lifecycle.AddComponent(go, type, true);
+            if (added == null) return null;
+            AddedBlank.AddOrUpdate(added, null);
+            if (guessed != null)
+            {
+                for (Type k = guessed.GetType(); k != null && !IsEngineBase(k); k = k.BaseType)
+                    foreach (FieldInfo f in k.GetFields(Flags))
+                        if (!f.IsStatic && !f.IsLiteral) f.SetValue(added, f.GetValue(guessed));
+                Lifecycle.DestroyNow(guessed);
+            }
+            return added;
         }
     }
 }

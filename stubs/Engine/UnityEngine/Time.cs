@@ -10,6 +10,7 @@ namespace UnityEngine
         private static double _frameStart;
         private static float _deltaTime;
         private static bool _firstFrame = true;
+        private static double _skipped;
 
         /// <summary>Seconds since the start (of the last EngineLoop.Reset) at the beginning of this frame.</summary>
         public static float time => (float)_frameStart;
@@ -18,9 +19,12 @@ namespace UnityEngine
         public static float deltaTime => _deltaTime;
 
         /// <summary>Real seconds since the start (of the last EngineLoop.Reset).</summary>
-        public static float realtimeSinceStartup => (float)Clock.Elapsed.TotalSeconds;
+        public static float realtimeSinceStartup => (float)Now;
 
-        internal static double Now => Clock.Elapsed.TotalSeconds;
+        internal static double Now => Clock.Elapsed.TotalSeconds + _skipped;
+
+        /// <summary>Moves the clock forward (EngineLoop.Skip); the next frame's delta stays capped.</summary>
+        internal static void Skip(double seconds) => _skipped += seconds;
 
         internal static void BeginFrame()
         {
@@ -36,6 +40,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             Clock.Restart();
+            _skipped = 0;
             _frameStart = 0;
             _deltaTime = 0f;
             _firstFrame = true;

@@ -1,0 +1,65 @@
+// Stand-in for the game server: what playing does to a player's lobby progress (mission counters, cash grind
+// points, VIP points, arena grind points), and the stand-in's admin route
+// POST https://www.garvotia.example/_standin/progress?login=<login>&hands=<n>&arena=<points>&expire=1
+// that plays n hands for a test (expire=1: a day passes, running missions reach their deadline); the player's
+// lobby connections get the new missions, grind and VIP state.
+using System;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+
+public static class LobbyProgress
+{
+	public const string Path = "/_standin/progress";
+
+	/// <summary>Cash grind points one hand earns.</summary>
+	public const long GrindPointsPerHand = 25;
+
+	/// <summary>Counts played hands: mission counters, grind points into the first levels not full, one VIP point each.</summary>
+	public static void HandsPlayed(LobbyPlayer player, int hands, long arenaPoints, bool expire)
+	{
+		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		lock (LobbyState.SyncRoot)
+		{
+			foreach (LobbyMission mission in player.Missions)
+			{
+				if (mission.Group == "waiting")
+				{
+					continue;
+				}
+				mission.Counter = Math.Min(mission.Target, mission.Counter + hands);
+				if (expire)
+				{
+					mission.DeadlineTimestamp = now - 1;
+				}
+			}
+			long points = hands * GrindPointsPerHand;
+			for (int level = 0; level < LobbyPlayer.GrindLevels && points > 0; level++)
+			{
+				long add = Math.Min(points, Math.Max(0, LobbyPlayer.GrindPointsRequired(level) - player.GrindPoints[level]));
+				player.GrindPoints[level] += add;
+				points -= add;
+			}
+			player.VipPoints += hands;
+			player.ArenaPoints += arenaPoints;
+		}
+	}
+
+	public static Task HandleAsync(HttpContext context, FormData query)
+	{
+		Account account = AccountStore.FindByLogin(query["login"] ?? string.Empty);
+		if (context.Request.Method != "POST" || account == null)
+		{
+			return Router.WriteAsync(context, 400, "text/plain", "POST ?login=<known login>&hands=<n>&arena=<points>&expire=1");
+		}
+		int.TryParse(query["hands"], out int hands);
+		long.TryParse(query["arena"], out long arena);
+		HandsPlayed(LobbyState.Player(account), hands, arena, query["expire"] == "1");
+		foreach (TcpSession session in LobbyState.LobbySessions(account.Id))
+		{
+			LobbyGameLogic.SendMissions(session);
+			LobbyGameLogic.SendCashGrind(session);
+			LobbyGameLogic.SendVipInfo(session);
+		}
+		return Router.WriteAsync(context, 200, "text/plain", "ok");
+	}
+}

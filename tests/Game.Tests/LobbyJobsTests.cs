@@ -1,0 +1,284 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The lobby's jobs (missions, collections, VIP, news, shop, bonuses, notifications), each from the
+/// program's start: a guest logs in through the scene "GameMobile" against the server stand-in, then
+/// the job's view, as its prefab holds it, is driven through its components.
+/// </summary>
+[Collection("Server")]
+public class LobbyJobsTests : IDisposable
+{
+    private const float TIMEOUT = 15f;
+
+    public LobbyJobsTests()
+    {
+        ServerFixture.NewDevice();
+        LoginManager.GuestTransferTargetLoginType = LoginType.None;
+    }
+
+    public void Dispose()
+    {
+        UnityEngine.Purchasing.UnityPurchasing.StandInPays = false;
+        EngineLoop.Reset();
+    }
+
+    [Fact]
+    public void MissionsAreListedWithDescriptionsThenClaimedAbortedAndCancelledOnceFailed()
+    {
+        string login = StartAsGuest();
+        ObservableList<MissionModel> missions = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList;
+        Assert.True(Run(() => missions.Count == 3 && missions.All(m => m.Description != null)), "no missions with descriptions");
+        MissionView view = Views().MissionView.GetComponent<MissionView>();
+        Singleton<ViewsManager>.Instance.ShowMissionsView();
+        EngineLoop.RunFrame();
+        Func<int, MissionCardView> card = slot => view.GetComponentsInChildren<MissionCardView>().Single(c => c.Model != null && c.Model.Slot == slot);
+        Assert.Equal("Play hands 20 times.", Find<Text>(card(0), "_description").text);
+
+        // One hand played: the tournament mission (slot 1) is done and pays 5 gold.
+        Progress(login, "hands=1");
+        Button claim = Find<Button>(card(1), "_claimButton");
+        Assert.True(Run(() => claim.interactable), "the completed mission can't be claimed");
+        int gold = Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gold.Value;
+        claim.onClick.Invoke();
+        Assert.True(Run(() => Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gold.Value == gold + 5), "no prize");
+        Assert.True(Find<Transform>(card(1), "_lockedPanel").gameObject.activeSelf);
+
+        // Aborting the running one in slot 0 empties its slot.
+        Find<Button>(card(0), "_abortButton").onClick.Invoke();
+        Assert.True(Run(() => card(0).Model.Group == "waiting"), "not aborted");
+
+        // A day passes: slot 2 failed (1 of 5); cancelling it empties its slot.
+        Progress(login, "expire=1");
+        Button cancel = Find<Button>(card(2), "_cancelButton");
+        Assert.True(Run(() => cancel.gameObject.activeSelf && cancel.interactable), "no cancel for the failed mission");
+        cancel.onClick.Invoke();
+        Assert.True(Run(() => card(2).Model.Group == "waiting"), "not cancelled");
+    }
+
+    [Fact]
+    public void CollectionsShowTheirLevelsAndPayLevelsAndMilestonesAndSeatBadgesShowThem()
+    {
+        string login = StartAsGuest();
+        GrindManager grind = Singleton<GrindManager>.Instance;
+        Assert.True(Run(() => grind.CashGrind != null && grind.JackpotArenaGrind != null), "no collections");
+
+        // Enough hands to fill the first ring's five cards (100..500 points), and 50 arena points.
+        Progress(login, "hands=60&arena=50");
+        Assert.True(Run(() => grind.CashGrind.GetPrizesToClaim() == 5), "levels not filled");
+        CashGrindCollectionView cash = Prefab<CashGrindCollectionView>(Views().CashGrindCollectionView, view =>
+        {
+            SetField(view, "_collectionAssets", Enumerable.Range(0, 4).Select(i => new CashCollectionMilestoneAssets { CardSprites = new Sprite[5] }).ToArray());
+            SetField(view, "_collectionSprites", new System.Collections.Generic.List<Sprite>(new Sprite[4]));
+        });
+        Singleton<ViewsManager>.Instance.ShowCashGrindCollectionView(grind.CashGrind.GetCurrentMilestone());
+        EngineLoop.RunFrame();
+        CashGrindCard[] cards = Field<ScrollRect>(cash, "_scrollRect").content.GetComponentsInChildren<CashGrindCard>().OrderBy(c => c.ItemNumber).ToArray();
+        Assert.Equal(5, cards.Length);
+
+        long chips = Chips();
+        foreach (CashGrindCard card in cards)
+        {
+            Find<Button>(card, "_claimButton").onClick.Invoke();
+            Assert.True(Run(() => grind.CashGrind.milestone[card.ItemNumber].claimed), "level " + card.ItemNumber + " not claimed");
+        }
+        Assert.True(Run(() => Chips() == chips + 100 + 200 + 300 + 400 + 500), "levels not paid");
+        CashGrindRing ring = Field<ScrollRect>(cash, "_scrollRect").content.GetComponentInChildren<CashGrindRing>();
+        Assert.True(Run(() => Find<Button>(ring, "_claimButton").gameObject.activeSelf), "ring not ready");
+        Find<Button>(ring, "_claimButton").onClick.Invoke();
+        Assert.True(Run(() => grind.CashGrind.collection[0].claimed && Chips() == chips + 2500), "ring not paid");
+
+        // The arena collection's first cup: 50 of 50 points.
+        ArenaGrindCollectionView arena = Prefab<ArenaGrindCollectionView>(Views().ArenaGrindCollectionView, view =>
+        {
+            SetField(view, "_arenaGrindIds", new[] { "IDS_CUP_1", "IDS_CUP_2", "IDS_CUP_3" });
+            SetField(view, "_arenaGrindIcons", new Sprite[3]);
+        });
+        Singleton<ViewsManager>.Instance.ShowArenaGrindCollectionView(grind.JackpotArenaGrind.GetCurrentMilestone());
+        Button claimCup = Find<Button>(arena, "_claim");
+        Assert.True(Run(() => claimCup.gameObject.activeSelf && Find<Text>(arena, "_progressPercent").text.Contains("100")), "cup not ready");
+        claimCup.onClick.Invoke();
+        Assert.True(Run(() => grind.JackpotArenaGrind.IsMilestoneClaimed(0) && Chips() == chips + 4500), "cup not paid");
+
+        // A seated player's badges (here the player's own seat): one ring at a cash table, one cup at an arena.
+        SlotGrindItem cashBadge = Prefab<SlotGrindItem>(null, null);
+        SlotGrindItem arenaBadge = Prefab<SlotGrindItem>(null, null);
+        cashBadge.SetPlayerId(PlayerId(), true);
+        arenaBadge.SetPlayerId(PlayerId(), false);
+        Assert.True(Run(() => Find<Text>(cashBadge, "_milestonesText").text == "1" && Find<Text>(arenaBadge, "_milestonesText").text == "1"), "no badges");
+    }
+
+    [Fact]
+    public void VipPageShowsLevelPointsAndBenefitsAndClaimsTheLevelPrize()
+    {
+        string login = StartAsGuest();
+        VipProgramModel model = Singleton<DashboardModelsContainer>.Instance.VipProgramModel;
+        Assert.True(Run(() => model.LevelsInfo != null && Singleton<VIPManager>.Instance.VipStatus != null), "no VIP data");
+        VipProgramView view = Prefab<VipProgramView>(null, null);
+
+        Assert.Equal("1", Find<Text>(view, "_vipLevel").text);
+        Assert.EndsWith("0</color> / 100", Find<Text>(view, "_vipPoints").text);
+        Assert.Equal(Utilities.FormatMoneyDelimiter(500, "undefined"), Find<Text>(view, "_levelBonus").text);
+        Assert.Equal(5, Find<Transform>(view, "_levelsGroup").GetComponentsInChildren<VipProgramLevel>().Length);
+        Button claim = Find<Button>(view, "_claimLevelPrizes");
+        Assert.False(claim.gameObject.activeSelf);
+
+        // 100 hands: 100 VIP points, the first level's prize is ready.
+        Progress(login, "hands=100");
+        Assert.True(Run(() => claim.gameObject.activeSelf && claim.interactable), "no prize to claim");
+        long chips = Chips();
+        claim.onClick.Invoke();
+
+        Assert.True(Run(() => Find<Text>(view, "_vipLevel").text == "2" && Chips() == chips + 500), "prize not paid");
+        Assert.Equal("+10%", Find<Text>(view, "_happyHours").text);
+        Assert.Equal("+25%", Find<Text>(view, "_dailyBonus").text);
+        Assert.False(claim.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void NewsShowTheBannersOfThePromotionsAndEachButtonDoesItsActionAndClaims()
+    {
+        StartAsGuest();
+        NewsItemFactory news = Singleton<NewsItemFactory>.Instance;
+        Assert.True(Run(() => news.NewsCount.Value == 4), "not every banner shown");
+        Func<string, CrmView> banner = title => Field<System.Collections.Generic.Dictionary<int, INewsItemView>>(Singleton<CrmManager>.Instance, "_newsViews").Values.OfType<CrmView>().SingleOrDefault(v => Find<Text>(v, "_title").text == title);
+        Assert.Equal("2000 chips are waiting for you.", Find<Text>(banner("Welcome chips"), "_description").text);
+        Action<string> click = title => Find<Image>(banner(title), "_button").GetComponent<Button>().onClick.Invoke();
+
+        // Open the chips shop; the claim pays 2000 chips and the banner goes.
+        long chips = Chips();
+        click("Welcome chips");
+        Assert.Equal(ShopModel.ShopCategory.GAMECHIPS, Singleton<DashboardModelsContainer>.Instance.ShopModel.ActiveShopType.Value);
+        Assert.True(Run(() => Chips() == chips + 2000 && news.NewsCount.Value == 3), "not claimed");
+        Assert.Null(banner("Welcome chips"));
+
+        // Buy an item: its price in the label; the store (unpaid) answers the purchase failed.
+        Assert.Equal("Buy for " + Singleton<IAPManager>.Instance.GetItem("com.example.poker.texas.chips1").Price, Find<Text>(banner("Chips pack"), "_buttonLabel").text);
+        IAPPurchaseResult? result = null;
+        Singleton<IAPManager>.Instance.OnPurchaseResult += (id, r) => result = r;
+        click("Chips pack");
+        Assert.True(Run(() => result != null), "no purchase");
+        Assert.NotEqual(IAPPurchaseResult.OK, result);
+
+        // Open a URL.
+        var console = new System.IO.StringWriter();
+        System.IO.TextWriter output = Console.Out;
+        Console.SetOut(console);
+        try
+        {
+            click("Our forum");
+        }
+        finally
+        {
+            Console.SetOut(output);
+        }
+        Assert.Contains("http://forum.poker.example/", console.ToString());
+
+        // Open a location: the career view's VIP benefits page.
+        click("VIP benefits");
+        Assert.Equal((int)ProfileViewTab.VIP_BENEFITS, Singleton<DashboardModelsContainer>.Instance.CareerModel.SelectedPage);
+        Assert.True(Run(() => news.NewsCount.Value == 0), "not every promotion claimed");
+    }
+
+    // ---- the start and the stand-in ----
+
+    /// <summary>Starts the program, logs a new guest into the lobby; gives the guest's login.</summary>
+    private static string StartAsGuest()
+    {
+        SceneManager.RegisterScene(Program.SCENE_NAME, Program.BuildScene);
+        SceneManager.LoadScene(Program.SCENE_NAME);
+        Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<ChooseLoginMethodView>() != null), "no login view");
+        // The game scene's views manager, started before the lobby's first news arrive.
+        Assert.NotNull(Singleton<ViewsManager>.Instance);
+        EngineLoop.RunFrame();
+        // The news prefab's banner holds its palettes: red, yellow, green, blue, gray, black, white.
+        CrmView banner = Field<CrmView>(Singleton<NewsItemFactory>.Instance, "_crmView");
+        Color[] palette = { new Color(1, 0, 0, 1), new Color(1, 0.9f, 0, 1), new Color(0, 1, 0, 1), new Color(0, 0, 1, 1), Color.gray, Color.black, Color.white };
+        SetField(banner, "_buttonColors", palette);
+        SetField(banner, "_labelColors", palette);
+        Find<Button>(UnityEngine.Object.FindObjectOfType<ChooseLoginMethodView>(), "_guestButton").onClick.Invoke();
+        Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<ConnectionManager>()?.VirtualLobbyConnection?.IsAccepted == true
+            && UnityEngine.Object.FindObjectOfType<VIPManager>() != null && UnityEngine.Object.FindObjectOfType<IAPManager>() != null),
+            "the guest did not reach the lobby");
+        EngineLoop.RunFrame();
+        return Singleton<LocalClientSettingsService>.Instance.GuestLogin;
+    }
+
+    /// <summary>The stand-in plays for the player (its admin route): hands, arena points, a day passing.</summary>
+    private static void Progress(string login, string query)
+    {
+        using (var client = new HttpClient())
+        {
+            client.PostAsync(ServerFixture.PORTAL + "/_standin/progress?login=" + Uri.EscapeDataString(login) + "&" + query, null)
+                .Result.EnsureSuccessStatusCode();
+        }
+    }
+
+    /// <summary>The component T on the given view object (or a new one), its prefab fields set before it wakes.</summary>
+    private static T Prefab<T>(Component holder, Action<T> setUp) where T : Component
+    {
+        GameObject go = holder != null ? holder.gameObject : new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        T component = go.AddComponent<T>();
+        setUp?.Invoke(component);
+        go.SetActive(true);
+        return component;
+    }
+
+    private static long Chips()
+    {
+        return Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gamechips.Value;
+    }
+
+    private static int PlayerId()
+    {
+        return Singleton<MobileAppParams>.Instance.GetSessionParams().PlayerID;
+    }
+
+    private static PokerViewsConfigurator Views()
+    {
+        return Singleton<ViewsManager>.Instance.Configurator;
+    }
+
+    private static bool Run(Func<bool> condition)
+    {
+        return EngineLoop.Run(condition, TIMEOUT);
+    }
+
+    private static T Field<T>(object target, string name)
+    {
+        return (T)FindField(target.GetType(), name).GetValue(target);
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        FindField(target.GetType(), name).SetValue(target, value);
+    }
+
+    private static System.Reflection.FieldInfo FindField(Type type, string name)
+    {
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            var field = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return field;
+            }
+        }
+        throw new MissingFieldException(type.Name, name);
+    }
+
+    /// <summary>The component T on the view's child named after the view's field.</summary>
+    private static T Find<T>(Component view, string name) where T : Component
+    {
+        T found = view.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.gameObject.name == name);
+        Assert.True(found != null, view.GetType().Name + " has no " + typeof(T).Name + " " + name);
+        return found;
+    }
+}

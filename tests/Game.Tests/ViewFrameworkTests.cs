@@ -1,0 +1,231 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The view framework through src's own views and windows: a window follows its model, a list
+/// view follows its ObservableList, WindowsManager stacks windows by priority and context.
+/// </summary>
+public class ViewFrameworkTests : IDisposable
+{
+    private const float TIMEOUT = 5f;
+
+    public ViewFrameworkTests()
+    {
+        ServerFixture.NewDevice();
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+    }
+
+    [Fact]
+    public void TooManyTablesWindowFollowsItsTablesUntilItGetsAnotherModel()
+    {
+        var tables = new GameTableModel[5];
+        var rows = new TableToCloseComponent[5];
+        var model = new TableCountLimitExceededWindowModel();
+        for (int i = 0; i < 5; i++)
+        {
+            tables[i] = Table(10 * (i + 1), 20 * (i + 1));
+            rows[i] = new GameObject("Row" + i).AddComponent<TableToCloseComponent>();
+            model.TablesInfo[i] = TableToCloseComponentInfo.GetTableInfo(tables[i]);
+        }
+
+        var window = Make<TableCountLimitExceededWindowView>(view => SetField(view, "_tablesComponents", rows));
+        window.Model = model;
+
+        Assert.Equal("10/20", rows[0].Stakes.text);
+        Assert.Equal("IDS_TEXAS_HOLDEM_LOW", GameTypeIds(rows[0]));
+
+        tables[4].SmallBlind.Value = 1000;
+        tables[4].BigBlind.Value = 2000;
+        tables[2].GameType.Value = GameType.POKER_OMAHA;
+        tables[1].TournamentID.Value = 7;
+
+        Assert.Equal("1K/2K", rows[4].Stakes.text);
+        Assert.Equal("IDS_OMAHA_LOW", GameTypeIds(rows[2]));
+        Assert.Equal("IDS_TOURNAMENT", GameTypeIds(rows[1]));
+        Assert.Equal(string.Empty, rows[1].Stakes.text);
+
+        // Another model unbinds the first: its tables no longer reach the rows.
+        var other = new TableCountLimitExceededWindowModel();
+        for (int i = 0; i < 5; i++)
+        {
+            other.TablesInfo[i] = TableToCloseComponentInfo.GetTableInfo(Table(5, 10));
+        }
+
+        window.Model = other;
+        tables[0].BigBlind.Value = 40;
+
+        Assert.Equal("5/10", rows[0].Stakes.text);
+    }
+
+    [Fact]
+    public void MissionCardsFollowTheMissionList()
+    {
+        ObservableList<MissionModel> missions = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList;
+        missions.Add(Mission("win_hands", 0, 1, 5));
+
+        var view = Make<MissionView>(v => v.gameObject.AddComponent<SwipeableView>());
+        EngineLoop.RunFrame();
+        Transform content = GetField<ScrollRect>(view, "_scrollRect").content;
+
+        Assert.Equal(1, content.childCount);
+        Assert.Equal("1/5", Progress(content, 0));
+
+        missions.Add(Mission("play_tables", 1, 0, 3));
+        missions.Update(0, Mission("win_hands", 0, 5, 5));
+
+        Assert.Equal(2, content.childCount);
+        Assert.Equal("5/5", Progress(content, 0));
+        Assert.True(GetField<Button>(content.GetChild(0).GetComponent<MissionCardView>(), "_claimButton").interactable);
+
+        missions.Remove(missions[0]);
+        EngineLoop.RunFrame();
+
+        Assert.Equal(1, content.childCount);
+        Assert.Equal("0/3", Progress(content, 0));
+    }
+
+    [Fact]
+    public void HigherPriorityWindowCoversTheOthersAndTheNextHighestFollowsItsClose()
+    {
+        WindowsManager manager = WindowsManager.Instance;
+        MessageWindowView low = Window(WindowPriority.LOW);
+        MessageWindowView high = Window(WindowPriority.HIGH);
+        MessageWindowView normal = Window(WindowPriority.NORMAL);
+
+        manager.ShowWindow(low);
+        RunUntil(() => Shown(low));
+        manager.ShowWindow(high);
+        RunUntil(() => Shown(high) && !Shown(low));
+        manager.ShowWindow(normal);
+        EngineLoop.Run(null, 1f);
+
+        Assert.True(Shown(high));
+        Assert.False(Shown(normal));
+
+        high.CloseWindow();
+        RunUntil(() => Shown(normal));
+
+        Assert.True(high == null);
+        Assert.False(Shown(low));
+    }
+
+    [Fact]
+    public void TableWindowShowsOnlyInItsContextAndUnderGlobalWindows()
+    {
+        WindowsManager manager = WindowsManager.Instance;
+        MessageWindowView tableWindow = Window(WindowPriority.HIGHEST);
+
+        manager.ShowWindow(tableWindow, "T5");
+        EngineLoop.Run(null, 1f);
+        Assert.False(Shown(tableWindow));
+        Assert.False(manager.IsWindowActive);
+
+        manager.SwitchContext("T5");
+        RunUntil(() => Shown(tableWindow));
+
+        MessageWindowView global = Window(WindowPriority.LOW);
+        manager.ShowWindow(global);
+        RunUntil(() => Shown(global) && !Shown(tableWindow));
+        global.CloseWindow();
+        RunUntil(() => Shown(tableWindow));
+
+        manager.SwitchContext("CONTEXT_DASHBOARD");
+        RunUntil(() => !Shown(tableWindow) && !manager.IsWindowActive);
+
+        manager.RemoveContext("T5");
+        EngineLoop.RunFrame();
+        Assert.True(tableWindow == null);
+    }
+
+    private static GameTableModel Table(long smallBlind, long bigBlind)
+    {
+        var table = new GameTableModel();
+        table.GameType.Value = GameType.POKER_TEXAS;
+        table.SmallBlind.Value = smallBlind;
+        table.BigBlind.Value = bigBlind;
+        return table;
+    }
+
+    private static string GameTypeIds(TableToCloseComponent row)
+    {
+        return row.GameType.GetComponentInChildren<LocalizableText>().IDS;
+    }
+
+    private static MissionModel Mission(string id, int slot, int counter, int target)
+    {
+        return new MissionModel { ID = id, Slot = slot, Counter = counter, Target = target, Group = "active", Description = id };
+    }
+
+    private static string Progress(Transform content, int index)
+    {
+        return GetField<Text>(content.GetChild(index).GetComponent<MissionCardView>(), "_progress").text;
+    }
+
+    private static MessageWindowView Window(WindowPriority priority)
+    {
+        return Make<MessageWindowView>(window => SetField(window, "_priority", priority));
+    }
+
+    /// <summary>
+    /// Shown: the window's animation object is active and faded in.
+    /// </summary>
+    private static bool Shown(MessageWindowView window)
+    {
+        if (window == null)
+        {
+            return false;
+        }
+
+        DefaultWindowAnimation animation = GetField<DefaultWindowAnimation>(window, "_windowAnimation");
+        return animation.gameObject.activeSelf && animation.GetComponent<CanvasGroup>().alpha >= 1f;
+    }
+
+    private static void RunUntil(Func<bool> condition)
+    {
+        Assert.True(EngineLoop.Run(condition, TIMEOUT), "timed out");
+    }
+
+    /// <summary>
+    /// A component made as its prefab holds it: its fields set before it wakes.
+    /// </summary>
+    private static T Make<T>(Action<T> setUp) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        T component = go.AddComponent<T>();
+        setUp?.Invoke(component);
+        go.SetActive(true);
+        return component;
+    }
+
+    private static T GetField<T>(object target, string name)
+    {
+        return (T)FindField(target.GetType(), name).GetValue(target);
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        FindField(target.GetType(), name).SetValue(target, value);
+    }
+
+    private static FieldInfo FindField(Type type, string name)
+    {
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return field;
+            }
+        }
+
+        throw new MissingFieldException(type.Name, name);
+    }
+}
