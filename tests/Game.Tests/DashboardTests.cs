@@ -85,7 +85,8 @@ public class DashboardTests
         Assert.Equal(1, chooser.Stakes);
         Assert.False(chooser.AutoStakes);
 
-        // The chooser's table: the default stake of its game.
+        // The chooser's table: the default stake of its game, on the tables screen.
+        Lobby.AddTablesScreen();
         StakesUtilities.OpenDefaultStakesTable(chooser.GameType);
         GameTableLogic table = Lobby.WaitForTable();
         Assert.Equal((GameType.POKER_TEXAS, 10L), (table.GameType, table.BigBlind));
@@ -254,6 +255,16 @@ public static class Lobby
         setUp?.Invoke(component);
         go.SetActive(true);
         return component;
+    }
+
+    /// <summary>The tables screen as the game scene holds it: the strip of tables, the action panel (with its chip icons), the meter.</summary>
+    public static TablesView AddTablesScreen()
+    {
+        TablesView tables = new GameObject("TablesView").AddComponent<TablesView>();
+        AddUnder<GameActionPanelView>(tables.transform, panel => SetField(panel, "_gamechipsMappings", new System.Collections.Generic.List<GameActionPanelView.GamechipsMapping>
+            { new GameActionPanelView.GamechipsMapping { Value = 100 }, new GameActionPanelView.GamechipsMapping { Value = 1000000 } }));
+        AddUnder<HandStrengthMeterMobileView>(tables.transform, null);
+        return tables;
     }
 
     /// <summary>The button of the settings page's setting at the anchor.</summary>

@@ -185,6 +185,49 @@ public class LobbyJobsTests : IDisposable
         Assert.True(Run(() => news.NewsCount.Value == 0), "not every promotion claimed");
     }
 
+    [Fact]
+    public void ShopShowsTheItemTilesAndAPurchaseFailsUnpaidAndIsCreditedOncePaid()
+    {
+        StartAsGuest();
+        Assert.True(Run(() => Singleton<IAPManager>.Instance.Status == IAPStatus.READY && Singleton<ShopService>.Instance.IsShopReadyToShow()), "shop not ready");
+        ShopView shop = Prefab<ShopView>(Views().ShopView, view =>
+        {
+            // The prefab's tile icons and category markers (one for each tile panel, on the shop's canvas).
+            SetField(Field<ShopTile>(view, "_gamechipsTilePrefab"), "_indexSprites", new Sprite[1]);
+            SetField(Field<ShopTile>(view, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
+            view.gameObject.AddComponent<Canvas>();
+            foreach (string panel in new[] { "_specialOfferItems", "_gamechipsItems", "_goldItems" })
+            {
+                var marker = new GameObject(panel + "Marker").AddComponent<ShopCategoryIndicator>();
+                SetField(marker, "_tileRectTransform", Field<RectTransform>(view, panel));
+                marker.transform.SetParent(Field<ShopCategoryIndicators>(view, "_shopCategoryIndicators").transform, false);
+            }
+        });
+        Singleton<ViewsManager>.Instance.ShowGamechipsShop("test");
+        EngineLoop.RunFrame();
+        ShopTile[] chipsTiles = Field<RectTransform>(shop, "_gamechipsItems").GetComponentsInChildren<ShopTile>();
+        Assert.Equal(4, chipsTiles.Length);
+        Assert.Equal(2, Field<RectTransform>(shop, "_goldItems").GetComponentsInChildren<ShopTile>().Length);
+        ShopTile first = chipsTiles.Single(t => Field<string>(t, "_id").EndsWith(".chips1"));
+        IAPPurchaseResult? result = null;
+        Singleton<IAPManager>.Instance.OnPurchaseResult += (id, r) => result = r;
+        EngineLoop.RunFrame();
+
+        // Unpaid: declined, the buy overlay goes away, no chips.
+        long chips = Chips();
+        Find<Button>(first, "_button").onClick.Invoke();
+        Assert.True(Run(() => result != null), "no purchase result");
+        Assert.Equal(IAPPurchaseResult.PAYMENT_DECLINED, result);
+        Assert.False(Field<Canvas>(Singleton<ShopBuyOverlay>.Instance, "_canvas").gameObject.activeSelf);
+
+        // Paid: the receipt check at the payment host credits the pack.
+        UnityEngine.Purchasing.UnityPurchasing.StandInPays = true;
+        result = null;
+        Find<Button>(first, "_button").onClick.Invoke();
+        Assert.True(Run(() => result != null && Chips() == chips + 50000), "paid pack not credited: " + result);
+        Assert.Equal(IAPPurchaseResult.OK, result);
+    }
+
     // ---- the start and the stand-in ----
 
     /// <summary>Starts the program, logs a new guest into the lobby; gives the guest's login.</summary>

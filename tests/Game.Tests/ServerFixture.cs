@@ -51,6 +51,13 @@ public sealed class ServerFixture : IDisposable
     /// <summary>A clean engine and an empty PlayerPrefs folder, as on a new device.</summary>
     public static void NewDevice()
     {
+        // The last test's connections end with its device, so the server stand-in doesn't wait on
+        // its seats.
+        ConnectionManager manager = UnityEngine.Object.FindObjectOfType<ConnectionManager>();
+        if (manager != null)
+        {
+            manager.CloseAllConnections();
+        }
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("poker-test").FullName);
         EngineLoop.Reset();
     }

@@ -26,10 +26,9 @@ public class TableJobsTests
     private void LogIn()
     {
         Lobby.LogInGuest();
-        TablesView tables = new GameObject("TablesView").AddComponent<TablesView>();
-        _actionPanel = Lobby.AddUnder<GameActionPanelView>(tables.transform, panel => Lobby.SetField(panel, "_gamechipsMappings",
-            new List<GameActionPanelView.GamechipsMapping> { new GameActionPanelView.GamechipsMapping { Value = 100 }, new GameActionPanelView.GamechipsMapping { Value = 1000000 } }));
-        _handStrengthMeter = Lobby.AddUnder<HandStrengthMeterMobileView>(tables.transform, null);
+        TablesView tables = Lobby.AddTablesScreen();
+        _actionPanel = tables.GetComponentInChildren<GameActionPanelView>();
+        _handStrengthMeter = tables.GetComponentInChildren<HandStrengthMeterMobileView>();
         // The player's stakes setting: Hold'em 5/10 (buy-in 400 to 1000), not chosen automatically.
         ClientSettingsService.Instance.AutoStakes.Value = false;
         ClientSettingsService.Instance.StakesHoldem.Value = 1;
