@@ -175,6 +175,7 @@ public static class PaymentHost
 			_creditCount++;
 		}
 		Console.WriteLine("GameServer: " + item.Id + " credited to " + account.Id + " (+" + item.AmountWithBonus + (item.Gold ? " gold" : " chips") + ")");
+		LobbyUserCommands.SendTokensToPlayer(account.Id);
 		return null;
 	}
 

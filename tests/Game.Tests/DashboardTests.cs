@@ -134,7 +134,7 @@ public static class Lobby
         Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<ChooseLoginMethodView>() != null), "no login view");
         EngineLoop.RunFrame();
         Click(UnityEngine.Object.FindObjectOfType<ChooseLoginMethodView>(), "_guestButton");
-        Assert.True(Run(Ready), "the guest did not reach the lobby " + Why());
+        Assert.True(Run(Ready), "the guest did not reach the lobby");
         ViewsManager views = ViewsManager.Instance;
         Assert.True(Run(() => views.IsDashboardScrollSnapActive), "the dashboard is not shown");
 
@@ -155,12 +155,6 @@ public static class Lobby
             && Field<bool>(ClientSettingsService.Instance, "_initializedFromServer")
             && DashboardModelsContainer.Instance.TablesSummaryModel.StakesConfigs.Count > 0
             && UnityEngine.Object.FindObjectOfType<VIPManager>() != null;
-    }
-
-    private static string Why()
-    {
-        ConnectionManager c = UnityEngine.Object.FindObjectOfType<ConnectionManager>();
-        return (c != null) + " " + (c?.VirtualLobbyConnection?.IsAccepted) + " " + (UnityEngine.Object.FindObjectOfType<ViewsManager>() != null) + " " + PlayerManager.Instance.OurPlayerInfoMoney.Gamechips.Value + " " + DashboardModelsContainer.Instance.TablesSummaryModel.StakesConfigs.Count + " " + (UnityEngine.Object.FindObjectOfType<VIPManager>() != null);
     }
 
     public static bool Run(Func<bool> until, float timeout = TIMEOUT)

@@ -190,19 +190,7 @@ public class LobbyJobsTests : IDisposable
     {
         StartAsGuest();
         Assert.True(Run(() => Singleton<IAPManager>.Instance.Status == IAPStatus.READY && Singleton<ShopService>.Instance.IsShopReadyToShow()), "shop not ready");
-        ShopView shop = Prefab<ShopView>(Views().ShopView, view =>
-        {
-            // The prefab's tile icons and category markers (one for each tile panel, on the shop's canvas).
-            SetField(Field<ShopTile>(view, "_gamechipsTilePrefab"), "_indexSprites", new Sprite[1]);
-            SetField(Field<ShopTile>(view, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
-            view.gameObject.AddComponent<Canvas>();
-            foreach (string panel in new[] { "_specialOfferItems", "_gamechipsItems", "_goldItems" })
-            {
-                var marker = new GameObject(panel + "Marker").AddComponent<ShopCategoryIndicator>();
-                SetField(marker, "_tileRectTransform", Field<RectTransform>(view, panel));
-                marker.transform.SetParent(Field<ShopCategoryIndicators>(view, "_shopCategoryIndicators").transform, false);
-            }
-        });
+        ShopView shop = Shop();
         Singleton<ViewsManager>.Instance.ShowGamechipsShop("test");
         EngineLoop.RunFrame();
         ShopTile[] chipsTiles = Field<RectTransform>(shop, "_gamechipsItems").GetComponentsInChildren<ShopTile>();
@@ -226,6 +214,26 @@ public class LobbyJobsTests : IDisposable
         Find<Button>(first, "_button").onClick.Invoke();
         Assert.True(Run(() => result != null && Chips() == chips + 50000), "paid pack not credited: " + result);
         Assert.Equal(IAPPurchaseResult.OK, result);
+    }
+
+    [Fact]
+    public void DailyBonusTileInTheShopShowsTodaysPrizeAndClaimsIt()
+    {
+        StartAsGuest();
+        ProgressiveBonusModel bonus = Singleton<DashboardModelsContainer>.Instance.ProgressiveBonusModel;
+        Assert.True(Run(() => bonus.WeekPrizes != null && bonus.BonusReady.Value), "no bonus status");
+        ShopView shop = Shop();
+        EngineLoop.RunFrame();
+        // The next status (asked for as the tile's own check does) brings the tile.
+        Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendProgressiveDailyBonusInfoGetUserCommand();
+        Assert.True(Run(() => Field<RectTransform>(shop, "_progressiveBonusParent").GetComponentInChildren<ProgressiveBonusShopTile>() != null), "no tile");
+        ProgressiveBonusShopTile tile = Field<RectTransform>(shop, "_progressiveBonusParent").GetComponentInChildren<ProgressiveBonusShopTile>();
+        EngineLoop.RunFrame();
+        Assert.Equal("500", Find<Text>(tile, "_value").text);
+
+        long chips = Chips();
+        Find<Button>(tile, "_button").onClick.Invoke();
+        Assert.True(Run(() => Chips() == chips + 500 && !bonus.BonusReady.Value && bonus.DaysClaimed.Value == 1), "bonus not paid");
     }
 
     // ---- the start and the stand-in ----
@@ -271,6 +279,24 @@ public class LobbyJobsTests : IDisposable
         setUp?.Invoke(component);
         go.SetActive(true);
         return component;
+    }
+
+    /// <summary>The shop view as its prefab holds it.</summary>
+    private static ShopView Shop()
+    {
+        return Prefab<ShopView>(Views().ShopView, view =>
+        {
+            // The prefab's tile icons and category markers (one for each tile panel, on the shop's canvas).
+            SetField(Field<ShopTile>(view, "_gamechipsTilePrefab"), "_indexSprites", new Sprite[1]);
+            SetField(Field<ShopTile>(view, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
+            view.gameObject.AddComponent<Canvas>();
+            foreach (string panel in new[] { "_specialOfferItems", "_gamechipsItems", "_goldItems" })
+            {
+                var marker = new GameObject(panel + "Marker").AddComponent<ShopCategoryIndicator>();
+                SetField(marker, "_tileRectTransform", Field<RectTransform>(view, panel));
+                marker.transform.SetParent(Field<ShopCategoryIndicators>(view, "_shopCategoryIndicators").transform, false);
+            }
+        });
     }
 
     private static long Chips()
