@@ -73,12 +73,12 @@ public class LobbyJobsTests : IDisposable
         Assert.True(Run(() => grind.CashGrind.GetPrizesToClaim() == 5), "levels not filled");
         CashGrindCollectionView cash = Prefab<CashGrindCollectionView>(Views().CashGrindCollectionView, view =>
         {
-            SetField(view, "_collectionAssets", Enumerable.Range(0, 4).Select(i => new CashCollectionMilestoneAssets { CardSprites = new Sprite[5] }).ToArray());
-            SetField(view, "_collectionSprites", new System.Collections.Generic.List<Sprite>(new Sprite[4]));
+            Lobby.SetField(view, "_collectionAssets", Enumerable.Range(0, 4).Select(i => new CashCollectionMilestoneAssets { CardSprites = new Sprite[5] }).ToArray());
+            Lobby.SetField(view, "_collectionSprites", new System.Collections.Generic.List<Sprite>(new Sprite[4]));
         });
         Singleton<ViewsManager>.Instance.ShowCashGrindCollectionView(grind.CashGrind.GetCurrentMilestone());
         EngineLoop.RunFrame();
-        CashGrindCard[] cards = Field<ScrollRect>(cash, "_scrollRect").content.GetComponentsInChildren<CashGrindCard>().OrderBy(c => c.ItemNumber).ToArray();
+        CashGrindCard[] cards = Lobby.Field<ScrollRect>(cash, "_scrollRect").content.GetComponentsInChildren<CashGrindCard>().OrderBy(c => c.ItemNumber).ToArray();
         Assert.Equal(5, cards.Length);
 
         long chips = Chips();
@@ -88,7 +88,7 @@ public class LobbyJobsTests : IDisposable
             Assert.True(Run(() => grind.CashGrind.milestone[card.ItemNumber].claimed), "level " + card.ItemNumber + " not claimed");
         }
         Assert.True(Run(() => Chips() == chips + 100 + 200 + 300 + 400 + 500), "levels not paid");
-        CashGrindRing ring = Field<ScrollRect>(cash, "_scrollRect").content.GetComponentInChildren<CashGrindRing>();
+        CashGrindRing ring = Lobby.Field<ScrollRect>(cash, "_scrollRect").content.GetComponentInChildren<CashGrindRing>();
         Assert.True(Run(() => Find<Button>(ring, "_claimButton").gameObject.activeSelf), "ring not ready");
         Find<Button>(ring, "_claimButton").onClick.Invoke();
         Assert.True(Run(() => grind.CashGrind.collection[0].claimed && Chips() == chips + 2500), "ring not paid");
@@ -96,8 +96,8 @@ public class LobbyJobsTests : IDisposable
         // The arena collection's first cup: 50 of 50 points.
         ArenaGrindCollectionView arena = Prefab<ArenaGrindCollectionView>(Views().ArenaGrindCollectionView, view =>
         {
-            SetField(view, "_arenaGrindIds", new[] { "IDS_CUP_1", "IDS_CUP_2", "IDS_CUP_3" });
-            SetField(view, "_arenaGrindIcons", new Sprite[3]);
+            Lobby.SetField(view, "_arenaGrindIds", new[] { "IDS_CUP_1", "IDS_CUP_2", "IDS_CUP_3" });
+            Lobby.SetField(view, "_arenaGrindIcons", new Sprite[3]);
         });
         Singleton<ViewsManager>.Instance.ShowArenaGrindCollectionView(grind.JackpotArenaGrind.GetCurrentMilestone());
         Button claimCup = Find<Button>(arena, "_claim");
@@ -146,7 +146,7 @@ public class LobbyJobsTests : IDisposable
         StartAsGuest();
         NewsItemFactory news = Singleton<NewsItemFactory>.Instance;
         Assert.True(Run(() => news.NewsCount.Value == 4), "not every banner shown");
-        Func<string, CrmView> banner = title => Field<System.Collections.Generic.Dictionary<int, INewsItemView>>(Singleton<CrmManager>.Instance, "_newsViews").Values.OfType<CrmView>().SingleOrDefault(v => Find<Text>(v, "_title").text == title);
+        Func<string, CrmView> banner = title => Lobby.Field<System.Collections.Generic.Dictionary<int, INewsItemView>>(Singleton<CrmManager>.Instance, "_newsViews").Values.OfType<CrmView>().SingleOrDefault(v => Find<Text>(v, "_title").text == title);
         Assert.Equal("2000 chips are waiting for you.", Find<Text>(banner("Welcome chips"), "_description").text);
         Action<string> click = title => Find<Image>(banner(title), "_button").GetComponent<Button>().onClick.Invoke();
 
@@ -193,10 +193,10 @@ public class LobbyJobsTests : IDisposable
         ShopView shop = Shop();
         Singleton<ViewsManager>.Instance.ShowGamechipsShop("test");
         EngineLoop.RunFrame();
-        ShopTile[] chipsTiles = Field<RectTransform>(shop, "_gamechipsItems").GetComponentsInChildren<ShopTile>();
+        ShopTile[] chipsTiles = Lobby.Field<RectTransform>(shop, "_gamechipsItems").GetComponentsInChildren<ShopTile>();
         Assert.Equal(4, chipsTiles.Length);
-        Assert.Equal(2, Field<RectTransform>(shop, "_goldItems").GetComponentsInChildren<ShopTile>().Length);
-        ShopTile first = chipsTiles.Single(t => Field<string>(t, "_id").EndsWith(".chips1"));
+        Assert.Equal(2, Lobby.Field<RectTransform>(shop, "_goldItems").GetComponentsInChildren<ShopTile>().Length);
+        ShopTile first = chipsTiles.Single(t => Lobby.Field<string>(t, "_id").EndsWith(".chips1"));
         IAPPurchaseResult? result = null;
         Singleton<IAPManager>.Instance.OnPurchaseResult += (id, r) => result = r;
         EngineLoop.RunFrame();
@@ -206,7 +206,7 @@ public class LobbyJobsTests : IDisposable
         Find<Button>(first, "_button").onClick.Invoke();
         Assert.True(Run(() => result != null), "no purchase result");
         Assert.Equal(IAPPurchaseResult.PAYMENT_DECLINED, result);
-        Assert.False(Field<Canvas>(Singleton<ShopBuyOverlay>.Instance, "_canvas").gameObject.activeSelf);
+        Assert.False(Lobby.Field<Canvas>(Singleton<ShopBuyOverlay>.Instance, "_canvas").gameObject.activeSelf);
 
         // Paid: the receipt check at the payment host credits the pack.
         UnityEngine.Purchasing.UnityPurchasing.StandInPays = true;
@@ -226,8 +226,8 @@ public class LobbyJobsTests : IDisposable
         EngineLoop.RunFrame();
         // The next status (asked for as the tile's own check does) brings the tile.
         Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendProgressiveDailyBonusInfoGetUserCommand();
-        Assert.True(Run(() => Field<RectTransform>(shop, "_progressiveBonusParent").GetComponentInChildren<ProgressiveBonusShopTile>() != null), "no tile");
-        ProgressiveBonusShopTile tile = Field<RectTransform>(shop, "_progressiveBonusParent").GetComponentInChildren<ProgressiveBonusShopTile>();
+        Assert.True(Run(() => Lobby.Field<RectTransform>(shop, "_progressiveBonusParent").GetComponentInChildren<ProgressiveBonusShopTile>() != null), "no tile");
+        ProgressiveBonusShopTile tile = Lobby.Field<RectTransform>(shop, "_progressiveBonusParent").GetComponentInChildren<ProgressiveBonusShopTile>();
         EngineLoop.RunFrame();
         Assert.Equal("500", Find<Text>(tile, "_value").text);
 
@@ -248,10 +248,10 @@ public class LobbyJobsTests : IDisposable
         Assert.NotNull(Singleton<ViewsManager>.Instance);
         EngineLoop.RunFrame();
         // The news prefab's banner holds its palettes: red, yellow, green, blue, gray, black, white.
-        CrmView banner = Field<CrmView>(Singleton<NewsItemFactory>.Instance, "_crmView");
+        CrmView banner = Lobby.Field<CrmView>(Singleton<NewsItemFactory>.Instance, "_crmView");
         Color[] palette = { new Color(1, 0, 0, 1), new Color(1, 0.9f, 0, 1), new Color(0, 1, 0, 1), new Color(0, 0, 1, 1), Color.gray, Color.black, Color.white };
-        SetField(banner, "_buttonColors", palette);
-        SetField(banner, "_labelColors", palette);
+        Lobby.SetField(banner, "_buttonColors", palette);
+        Lobby.SetField(banner, "_labelColors", palette);
         Find<Button>(UnityEngine.Object.FindObjectOfType<ChooseLoginMethodView>(), "_guestButton").onClick.Invoke();
         Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<ConnectionManager>()?.VirtualLobbyConnection?.IsAccepted == true
             && UnityEngine.Object.FindObjectOfType<VIPManager>() != null && UnityEngine.Object.FindObjectOfType<IAPManager>() != null),
@@ -287,14 +287,14 @@ public class LobbyJobsTests : IDisposable
         return Prefab<ShopView>(Views().ShopView, view =>
         {
             // The prefab's tile icons and category markers (one for each tile panel, on the shop's canvas).
-            SetField(Field<ShopTile>(view, "_gamechipsTilePrefab"), "_indexSprites", new Sprite[1]);
-            SetField(Field<ShopTile>(view, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
+            Lobby.SetField(Lobby.Field<ShopTile>(view, "_gamechipsTilePrefab"), "_indexSprites", new Sprite[1]);
+            Lobby.SetField(Lobby.Field<ShopTile>(view, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
             view.gameObject.AddComponent<Canvas>();
             foreach (string panel in new[] { "_specialOfferItems", "_gamechipsItems", "_goldItems" })
             {
                 var marker = new GameObject(panel + "Marker").AddComponent<ShopCategoryIndicator>();
-                SetField(marker, "_tileRectTransform", Field<RectTransform>(view, panel));
-                marker.transform.SetParent(Field<ShopCategoryIndicators>(view, "_shopCategoryIndicators").transform, false);
+                Lobby.SetField(marker, "_tileRectTransform", Lobby.Field<RectTransform>(view, panel));
+                marker.transform.SetParent(Lobby.Field<ShopCategoryIndicators>(view, "_shopCategoryIndicators").transform, false);
             }
         });
     }
@@ -317,30 +317,6 @@ public class LobbyJobsTests : IDisposable
     private static bool Run(Func<bool> condition)
     {
         return EngineLoop.Run(condition, TIMEOUT);
-    }
-
-    private static T Field<T>(object target, string name)
-    {
-        return (T)FindField(target.GetType(), name).GetValue(target);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        FindField(target.GetType(), name).SetValue(target, value);
-    }
-
-    private static System.Reflection.FieldInfo FindField(Type type, string name)
-    {
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            var field = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return field;
-            }
-        }
-        throw new MissingFieldException(type.Name, name);
     }
 
     /// <summary>The component T on the view's child named after the view's field.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -34,8 +33,8 @@ public class LobbyStateTests : IDisposable
     public void PlayScreenShowsTheDefaultStakeOnceTheLobbySendsStakes()
     {
         Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gamechips.Value = 5000;
-        PlayView play = Make<PlayView>(null);
-        Text stats = GetField<Text>(play, "_tabelStats");
+        PlayView play = Lobby.AddUnder<PlayView>(null, null);
+        Text stats = Lobby.Field<Text>(play, "_tabelStats");
         Assert.False(stats.gameObject.activeSelf);
 
         SendTexasStakes();
@@ -86,11 +85,11 @@ public class LobbyStateTests : IDisposable
         player.OurPlayerInfoMoney.Gamechips.Value = 6000;
 
         var window = (Component)Singleton<WindowViewFactory>.Instance.CreateArenaOutOfMoneyWindow("no chips", false, 121, true);
-        GameObject lowerStakes = GetField<Button>(window, "_lowerStakesButton").gameObject;
+        GameObject lowerStakes = Lobby.Field<Button>(window, "_lowerStakesButton").gameObject;
 
         Assert.True(lowerStakes.activeSelf);
-        Assert.Equal(111, GetField<int>(window, "_lowerStakeId"));
-        Assert.Equal("IDS_MOREGC_HEADER", GetField<LocalizableText>(window, "_headerText").IDS);
+        Assert.Equal(111, Lobby.Field<int>(window, "_lowerStakeId"));
+        Assert.Equal("IDS_MOREGC_HEADER", Lobby.Field<LocalizableText>(window, "_headerText").IDS);
 
         player.OurPlayerInfoMoney.Gamechips.Value = 500;
 
@@ -154,38 +153,38 @@ public class LobbyStateTests : IDisposable
         Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gamechips.Value = 50000;
 
         Sprite sprite = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
-        BuyInWindowView window = Make<BuyInWindowView>(view =>
+        BuyInWindowView window = Lobby.AddUnder<BuyInWindowView>(null, view =>
         {
-            SetField(view, "_gamechipsSprites", new[] { sprite });
-            ContextualOffer offer = GetField<ContextualOffer>(view, "_contextualOffer");
-            SetField(offer, "_offerCategory", ShopModel.ShopCategory.GAMECHIPS);
-            SetField(GetField<ShopTile>(offer, "_gamechipsTilePrefab"), "_indexSprites", new[] { sprite });
+            Lobby.SetField(view, "_gamechipsSprites", new[] { sprite });
+            ContextualOffer offer = Lobby.Field<ContextualOffer>(view, "_contextualOffer");
+            Lobby.SetField(offer, "_offerCategory", ShopModel.ShopCategory.GAMECHIPS);
+            Lobby.SetField(Lobby.Field<ShopTile>(offer, "_gamechipsTilePrefab"), "_indexSprites", new[] { sprite });
         });
         var model = new BuyInWindowModel { TableGID = "T5" };
         model.MinValue.Value = 40000;
         model.MaxValue.Value = 100000;
         model.Bankroll.Value = 50000;
         window.Model = model;
-        ContextualOffer contextualOffer = GetField<ContextualOffer>(window, "_contextualOffer");
-        ShopTile tile = GetField<ShopTile>(contextualOffer, "_gamechipsTile");
+        ContextualOffer contextualOffer = Lobby.Field<ContextualOffer>(window, "_contextualOffer");
+        ShopTile tile = Lobby.Field<ShopTile>(contextualOffer, "_gamechipsTile");
 
         // Until the gold bundles arrive the shop is not ready: locked.
-        Assert.True(GetField<GameObject>(contextualOffer, "_lockedStatePanel").activeSelf);
+        Assert.True(Lobby.Field<GameObject>(contextualOffer, "_lockedStatePanel").activeSelf);
         Assert.False(tile.gameObject.activeSelf);
 
         List<IAPItemDetails> gold = iap.GetItems(item => item.Type == IAPItem.ItemType.GOLD);
         _lobby.HandleMessage(GameLogic("vip_bundles", Bundles(gold, "gift_points")));
 
         // Five times the buy-in (200 000) is nearest the 150 000 pack.
-        Assert.False(GetField<GameObject>(contextualOffer, "_lockedStatePanel").activeSelf);
+        Assert.False(Lobby.Field<GameObject>(contextualOffer, "_lockedStatePanel").activeSelf);
         Assert.True(tile.gameObject.activeSelf);
-        Assert.Equal(Utilities.FormatMoneyDelimiter(150000), GetField<Text>(tile, "_newValue").text);
+        Assert.Equal(Utilities.FormatMoneyDelimiter(150000), Lobby.Field<Text>(tile, "_newValue").text);
 
         // Twice a balance of 200 000 is nearest the 500 000 pack (with its 10% bonus).
         Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gamechips.Value = 200000;
 
-        Assert.Equal(Utilities.FormatMoneyDelimiter(550000), GetField<Text>(tile, "_newValue").text);
-        Assert.True(GetField<GameObject>(tile, "_bonusPanel").activeSelf);
+        Assert.Equal(Utilities.FormatMoneyDelimiter(550000), Lobby.Field<Text>(tile, "_newValue").text);
+        Assert.True(Lobby.Field<GameObject>(tile, "_bonusPanel").activeSelf);
     }
 
     private void SendTexasStakes()
@@ -268,42 +267,5 @@ public class LobbyStateTests : IDisposable
             BitConverter.GetBytes(message.Length).CopyTo(message, 0);
             return message;
         }
-    }
-
-    /// <summary>
-    /// A component made as its prefab holds it: its fields set before it wakes.
-    /// </summary>
-    private static T Make<T>(Action<T> setUp) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        setUp?.Invoke(component);
-        go.SetActive(true);
-        return component;
-    }
-
-    private static T GetField<T>(object target, string name)
-    {
-        return (T)FindField(target.GetType(), name).GetValue(target);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        FindField(target.GetType(), name).SetValue(target, value);
-    }
-
-    private static FieldInfo FindField(Type type, string name)
-    {
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return field;
-            }
-        }
-
-        throw new MissingFieldException(type.Name, name);
     }
 }

@@ -17,7 +17,6 @@ using Xunit;
 [Collection("Server")]
 public class SocialTests
 {
-    private const float TIMEOUT = 15f;
 
     public SocialTests()
     {
@@ -30,27 +29,27 @@ public class SocialTests
     [Fact]
     public void FacebookLoginUsesItsSessionIdAsThePasswordAndKeepsTheSessionAlive()
     {
-        Start();
+        StartTests.Start();
         Click(WaitFor<ChooseLoginMethodView>(), "_fbLoginButton");
 
-        Assert.True(RunUntil(LobbyReady), "the Facebook user did not reach the lobby");
+        Assert.True(StartTests.RunUntil(StartTests.LobbyReady), "the Facebook user did not reach the lobby");
         Assert.Equal(LoginType.Facebook, Singleton<LocalClientSettingsService>.Instance.LastLoginType);
-        int playerId = PlayerId();
+        int playerId = StartTests.PlayerId();
         JObject account = Account(playerId);
         Assert.True((bool)account["facebook"]);
         // The lobby took the portal's session id in place of a password hash.
         Assert.Equal((string)account["sid"], MobileAppParams.Instance.GetSessionParams().SID);
-        Assert.True(RunUntil(() => (int)Account(playerId)["login_count"] == 1), "the success-login feed was not sent");
+        Assert.True(StartTests.RunUntil(() => (int)Account(playerId)["login_count"] == 1), "the success-login feed was not sent");
         Assert.Equal(0, (int)account["keep_alives"]);
 
         // Ten minutes later the keep-alive feed renews the session.
         EngineLoop.Skip(600f);
-        Assert.True(RunUntil(() => (int)Account(playerId)["keep_alives"] == 1), "no keep-alive after 600 s");
+        Assert.True(StartTests.RunUntil(() => (int)Account(playerId)["keep_alives"] == 1), "no keep-alive after 600 s");
 
         // The next start logs the same Facebook user in by itself, as the same player.
-        Restart();
-        Assert.True(RunUntil(LobbyReady), "the Facebook user did not log in by itself");
-        Assert.Equal(playerId, PlayerId());
+        StartTests.Restart();
+        Assert.True(StartTests.RunUntil(StartTests.LobbyReady), "the Facebook user did not log in by itself");
+        Assert.Equal(playerId, StartTests.PlayerId());
     }
 
     [Fact]
@@ -60,7 +59,7 @@ public class SocialTests
 
         Click(WaitFor<ChooseLoginMethodView>(), "_fbLoginButton");
 
-        Assert.True(RunUntil(() => LobbyReady() && PlayerId() == guestId), "the linked account did not reach the lobby as the guest's player");
+        Assert.True(StartTests.RunUntil(() => StartTests.LobbyReady() && StartTests.PlayerId() == guestId), "the linked account did not reach the lobby as the guest's player");
         LocalClientSettingsService settings = Singleton<LocalClientSettingsService>.Instance;
         Assert.Equal(LoginType.Facebook, settings.LastLoginType);
         Assert.Equal(string.Empty, settings.GuestLogin);
@@ -85,7 +84,7 @@ public class SocialTests
         string login = Find<InputField>(profile, "_nick").text;
         Click(profile, "_registerButton");
 
-        Assert.True(RunUntil(() => LobbyReady() && PlayerId() == guestId), "the linked account did not reach the lobby as the guest's player");
+        Assert.True(StartTests.RunUntil(() => StartTests.LobbyReady() && StartTests.PlayerId() == guestId), "the linked account did not reach the lobby as the guest's player");
         LocalClientSettingsService settings = Singleton<LocalClientSettingsService>.Instance;
         Assert.Equal(LoginType.GarvoTia, settings.LastLoginType);
         Assert.Equal(login, settings.GarvotiaLogin);
@@ -105,15 +104,15 @@ public class SocialTests
         FB.LogOut();
         int facebookId = 0;
         new SocialLoginFeed(ServerFixture.PORTAL, 3000, "en").RequestFeedDataAsync("fb", token, (id, l, s) => facebookId = id, (c, m) => facebookId = -1);
-        Assert.True(RunUntil(() => facebookId != 0) && facebookId > 0, "no Facebook account");
+        Assert.True(StartTests.RunUntil(() => facebookId != 0) && facebookId > 0, "no Facebook account");
         int guestId = GuestInLobbyThenLogOut();
 
         ChooseLoginMethodView choose = WaitFor<ChooseLoginMethodView>();
         Click(choose, "_fbLoginButton");
 
         Text error = Find<Text>(choose, "_errorText");
-        Assert.True(RunUntil(() => error.text.Contains("Account already exists")), "the reason was not shown");
-        Assert.True(RunUntil(() => LobbyReady() && PlayerId() == guestId), "the guest did not log in again");
+        Assert.True(StartTests.RunUntil(() => error.text.Contains("Account already exists")), "the reason was not shown");
+        Assert.True(StartTests.RunUntil(() => StartTests.LobbyReady() && StartTests.PlayerId() == guestId), "the guest did not log in again");
         Assert.Equal(LoginType.Guest, Singleton<LocalClientSettingsService>.Instance.LastLoginType);
         Assert.True((bool)Account(guestId)["guest"]);
     }
@@ -123,14 +122,14 @@ public class SocialTests
     {
         using RemotePlayer friend = new RemotePlayer();
         GuestInLobby();
-        int playerId = PlayerId();
+        int playerId = StartTests.PlayerId();
 
         // The other player asks to be friends; accepting the notification opens the buddies page on the new friend.
         friend.Send(ConnectionMessageSerializer.SerializeMessage<int, int>(MessageType.IGM_USER_COMMAND,
             (int)UserCommandType.EUCMD_ADD_TO_FRIENDS_INVITATION, playerId));
         Notification("invited_to_buddies").Action();
         ObservableList<Buddy> buddies = Singleton<BuddiesManager>.Instance.BuddiesList;
-        Assert.True(RunUntil(() => buddies.Find(b => b.ID == friend.Id && b.Online) != null), "the friend is not listed online");
+        Assert.True(StartTests.RunUntil(() => buddies.Find(b => b.ID == friend.Id && b.Online) != null), "the friend is not listed online");
         PlayersPanelModel panel = UnityEngine.Object.FindObjectOfType<PlayersPanel>().Model;
         Assert.Equal(PlayersPanelType.BUDDIES_PANEL, panel.PanelType);
         Assert.Equal(friend.Id, panel.SelectedPlayerID);
@@ -141,9 +140,9 @@ public class SocialTests
         string gid = ticket.ReadUTFString();
         int tableId = ticket.ReadInt32();
         friend.JoinTable(tableId, gid);
-        Assert.True(RunUntil(() => buddies.Find(b => b.ID == friend.Id).Games.Any(g => g.TableGid == gid)), "the friend's table is not listed");
+        Assert.True(StartTests.RunUntil(() => buddies.Find(b => b.ID == friend.Id).Games.Any(g => g.TableGid == gid)), "the friend's table is not listed");
         Notification("buddy_joined_cash").Action();
-        Assert.True(RunUntil(() => ConnectionManager.Instance.GetTableConnection(gid) != null), "the player did not join the friend's table");
+        Assert.True(StartTests.RunUntil(() => ConnectionManager.Instance.GetTableConnection(gid) != null), "the player did not join the friend's table");
 
         // The player invites the friend to the table.
         ConnectionManager.Instance.VirtualLobbyConnection.SendInviteToTableMessage(friend.Id, tableId);
@@ -160,11 +159,11 @@ public class SocialTests
     {
         using RemotePlayer other = new RemotePlayer();
         GuestInLobby();
-        int playerId = PlayerId();
+        int playerId = StartTests.PlayerId();
 
         // The top panel's avatar opens the career view on the profile; its toggles switch the pages.
         ViewsManager.Instance.ShowProfileView(0);
-        Assert.True(RunUntil(() => ViewsManager.Instance.GetCurrentViewName() == "career"), "the career view was not shown");
+        Assert.True(StartTests.RunUntil(() => ViewsManager.Instance.GetCurrentViewName() == "career"), "the career view was not shown");
         CareerView career = ViewsManager.Instance.Configurator.CareerView.GetComponent<CareerView>();
         ScrollSnap pages = Find<ScrollSnap>(career, "_scrollSnap");
         // The page toggles share a group, as the prefab holds them.
@@ -178,7 +177,7 @@ public class SocialTests
         {
             Find<Toggle>(career, toggle).isOn = true;
             Assert.Equal(index, DashboardModelsContainer.Instance.CareerModel.SelectedPage);
-            Assert.True(RunUntil(() => !pages.DuringAnimation && pages.GetCurrentView().ViewName == name), "page " + name + " was not shown");
+            Assert.True(StartTests.RunUntil(() => !pages.DuringAnimation && pages.GetCurrentView().ViewName == name), "page " + name + " was not shown");
         }
 
         // The profile page (as its prefab holds it) shows the player's portal profile and results through PlayerManager.
@@ -189,7 +188,7 @@ public class SocialTests
         page.SetActive(true);
         TextScroller nick = Find<TextScroller>(details, "_nick");
         CardSetRenderer bestHand = Find<CardSetRenderer>(details, "_bestHandCards");
-        Assert.True(RunUntil(() => nick.Text == "Guest" + playerId && bestHand.CardSet != null), "the portal profile was not shown");
+        Assert.True(StartTests.RunUntil(() => nick.Text == "Guest" + playerId && bestHand.CardSet != null), "the portal profile was not shown");
 
         // A table's player tapped: the players panel lists the table's other players with that one selected.
         ObservableList<Buddy> players = new ObservableList<Buddy>();
@@ -201,7 +200,7 @@ public class SocialTests
         Assert.Equal("IDS_MOBILE_PLAYERS", Find<LocalizableText>(career, "_buddiesButtonText").IDS);
         BasicPlayerInfo info = null;
         PlayerManager.Instance.RequestBasicPlayerInfoAsync(other.Id, i => info = i);
-        Assert.True(RunUntil(() => info != null), "no profile of the other player");
+        Assert.True(StartTests.RunUntil(() => info != null), "no profile of the other player");
         Assert.Equal("Guest" + other.Id, info.Nick);
     }
 
@@ -209,7 +208,7 @@ public class SocialTests
     public void PickedImageIsScaledUploadedAsJpegAndShownAsTheNewAvatar()
     {
         GuestInLobby();
-        int playerId = PlayerId();
+        int playerId = StartTests.PlayerId();
         string file = Path.Combine(Path.GetTempPath(), "avatar" + Guid.NewGuid().ToString("N") + ".png");
         Texture2D picture = new Texture2D(1280, 64);
         picture.SetPixels(Enumerable.Repeat(new Color(0.8f, 0.2f, 0.1f, 1f), 1280 * 64).ToArray());
@@ -224,17 +223,17 @@ public class SocialTests
             Sprite scaled = Find<Image>(uploader, "_avatar").sprite;
             Assert.Equal(1024, scaled.texture.width);
             Assert.Equal(51, scaled.texture.height);
-            Assert.True(RunUntil(() => (int)Account(playerId)["photo_bytes"] > 0), "the photo was not uploaded");
+            Assert.True(StartTests.RunUntil(() => (int)Account(playerId)["photo_bytes"] > 0), "the photo was not uploaded");
 
             // The portal's profile names the new avatar; an avatar image loads it: the uploaded JPEG.
             BasicPlayerInfo info = null;
             PlayerManager.Instance.RequestBasicPlayerInfoAsync(playerId, i => info = i);
-            Assert.True(RunUntil(() => info != null), "no profile");
+            Assert.True(StartTests.RunUntil(() => info != null), "no profile");
             Assert.EndsWith("/avatars/" + playerId + ".jpg", info.AvatarURL);
             GameObject avatar = new GameObject("Avatar");
             Image image = avatar.AddComponent<Image>();
             avatar.AddComponent<SpriteFromUrlDownloader>().URL = info.AvatarURL;
-            Assert.True(RunUntil(() => image.sprite != null && image.sprite.texture != null && image.sprite.texture.width == 1024), "the new avatar was not shown");
+            Assert.True(StartTests.RunUntil(() => image.sprite != null && image.sprite.texture != null && image.sprite.texture.width == 1024), "the new avatar was not shown");
             Assert.Equal(51, image.sprite.texture.height);
         }
         finally
@@ -250,7 +249,7 @@ public class SocialTests
         string token = null;
         Pushwoosh.Instance.OnRegisteredForPushNotifications += t => token = t;
         GuestInLobby();
-        Assert.True(RunUntil(() => token != null), "not registered for push notifications");
+        Assert.True(StartTests.RunUntil(() => token != null), "not registered for push notifications");
         Assert.Equal("PUSHWOOSH_APP_CODE_TEXAS", Pushwoosh.ApplicationCode);
 
         // A reminder a day ahead is handed to Pushwoosh when the app goes to the background; a day later the user opens it.
@@ -263,7 +262,7 @@ public class SocialTests
         Assert.True(Pushwoosh.Instance.OpenDueNotification());
         EngineLoop.SendApplicationPause(false);
 
-        Assert.True(RunUntil(() => AnalyticsEvents().Count(e => e == "notification/notification_enter") > before), "the opened notification was not reported");
+        Assert.True(StartTests.RunUntil(() => AnalyticsEvents().Count(e => e == "notification/notification_enter") > before), "the opened notification was not reported");
     }
 
     // ---- the program's start ----
@@ -274,18 +273,18 @@ public class SocialTests
     /// </summary>
     private static void GuestInLobby()
     {
-        Start();
+        StartTests.Start();
         Click(WaitFor<ChooseLoginMethodView>(), "_guestButton");
-        Assert.True(RunUntil(LobbyReady), "the guest did not reach the lobby");
+        Assert.True(StartTests.RunUntil(StartTests.LobbyReady), "the guest did not reach the lobby");
         ViewsManager views = ViewsManager.Instance;
-        Assert.True(RunUntil(() => views.IsDashboardScrollSnapActive), "the dashboard is not shown");
+        Assert.True(StartTests.RunUntil(() => views.IsDashboardScrollSnapActive), "the dashboard is not shown");
     }
 
     /// <summary>The notification of that name, once it has come.</summary>
     private static BaseNotification Notification(string name)
     {
         BaseNotification found = null;
-        Assert.True(RunUntil(() => (found = Singleton<NotificationsManager>.Instance.GetAllNotifications(false)
+        Assert.True(StartTests.RunUntil(() => (found = Singleton<NotificationsManager>.Instance.GetAllNotifications(false)
             .FirstOrDefault(n => n.NotificationName == name)) != null), "no notification " + name);
         return found;
     }
@@ -293,48 +292,16 @@ public class SocialTests
     /// <summary>A new guest in the lobby logs out through the settings' main page; gives its player id.</summary>
     private static int GuestInLobbyThenLogOut()
     {
-        Start();
+        StartTests.Start();
         Click(WaitFor<ChooseLoginMethodView>(), "_guestButton");
-        Assert.True(RunUntil(LobbyReady), "the guest did not reach the lobby");
-        int guestId = PlayerId();
+        Assert.True(StartTests.RunUntil(StartTests.LobbyReady), "the guest did not reach the lobby");
+        int guestId = StartTests.PlayerId();
         AppLifeCycleMobile lifeCycle = UnityEngine.Object.FindObjectOfType<AppLifeCycleMobile>();
         SettingsViewMainPage page = new GameObject("SettingsViewMainPage").AddComponent<SettingsViewMainPage>();
         EngineLoop.RunFrame();
         page.GetComponentsInChildren<SettingButton>().Last().GetComponent<Button>().onClick.Invoke();
-        Assert.True(RunUntil(() => lifeCycle == null), "log out did not reload the scene");
+        Assert.True(StartTests.RunUntil(() => lifeCycle == null), "log out did not reload the scene");
         return guestId;
-    }
-
-    private static void Start()
-    {
-        SceneManager.RegisterScene(Program.SCENE_NAME, Program.BuildScene);
-        SceneManager.LoadScene(Program.SCENE_NAME);
-    }
-
-    private static void Restart()
-    {
-        EngineLoop.Reset();
-        LoginManager.GuestTransferTargetLoginType = LoginType.None;
-        Start();
-    }
-
-    private static bool RunUntil(Func<bool> condition)
-    {
-        return EngineLoop.Run(condition, TIMEOUT);
-    }
-
-    private static bool LobbyReady()
-    {
-        ConnectionManager connections = UnityEngine.Object.FindObjectOfType<ConnectionManager>();
-        return connections != null && connections.VirtualLobbyConnection != null
-            && connections.VirtualLobbyConnection.IsAccepted && PlayerId() > 0
-            && UnityEngine.Object.FindObjectOfType<MobileAuthenticationViewsManager>() == null;
-    }
-
-    private static int PlayerId()
-    {
-        MobileAppParams appParams = UnityEngine.Object.FindObjectOfType<MobileAppParams>();
-        return appParams == null ? 0 : appParams.GetSessionParams().PlayerID;
     }
 
     /// <summary>What the portal holds for the account (the stand-in's admin route).</summary>
@@ -365,7 +332,7 @@ public class SocialTests
     private static T WaitFor<T>() where T : Component
     {
         ScrollSnap snap = null;
-        Assert.True(RunUntil(() => (snap = UnityEngine.Object.FindObjectOfType<ScrollSnap>()) != null && !snap.DuringAnimation
+        Assert.True(StartTests.RunUntil(() => (snap = UnityEngine.Object.FindObjectOfType<ScrollSnap>()) != null && !snap.DuringAnimation
             && snap.GetCurrentView() != null && snap.GetCurrentView().name.StartsWith(typeof(T).Name)), typeof(T).Name + " was not shown");
         T view = snap.GetCurrentView().GetComponent<T>();
         // One more frame, so that the view's Start has added its listeners.

@@ -223,21 +223,21 @@ public class StartTests
 
     // ---- the program's start ----
 
-    private static void Start()
+    internal static void Start()
     {
         SceneManager.RegisterScene(Program.SCENE_NAME, Program.BuildScene);
         SceneManager.LoadScene(Program.SCENE_NAME);
     }
 
     /// <summary>The app started again on the same device (same PlayerPrefs folder).</summary>
-    private static void Restart()
+    internal static void Restart()
     {
         EngineLoop.Reset();
         LoginManager.GuestTransferTargetLoginType = LoginType.None;
         Start();
     }
 
-    private static bool RunUntil(Func<bool> condition)
+    internal static bool RunUntil(Func<bool> condition)
     {
         return EngineLoop.Run(condition, TIMEOUT);
     }
@@ -246,7 +246,7 @@ public class StartTests
     /// The lobby connection accepted, the session data arrived, the login views hidden and the game
     /// scene made.
     /// </summary>
-    private static bool LobbyReady()
+    internal static bool LobbyReady()
     {
         ConnectionManager connections = UnityEngine.Object.FindObjectOfType<ConnectionManager>();
         return connections != null && connections.VirtualLobbyConnection != null
@@ -266,7 +266,7 @@ public class StartTests
             && iap != null;
     }
 
-    private static int PlayerId()
+    internal static int PlayerId()
     {
         MobileAppParams appParams = UnityEngine.Object.FindObjectOfType<MobileAppParams>();
         return appParams == null ? 0 : appParams.GetSessionParams().PlayerID;

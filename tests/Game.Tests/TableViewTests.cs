@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -33,7 +32,7 @@ public class TableViewTests : IDisposable
         // panel and the hand strength meter (with the chip icons the panel's prefab holds).
         _tablesView = new GameObject("TablesView").AddComponent<TablesView>();
         _actionPanel = AddUnder<GameActionPanelView>(_tablesView.transform, panel =>
-            SetField(panel, "_gamechipsMappings", new List<GameActionPanelView.GamechipsMapping>
+            Lobby.SetField(panel, "_gamechipsMappings", new List<GameActionPanelView.GamechipsMapping>
             {
                 new GameActionPanelView.GamechipsMapping { Value = 100, Icon = null },
                 new GameActionPanelView.GamechipsMapping { Value = 1000000, Icon = null }
@@ -62,7 +61,7 @@ public class TableViewTests : IDisposable
         server.Send(Query((1u << (int)PokerQueryType.CALL) | (1u << (int)PokerQueryType.RAISE) | (1u << (int)PokerQueryType.FOLD), 10, 40, 1000));
         RunUntil(() => _actionPanel.Model != null && _actionPanel.Model.ActionPanelState.Value == GameActionPanelState.PREFLOP);
         Assert.Equal("T5", _actionPanel.Model.TableGID);
-        Assert.True(GetField<Button>(_actionPanel, "_checkButton").interactable);
+        Assert.True(Lobby.Field<Button>(_actionPanel, "_checkButton").interactable);
         Click(_actionPanel, "_checkButton");
         PokerQuery call = ReceiveQuery(server);
         Assert.Equal(PokerQueryType.CALL, call.QueryType);
@@ -73,7 +72,7 @@ public class TableViewTests : IDisposable
         server.Send(Status(0, 20, 20), Query((1u << (int)PokerQueryType.CHECK) | (1u << (int)PokerQueryType.RAISE) | (1u << (int)PokerQueryType.FOLD), 0, 40, 1000));
         RunUntil(() => _actionPanel.Model.ActionPanelState.Value == GameActionPanelState.PREFLOP);
         Click(_actionPanel, "_raiseButton");
-        Assert.True(GetField<GameObject>(_actionPanel, "_raiseSliderGroup").activeSelf);
+        Assert.True(Lobby.Field<GameObject>(_actionPanel, "_raiseSliderGroup").activeSelf);
         Click(_actionPanel, "_3BBButton");
         Click(_actionPanel, "_raiseButton");
         PokerQuery raise = ReceiveQuery(server);
@@ -98,7 +97,7 @@ public class TableViewTests : IDisposable
         RunUntil(() => _actionPanel.Model != null && _actionPanel.Model.ActionPanelState.Value == GameActionPanelState.PREFLOP);
 
         Click(_actionPanel, "_foldButton");
-        Transform windows = GetField<Transform>(Singleton<WindowsManager>.Instance, "_viewContainer");
+        Transform windows = Lobby.Field<Transform>(Singleton<WindowsManager>.Instance, "_viewContainer");
         CheckFoldWindowView window = Array.Find(windows.GetComponentsInChildren<CheckFoldWindowView>(true), view => view.Model != null);
         Assert.NotNull(window);
         Assert.Empty(server.Take(MessageType.IGM_POKER_QUERY));
@@ -115,7 +114,7 @@ public class TableViewTests : IDisposable
         server.Send(Status(3, 10, 20));
         RunUntil(() => _actionPanel.Model != null && _actionPanel.Model.ActionPanelState.Value == GameActionPanelState.AUTO);
 
-        DefaultToggle autoCheckFold = GetField<DefaultToggle>(_actionPanel, "_autoCallAnyToggle");
+        DefaultToggle autoCheckFold = Lobby.Field<DefaultToggle>(_actionPanel, "_autoCallAnyToggle");
         autoCheckFold.onChange(true);
         Assert.True(_actionPanel.Model.AutoCallAnyEnabled.Value);
 
@@ -184,7 +183,7 @@ public class TableViewTests : IDisposable
         GameTablePlayerSlotView heroSlot = table.GetSlotView(0);
         Assert.IsType<GameTableHeroSlotView>(heroSlot);
         Assert.Equal(HERO, heroSlot.Model.PlayerID);
-        CardSetRenderer heroCards = GetField<CardSetRenderer>(heroSlot, "_cardsTexasRenderer");
+        CardSetRenderer heroCards = Lobby.Field<CardSetRenderer>(heroSlot, "_cardsTexasRenderer");
         Assert.Equal("As Ah", heroCards.CardSet.GetShortName());
         Assert.True(heroCards.gameObject.activeSelf);
         CardRenderer firstCard = heroCards.GetComponentsInChildren<CardRenderer>()[0];
@@ -210,14 +209,14 @@ public class TableViewTests : IDisposable
 
         // The mini tables of the multitabling preview: a click on the second makes it current.
         MultitablingPreviewView preview = new GameObject("Preview").AddComponent<MultitablingPreviewView>();
-        MiniTableList miniTables = GetField<MiniTableList>(preview, "_miniTableList");
+        MiniTableList miniTables = Lobby.Field<MiniTableList>(preview, "_miniTableList");
         Assert.Equal(2, miniTables.GetItemsCount());
         MiniGameTableView second = Array.Find(miniTables.GetComponentsInChildren<MiniGameTableView>(), view => view.Model != null && view.Model.TableGID == "T6");
         Click(second, "_tableButton");
 
         Assert.Equal("T6", manager.CurrentTableGID);
         Assert.Equal("T6", _actionPanel.Model.TableGID);
-        Assert.Equal("T6", GetField<TablesViewList>(_tablesView, "_tablesViewList").CurrentTableGID);
+        Assert.Equal("T6", Lobby.Field<TablesViewList>(_tablesView, "_tablesViewList").CurrentTableGID);
         Assert.True(second.Selected);
         Assert.Same(manager.GetGameTableLogic("T6").HandStrengthMeterModel, _handStrengthMeter.Model);
     }
@@ -240,9 +239,9 @@ public class TableViewTests : IDisposable
                 w.Write(63);
                 w.WriteUTFString("Pair");
             }));
-        GameObject panel = GetField<GameObject>(_handStrengthMeter, "_hsmPanel");
+        GameObject panel = Lobby.Field<GameObject>(_handStrengthMeter, "_hsmPanel");
         RunUntil(() => panel.activeSelf && _handStrengthMeter.Model.Percentage.Value == 63);
-        Assert.Equal(0.63f, GetField<Image>(_handStrengthMeter, "_meter").fillAmount, 3);
+        Assert.Equal(0.63f, Lobby.Field<Image>(_handStrengthMeter, "_meter").fillAmount, 3);
     }
 
     #region Table script
@@ -438,31 +437,7 @@ public class TableViewTests : IDisposable
 
     private static void Click(object view, string buttonField)
     {
-        GetField<Button>(view, buttonField).onClick.Invoke();
-    }
-
-    private static T GetField<T>(object target, string name)
-    {
-        return (T)FindField(target.GetType(), name).GetValue(target);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        FindField(target.GetType(), name).SetValue(target, value);
-    }
-
-    private static FieldInfo FindField(Type type, string name)
-    {
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return field;
-            }
-        }
-
-        throw new MissingFieldException(type.Name, name);
+        Lobby.Field<Button>(view, buttonField).onClick.Invoke();
     }
 
     #endregion

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -35,7 +34,7 @@ public class ViewFrameworkTests : IDisposable
             model.TablesInfo[i] = TableToCloseComponentInfo.GetTableInfo(tables[i]);
         }
 
-        var window = Make<TableCountLimitExceededWindowView>(view => SetField(view, "_tablesComponents", rows));
+        var window = Lobby.AddUnder<TableCountLimitExceededWindowView>(null, view => Lobby.SetField(view, "_tablesComponents", rows));
         window.Model = model;
 
         Assert.Equal("10/20", rows[0].Stakes.text);
@@ -70,9 +69,9 @@ public class ViewFrameworkTests : IDisposable
         ObservableList<MissionModel> missions = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList;
         missions.Add(Mission("win_hands", 0, 1, 5));
 
-        var view = Make<MissionView>(v => v.gameObject.AddComponent<SwipeableView>());
+        var view = Lobby.AddUnder<MissionView>(null, v => v.gameObject.AddComponent<SwipeableView>());
         EngineLoop.RunFrame();
-        Transform content = GetField<ScrollRect>(view, "_scrollRect").content;
+        Transform content = Lobby.Field<ScrollRect>(view, "_scrollRect").content;
 
         Assert.Equal(1, content.childCount);
         Assert.Equal("1/5", Progress(content, 0));
@@ -82,7 +81,7 @@ public class ViewFrameworkTests : IDisposable
 
         Assert.Equal(2, content.childCount);
         Assert.Equal("5/5", Progress(content, 0));
-        Assert.True(GetField<Button>(content.GetChild(0).GetComponent<MissionCardView>(), "_claimButton").interactable);
+        Assert.True(Lobby.Field<Button>(content.GetChild(0).GetComponent<MissionCardView>(), "_claimButton").interactable);
 
         missions.Remove(missions[0]);
         EngineLoop.RunFrame();
@@ -165,12 +164,12 @@ public class ViewFrameworkTests : IDisposable
 
     private static string Progress(Transform content, int index)
     {
-        return GetField<Text>(content.GetChild(index).GetComponent<MissionCardView>(), "_progress").text;
+        return Lobby.Field<Text>(content.GetChild(index).GetComponent<MissionCardView>(), "_progress").text;
     }
 
     private static MessageWindowView Window(WindowPriority priority)
     {
-        return Make<MessageWindowView>(window => SetField(window, "_priority", priority));
+        return Lobby.AddUnder<MessageWindowView>(null, window => Lobby.SetField(window, "_priority", priority));
     }
 
     /// <summary>
@@ -183,49 +182,12 @@ public class ViewFrameworkTests : IDisposable
             return false;
         }
 
-        DefaultWindowAnimation animation = GetField<DefaultWindowAnimation>(window, "_windowAnimation");
+        DefaultWindowAnimation animation = Lobby.Field<DefaultWindowAnimation>(window, "_windowAnimation");
         return animation.gameObject.activeSelf && animation.GetComponent<CanvasGroup>().alpha >= 1f;
     }
 
     private static void RunUntil(Func<bool> condition)
     {
         Assert.True(EngineLoop.Run(condition, TIMEOUT), "timed out");
-    }
-
-    /// <summary>
-    /// A component made as its prefab holds it: its fields set before it wakes.
-    /// </summary>
-    private static T Make<T>(Action<T> setUp) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T component = go.AddComponent<T>();
-        setUp?.Invoke(component);
-        go.SetActive(true);
-        return component;
-    }
-
-    private static T GetField<T>(object target, string name)
-    {
-        return (T)FindField(target.GetType(), name).GetValue(target);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        FindField(target.GetType(), name).SetValue(target, value);
-    }
-
-    private static FieldInfo FindField(Type type, string name)
-    {
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            FieldInfo field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return field;
-            }
-        }
-
-        throw new MissingFieldException(type.Name, name);
     }
 }
