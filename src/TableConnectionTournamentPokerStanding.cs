@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
@@ -16,16 +15,6 @@ public class TableConnectionTournamentPokerStanding : TableConnectionMessageHand
     {
         base.HandleInternal(reader);
 
-        int tournamentId = reader.ReadInt32();
-        int count = reader.ReadInt32();
-        var players = new List<TournamentPlayer>(count);
-        for (int i = 0; i < count; i++)
-        {
-            var player = new TournamentPlayer();
-            player.Deserialize(reader);
-            players.Add(player);
-        }
-
-        Singleton<TournamentsManager>.Instance.UpdateTournamentPlayers(tournamentId, players);
+        TournamentRoomTournamentPlayersMessageHandler.ReadPlayers(reader);
     }
 }

@@ -14,6 +14,15 @@ public class TournamentRoomTournamentPlayersMessageHandler : MessageHandler
     {
         base.HandleInternal(reader);
 
+        ReadPlayers(reader);
+    }
+
+    /// <summary>
+    /// Reads a tournament id and its players (count, then each player) and hands them on to
+    /// TournamentsManager; the table's standing carries the same payload.
+    /// </summary>
+    public static void ReadPlayers(BinaryReader reader)
+    {
         int tournamentId = reader.ReadInt32();
         int count = reader.ReadInt32();
         var players = new List<TournamentPlayer>(count);

@@ -233,7 +233,7 @@ public class LobbyStateTests : IDisposable
 
     private static byte[] Stake(GameType gameType, int stakesId, long smallBlind, long bigBlind, long minBuyin, long maxBuyin)
     {
-        return Message(MessageType.IGM_TABLE, w =>
+        return TableLogicTests.Message(MessageType.IGM_TABLE, w =>
         {
             w.Write((int)gameType);
             w.Write(stakesId);
@@ -247,25 +247,10 @@ public class LobbyStateTests : IDisposable
 
     private static byte[] GameLogic(string command, string json)
     {
-        return Message(MessageType.IGM_GAME_LOGIC_MESSAGE, w =>
+        return TableLogicTests.Message(MessageType.IGM_GAME_LOGIC_MESSAGE, w =>
         {
             w.WriteUTFString(command);
             w.WriteUTFString(json);
         });
-    }
-
-    private static byte[] Message(MessageType type, Action<BinaryWriter> payload)
-    {
-        using (var stream = new MemoryStream())
-        using (var writer = new BinaryWriter(stream))
-        {
-            writer.Write(0);
-            writer.Write((int)type);
-            payload(writer);
-            writer.Flush();
-            byte[] message = stream.ToArray();
-            BitConverter.GetBytes(message.Length).CopyTo(message, 0);
-            return message;
-        }
     }
 }

@@ -20,7 +20,7 @@ public class TableLogicTests
         Singleton<PlayerManager>.Instance.OurPlayerID.Value = HERO;
     }
 
-    private static byte[] Message(MessageType type, Action<BinaryWriter> payload)
+    internal static byte[] Message(MessageType type, Action<BinaryWriter> payload)
     {
         using (var stream = new MemoryStream())
         using (var writer = new BinaryWriter(stream))
