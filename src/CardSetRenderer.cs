@@ -40,6 +40,15 @@ public class CardSetRenderer : MonoBehaviour
     }
 
     /// <summary>
+    /// The card shown by the renderer on the given transform, or null.
+    /// </summary>
+    public Card GetCard(RectTransform cardTransform)
+    {
+        CardRenderer cardRenderer = _cardRenderers.Find(renderer => renderer != null && renderer.transform == cardTransform);
+        return cardRenderer != null ? cardRenderer.Card : null;
+    }
+
+    /// <summary>
     /// Shows the cards; with animate and a start position each card flies in from there, one after
     /// the other in dealing order (delayCount cards were dealt before, playersInGame cards per round).
     /// </summary>

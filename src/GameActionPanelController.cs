@@ -82,6 +82,27 @@ public class GameActionPanelController<TModel> : Controller<TModel> where TModel
         }
     }
 
+    /// <summary>
+    /// Changes the cards the hero picked at the hero's seat (bit i = the i-th card).
+    /// </summary>
+    public void OnDrawClick()
+    {
+        GameTableLogic logic = GetLogic();
+        GameTableView view = Singleton<TableManager>.Instance.GetGameTableView(Model.TableGID);
+        GameTableHeroSlotView heroSlot = view != null ? view.GetSlotView(0) as GameTableHeroSlotView : null;
+        CardSet cards = heroSlot != null && heroSlot.Model != null ? heroSlot.Model.ShowCards.Value : null;
+        long mask = 0;
+        for (int i = 0; cards != null && i < cards.Count; i++)
+        {
+            mask |= cards[i].Selected ? 1L << i : 0;
+        }
+
+        if (logic != null)
+        {
+            logic.Answer(PokerQueryType.DRAW, mask);
+        }
+    }
+
     public void OnStandUpButtonClick()
     {
         SendButtonClicked(TablePlayerActionType.STAND_UP, 0);

@@ -98,6 +98,9 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 	private Button _leaveTableButton = null;
 
 	[SerializeField]
+	private Button _drawButton = null;
+
+	[SerializeField]
 	private Image _raiseButtonIcon = null;
 
 	[SerializeField]
@@ -220,6 +223,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 		_waitingButton.onClick.AddListener(Controller.OnWaitingButtonClick);
 		_rebuyButton.onClick.AddListener(Controller.OnRebuyButtonClick);
 		_leaveTableButton.onClick.AddListener(Controller.LeaveTableClick);
+		_drawButton.onClick.AddListener(Controller.OnDrawClick);
 
 		_autoCheckToggle.onChange += OnAutoCheckCallAction;
 		_autoFoldToggle.onChange += OnAutoFoldAction;
@@ -290,6 +294,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 		_waitingButton.onClick.RemoveAllListeners();
 		_rebuyButton.onClick.RemoveAllListeners();
 		_leaveTableButton.onClick.RemoveAllListeners();
+		_drawButton.onClick.RemoveAllListeners();
 
 		_autoCheckToggle.onChange -= OnAutoCheckCallAction;
 		_autoFoldToggle.onChange -= OnAutoFoldAction;
@@ -523,6 +528,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 
 	private void ShowDrawButtons()
 	{
+		_drawButton.gameObject.SetActive(true);
 	}
 
 	private void ShowActionsPanel()
@@ -551,6 +557,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 		_autoActionsPanel.gameObject.SetActive(false);
 		_planYourAction.gameObject.SetActive(false);
 		_tableActionsPanel.gameObject.SetActive(false);
+		_drawButton.gameObject.SetActive(false);
 	}
 
 	private void SetPredefinedBetMoneyCount(long betMoney)

@@ -81,8 +81,8 @@ public class GameTableHeroSlotView : GameTablePlayerSlotView
 	}
 
 	/// <summary>
-	/// Only acts in DRAW_CARDS; the rectTransform argument is not read, and every card already
-	/// marked selected is passed to the controller to toggle.
+	/// Only acts in DRAW_CARDS; the card shown on the tapped rectTransform is passed to the
+	/// controller to toggle.
 	/// </summary>
 	internal void ToggleCardSelection(RectTransform rectTransform)
 	{
@@ -92,7 +92,7 @@ public class GameTableHeroSlotView : GameTablePlayerSlotView
 		}
 		foreach (Card card in _cards5CardsDrawRenderer.CardSet)
 		{
-			if (card.Selected)
+			if (ReferenceEquals(card, _cards5CardsDrawRenderer.GetCard(rectTransform)))
 			{
 				Controller.ToggleCardSelection(card);
 			}

@@ -290,6 +290,7 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     {
         Safe(() =>
         {
+            UpdateSlot(_heroSeat);
             UpdateActionPanel();
             if (!value)
             {
@@ -644,6 +645,12 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
             return _heroSeat < 0 && _logic.IsCashTable ? SlotState.SIT_DOWN : SlotState.EMPTY;
         }
 
+        // While the hero is asked which cards to change, the hero's cards can be picked.
+        if (seat == _heroSeat && _logic.HeroToAct.Value && _logic.QueryCategory == PokerAnswerCategory.DRAW)
+        {
+            return SlotState.DRAW_CARDS;
+        }
+
         if (_logic.ActiveSlotID.Value == seat && slot.TakesPartInHand)
         {
             return SlotState.TIMER;
@@ -807,6 +814,13 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
             : "IDS_BOARD_ACTION_REBUY";
         SetLabelledButton(model.ActiveRebuyButton, canRebuy, () => model.RebuyButtonLabelIDS.Value = rebuyLabel);
         model.ActiveLeaveTableButton.ForceValue = true;
+
+        // The settings' game page shows the same for this table: rebuy, the meter, leaving or sitting out next hand.
+        SettingsModel settings = Singleton<DashboardModelsContainer>.Instance.SettingsModel;
+        bool canLeaveNextHand = seated && !(sittingOut && _logic.IsTournamentTable);
+        settings.UpdateRebuyAvailable(_tableGID, canRebuy);
+        settings.UpdateHSMAvailable(_tableGID, _logic.HandStrengthMeterModel.State.Value != HandStrengthMeterStateType.DISABLED);
+        settings.UpdateLeaveTableData(_tableGID, canLeaveNextHand, !canLeaveNextHand, sittingOut ? LeaveTableActionType.STAND_UP_NEXT_HAND : LeaveTableActionType.SIT_OUT_NEXT_HAND);
 
         GameActionPanelState state;
         if (toAct)

@@ -191,6 +191,7 @@ public class MissionService : Singleton<MissionService>
 			// Models are matched by slot, not by ID, so a new mission in an occupied slot
 			// overwrites that slot's model.
 			var missionModel = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.Find(x => x.Slot == mission.slot);
+			ShowNotification(mission, missionModel);
 
 			if (missionModel == null)
 			{
@@ -276,7 +277,7 @@ public class MissionService : Singleton<MissionService>
 		{
 			if (newMissionConfig.counter > 0 && newMissionConfig.target > 0 && newMissionConfig.counter >= newMissionConfig.target)
 			{
-				long? scheduledTimestamp = Singleton<MobileNotificationsManager>.Instance.GetLocalNotificationTimestamp("mission_reward");
+				long? scheduledTimestamp = Singleton<MobileNotificationsManager>.Instance.GetLocalNotificationTimestamp("mission_reward_reminder");
 				// A reward reminder is scheduled an hour from now unless one is already due before
 				// this mission's deadline.
 				if (!scheduledTimestamp.HasValue || newMissionConfig.deadline_timestamp < scheduledTimestamp)

@@ -35,6 +35,8 @@ public class SpecialOfferManager : Singleton<SpecialOfferManager>
     private bool _offerShown;
     private bool _subOfferShown;
     private bool _waitingForShop;
+    private int _promotionId;
+    private FirstTimeOfferView _newsView;
 
     /// <summary>
     /// While true the shop always opens on the special offers.
@@ -70,6 +72,7 @@ public class SpecialOfferManager : Singleton<SpecialOfferManager>
     public void ActivateFirstTimeOfferCRM(int promotionId)
     {
         _crmActive = true;
+        _promotionId = promotionId;
         _dataController.Crm = true;
         GetFirstTimeOfferStatus();
     }
@@ -99,11 +102,16 @@ public class SpecialOfferManager : Singleton<SpecialOfferManager>
     }
 
     /// <summary>
-    /// The offer was taken to the purchase: its tiles go away.
+    /// The offer was taken to the purchase: its tiles and its news item go away.
     /// </summary>
     public void RemoveFirstTimeOfferViews()
     {
         _offerShown = false;
+        if (_newsView != null)
+        {
+            Singleton<NewsItemFactory>.Instance.RemoveView(_newsView);
+            _newsView = null;
+        }
         if (OnFirstTimeOfferRemove != null)
         {
             OnFirstTimeOfferRemove();
@@ -178,7 +186,8 @@ public class SpecialOfferManager : Singleton<SpecialOfferManager>
             return;
         }
 
-        List<IAPItemDetails> items = Singleton<IAPManager>.Instance.GetItems(x => x.Type == IAPItem.ItemType.SUBSCRIBE_OFFER);
+        // The store's items exist only once it is initialised.
+        List<IAPItemDetails> items = Singleton<ShopService>.Instance.IsShopReadyToShow() ? Singleton<IAPManager>.Instance.GetItems(x => x.Type == IAPItem.ItemType.SUBSCRIBE_OFFER) : null;
         IAPItemDetails item = items != null && items.Count > 0 ? items[0] : null;
         VipBundle bundle = item != null ? Singleton<ShopService>.Instance.GetBundle(item.Value, ShopService.GAMECHIPS_CURRENCY) : null;
 
@@ -215,6 +224,11 @@ public class SpecialOfferManager : Singleton<SpecialOfferManager>
         {
             OnFirstTimeOfferReady();
         }
+
+        // The offer's news item (its buy button opens the shop on the special offers).
+        _newsView = Singleton<NewsItemFactory>.Instance.CreateFirstTimeOfferView(OfferModel);
+        _newsView.SetPromotionID(_promotionId.ToString());
+        Singleton<NewsItemFactory>.Instance.AddView(_newsView);
     }
 
     private void HideOffer()

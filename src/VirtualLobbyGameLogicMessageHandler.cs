@@ -32,6 +32,8 @@ public class VirtualLobbyGameLogicMessageHandler : MessageHandler
             { "server_time", UpdateServerTime },
             { "jackpot_arena_info", UpdateJackpotArenas },
             { "progressive_bonus_info", UpdateProgressiveBonus },
+            { PlayerManager.PLAYER_INFO_COMMAND, (connection, command, payload) => Singleton<PlayerManager>.Instance.UpdatePlayerInfo(payload) },
+            { SpecialOfferManager.FIRST_TIME_OFFER_COMMAND, (connection, command, payload) => Singleton<SpecialOfferManager>.Instance.UpdateFirstTimeOfferData(payload) },
         };
 
     public VirtualLobbyGameLogicMessageHandler(VirtualLobbyConnection connection) : base(connection)

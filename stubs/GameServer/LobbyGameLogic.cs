@@ -49,6 +49,12 @@ public static class LobbyGameLogic
 			case "vip_program_request":
 				Vip(session, data);
 				break;
+			case LobbyOffers.Command:
+				LobbyOffers.Handle(session, Text(data, "action"));
+				break;
+			case LobbyPlayerInfo.Command:
+				LobbyPlayerInfo.Send(session);
+				break;
 			case "get_planned_tournaments":
 				session.Send(LobbyUserCommands.TournamentsMessage(session));
 				break;
@@ -75,7 +81,7 @@ public static class LobbyGameLogic
 	{
 		LobbyPlayer player = session.Player;
 		long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 7 * 86400;
-		List<object> list = new List<object>();
+		List<object> list = LobbyOffers.Promotions(session);
 		lock (LobbyState.SyncRoot)
 		{
 			foreach (var promotion in Promotions.Where(p => !player.ClaimedPromotions.Contains(p.id)))
@@ -296,6 +302,8 @@ public static class LobbyGameLogic
 
 	private static void Wait(LobbyMission mission, long until)
 	{
+		// The slot's next mission is a new one: the waiting slot is told apart by its id.
+		mission.Id = "waiting_" + mission.Id;
 		mission.Group = "waiting";
 		mission.Counter = 0;
 		mission.DeadlineTimestamp = until;
@@ -505,8 +513,8 @@ public static class LobbyGameLogic
 			{
 				value,
 				currency,
-				vip_points = currency == "gc" ? (int)(value / 1000) : (int)(value * 2),
-				prizes = new[] { new { type = currency, value } },
+				vip_points = LobbyOffers.VipPoints(currency, value),
+				prizes = LobbyOffers.Prizes(currency, value),
 			}).ToList()));
 			return;
 		}

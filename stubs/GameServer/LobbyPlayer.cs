@@ -36,6 +36,12 @@ public class LobbyPlayer
 	public readonly Dictionary<string, long> FreeTicketAt = new Dictionary<string, long>();
 	/// <summary>CRM promotions (LobbyGameLogic.Promotions ids) the player has claimed.</summary>
 	public readonly HashSet<int> ClaimedPromotions = new HashSet<int>();
+	/// <summary>Bonuses (LobbyRewards): the start bonus given; the meter's free trial start (0: never) and its end told.</summary>
+	public bool StartBonusGiven;
+	public long HsmTrialStart;
+	public bool HsmTrialEndTold;
+	/// <summary>Cash game records (LobbyPlayerInfo): hands played, chips won, biggest pot won, highest big blind, biggest bankroll.</summary>
+	public long HandsPlayed, ChipsWon, BiggestPotWon, BiggestBlind, BiggestBankroll;
 
 	public LobbyPlayer(Account account)
 	{

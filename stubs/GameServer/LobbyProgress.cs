@@ -1,8 +1,8 @@
 // Stand-in for the game server: what playing does to a player's lobby progress (mission counters, cash grind
 // points, VIP points, arena grind points), and the stand-in's admin route
-// POST https://www.garvotia.example/_standin/progress?login=<login>&hands=<n>&arena=<points>&expire=1
-// that plays n hands for a test (expire=1: a day passes, running missions reach their deadline); the player's
-// lobby connections get the new missions, grind and VIP state.
+// POST https://www.garvotia.example/_standin/progress?login=<login>&hands=<n>&arena=<points>&expire=1&lost=<chips>
+// that plays n hands for a test (expire=1: a day passes, running missions reach their deadline; lost: chips lost at
+// the tables); the player's lobby connections get the new missions, grind, VIP state and balance.
 using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
@@ -40,6 +40,7 @@ public static class LobbyProgress
 				points -= add;
 			}
 			player.VipPoints += hands;
+			player.HandsPlayed += hands;
 			player.ArenaPoints += arenaPoints;
 		}
 	}
@@ -54,11 +55,22 @@ public static class LobbyProgress
 		int.TryParse(query["hands"], out int hands);
 		long.TryParse(query["arena"], out long arena);
 		HandsPlayed(LobbyState.Player(account), hands, arena, query["expire"] == "1");
+		long.TryParse(query["lost"], out long lost);
+		lock (AccountStore.SyncRoot)
+		{
+			account.Chips = Math.Max(0, account.Chips - lost);
+		}
+		if (query["expire"] == "1")
+		{
+			LobbyOffers.DayPassed(account);
+		}
 		foreach (TcpSession session in LobbyState.LobbySessions(account.Id))
 		{
 			LobbyGameLogic.SendMissions(session);
 			LobbyGameLogic.SendCashGrind(session);
 			LobbyGameLogic.SendVipInfo(session);
+			LobbyUserCommands.SendTokens(session);
+			LobbyPlayerInfo.Send(session);
 		}
 		return Router.WriteAsync(context, 200, "text/plain", "ok");
 	}

@@ -22,10 +22,6 @@ public static class LobbyUserCommands
 	public const int AbTestInfoGet = (int)UserCommandType.EUCMD_ABTEST_INFO_GET;
 	public const int TournamentPokerConfig = (int)UserCommandType.EUCMD_TOURNAMENT_POKER_CONFIG;
 
-	/// <summary>Below this many chips the reincarnation bonus tops the player up.</summary>
-	public const long ReincarnationThreshold = 500;
-	public const long ReincarnationBonus = 1000;
-
 	/// <summary>The A/B tests every player is in; the group follows the player id.</summary>
 	public static readonly string[] AbTests = { "unity_lobby_button" };
 
@@ -49,7 +45,7 @@ public static class LobbyUserCommands
 				LobbyGameLogic.ClaimPromotion(session, value);
 				break;
 			case CheckForReincarnationBonus:
-				CheckReincarnation(session);
+				LobbyRewards.CheckForReincarnationBonus(session);
 				break;
 			case TournamentPokerConfig:
 				SendPokerConfig(session, value);
@@ -233,28 +229,6 @@ public static class LobbyUserCommands
 		string group = session.Account.Id % 2 == 0 ? "a" : "b";
 		var tests = AbTests.Select(name => new Dictionary<string, string> { { "ab-test", name }, { "group", group } }).ToList();
 		session.SendGameLogic("ab_tests", System.Text.Json.JsonSerializer.Serialize(tests));
-	}
-
-	private static void CheckReincarnation(TcpSession session)
-	{
-		long credited = 0;
-		lock (AccountStore.SyncRoot)
-		{
-			if (session.Account.Chips < ReincarnationThreshold)
-			{
-				session.Account.Chips += ReincarnationBonus;
-				credited = ReincarnationBonus;
-			}
-		}
-		if (credited > 0)
-		{
-			session.Send(TcpWire.Build(MessageType.IGM_BONUS_RECEIVED, w =>
-			{
-				w.WriteUtf("reincarnation");
-				w.Write(credited);
-			}));
-			SendTokensToPlayer(session.Account.Id);
-		}
 	}
 
 	private static void SendPokerConfig(TcpSession session, int tournamentId)
@@ -472,12 +446,13 @@ public static class LobbyUserCommands
 	public static void InviteToTable(TcpSession session, int playerId, int tableId)
 	{
 		Account inviter = session.Account;
+		TableGame table = TableServer.Find(tableId);
 		LobbyState.SendToPlayer(playerId, s => TcpWire.Build(MessageType.IGM_SOCIAL_EVENT, w =>
 		{
 			w.Write(1);
 			w.Write(inviter.Id);
 			w.WriteUtf(inviter.Nick);
-			w.WriteUtf(string.Empty);
+			w.WriteUtf(table != null ? table.SmallBlind + "/" + table.BigBlind : string.Empty);
 			w.Write(tableId);
 			w.Write(60u);
 		}));

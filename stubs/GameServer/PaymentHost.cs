@@ -65,6 +65,8 @@ public static class PaymentHost
 			new PaymentItem(appName + ".chips4", 1500000, 20, false),
 			new PaymentItem(appName + ".gold1", 50, 0, true),
 			new PaymentItem(appName + ".gold2", 200, 10, true),
+			new PaymentItem(appName + ".bundle1", 1000000, 0, false, "bundle"),
+			new PaymentItem(appName + ".offer1", 100000, 0, false, "subscribe_offer"),
 		};
 	}
 
@@ -86,7 +88,7 @@ public static class PaymentHost
 			Attribute(builder, "value", item.Amount.ToString());
 			Attribute(builder, "service", item.Service.ToString());
 			Attribute(builder, "in_app_type", item.Gold ? "gold" : "normal");
-			Attribute(builder, "promotion_type", item.Gold ? "gold" : "normal");
+			Attribute(builder, "promotion_type", item.PromotionType ?? (item.Gold ? "gold" : "normal"));
 			Attribute(builder, "bonus_percent", item.BonusPercent.ToString());
 			Attribute(builder, "timestamp_start_next", item.BonusPercent > 0 ? (dayEnd + 86400).ToString() : "0");
 			Attribute(builder, "timestamp_end_current", item.BonusPercent > 0 ? dayEnd.ToString() : "0");
@@ -175,6 +177,7 @@ public static class PaymentHost
 			_creditCount++;
 		}
 		Console.WriteLine("GameServer: " + item.Id + " credited to " + account.Id + " (+" + item.AmountWithBonus + (item.Gold ? " gold" : " chips") + ")");
+		LobbyOffers.Credited(account, item);
 		LobbyUserCommands.SendTokensToPlayer(account.Id);
 		return null;
 	}

@@ -5,9 +5,12 @@ public class PaymentItem
 	public readonly long Amount;
 	public readonly int BonusPercent;
 	public readonly bool Gold;
+	/// <summary>The feed's promotion_type when not plain chips or gold ("bundle", "subscribe_offer").</summary>
+	public readonly string PromotionType;
 
-	public PaymentItem(string id, long amount, int bonusPercent, bool gold)
+	public PaymentItem(string id, long amount, int bonusPercent, bool gold, string promotionType = null)
 	{
+		PromotionType = promotionType;
 		Id = id;
 		Amount = amount;
 		BonusPercent = bonusPercent;

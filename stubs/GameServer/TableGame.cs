@@ -735,6 +735,7 @@ public partial class TableGame
 				long amount = share + (odd > 0 ? 1 : 0);
 				odd = Math.Max(0, odd - 1);
 				winner.Stack += amount;
+				LobbyPlayerInfo.Won(this, winner, amount);
 				won[winner.Index] = amount;
 				filter[winner.Index] = 1;
 				string text = winner.Nick + " wins " + amount + (number > 0 ? " from side pot " + number : " from the pot")
@@ -764,6 +765,7 @@ public partial class TableGame
 		}
 		foreach (TableSeat seat in Seated)
 		{
+			if (seat.InHand) LobbyPlayerInfo.Played(this, seat);
 			seat.InHand = false;
 			seat.HandTotal = 0;
 			seat.Bet = 0;

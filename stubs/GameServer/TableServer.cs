@@ -202,6 +202,11 @@ public static class TableServer
 				break;
 			case MessageType.IGM_USER_COMMAND:
 				int command = reader.ReadInt32();
+				if (command == LobbyRewards.HandStrengthMeterBonusInfoGet)
+				{
+					LobbyRewards.SendHandStrengthMeterBonus(session);
+					break;
+				}
 				table.UserCommand(session, command, reader.ReadInt32());
 				break;
 			case MessageType.IGM_GAME_LOGIC_MESSAGE:

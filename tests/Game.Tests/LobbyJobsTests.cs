@@ -47,7 +47,7 @@ public class LobbyJobsTests : IDisposable
         int gold = Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gold.Value;
         claim.onClick.Invoke();
         Assert.True(Run(() => Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gold.Value == gold + 5), "no prize");
-        Assert.True(Find<Transform>(card(1), "_lockedPanel").gameObject.activeSelf);
+        Assert.True(Run(() => Find<Transform>(card(1), "_lockedPanel").gameObject.activeSelf), "the claimed mission's slot is not locked");
 
         // Aborting the running one in slot 0 empties its slot.
         Find<Button>(card(0), "_abortButton").onClick.Invoke();
@@ -145,7 +145,8 @@ public class LobbyJobsTests : IDisposable
     {
         StartAsGuest();
         NewsItemFactory news = Singleton<NewsItemFactory>.Instance;
-        Assert.True(Run(() => news.NewsCount.Value == 4), "not every banner shown");
+        // The shop that a banner opens reads the VIP status, which comes with the lobby's first answers.
+        Assert.True(Run(() => news.NewsCount.Value == 4 && Singleton<VIPManager>.Instance.VipStatus != null), "not every banner shown");
         Func<string, CrmView> banner = title => Lobby.Field<System.Collections.Generic.Dictionary<int, INewsItemView>>(Singleton<CrmManager>.Instance, "_newsViews").Values.OfType<CrmView>().SingleOrDefault(v => Find<Text>(v, "_title").text == title);
         Assert.Equal("2000 chips are waiting for you.", Find<Text>(banner("Welcome chips"), "_description").text);
         Action<string> click = title => Find<Image>(banner(title), "_button").GetComponent<Button>().onClick.Invoke();
@@ -239,7 +240,7 @@ public class LobbyJobsTests : IDisposable
     // ---- the start and the stand-in ----
 
     /// <summary>Starts the program, logs a new guest into the lobby; gives the guest's login.</summary>
-    private static string StartAsGuest()
+    internal static string StartAsGuest()
     {
         SceneManager.RegisterScene(Program.SCENE_NAME, Program.BuildScene);
         SceneManager.LoadScene(Program.SCENE_NAME);
@@ -247,11 +248,7 @@ public class LobbyJobsTests : IDisposable
         // The game scene's views manager, started before the lobby's first news arrive.
         Assert.NotNull(Singleton<ViewsManager>.Instance);
         EngineLoop.RunFrame();
-        // The news prefab's banner holds its palettes: red, yellow, green, blue, gray, black, white.
-        CrmView banner = Lobby.Field<CrmView>(Singleton<NewsItemFactory>.Instance, "_crmView");
-        Color[] palette = { new Color(1, 0, 0, 1), new Color(1, 0.9f, 0, 1), new Color(0, 1, 0, 1), new Color(0, 0, 1, 1), Color.gray, Color.black, Color.white };
-        Lobby.SetField(banner, "_buttonColors", palette);
-        Lobby.SetField(banner, "_labelColors", palette);
+        NewsPalettes();
         Find<Button>(UnityEngine.Object.FindObjectOfType<ChooseLoginMethodView>(), "_guestButton").onClick.Invoke();
         Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<ConnectionManager>()?.VirtualLobbyConnection?.IsAccepted == true
             && UnityEngine.Object.FindObjectOfType<VIPManager>() != null && UnityEngine.Object.FindObjectOfType<IAPManager>() != null),
@@ -260,8 +257,17 @@ public class LobbyJobsTests : IDisposable
         return Singleton<LocalClientSettingsService>.Instance.GuestLogin;
     }
 
+    /// <summary>The news prefab's banner holds its palettes: red, yellow, green, blue, gray, black, white.</summary>
+    internal static void NewsPalettes()
+    {
+        CrmView banner = Lobby.Field<CrmView>(Singleton<NewsItemFactory>.Instance, "_crmView");
+        Color[] palette = { new Color(1, 0, 0, 1), new Color(1, 0.9f, 0, 1), new Color(0, 1, 0, 1), new Color(0, 0, 1, 1), Color.gray, Color.black, Color.white };
+        Lobby.SetField(banner, "_buttonColors", palette);
+        Lobby.SetField(banner, "_labelColors", palette);
+    }
+
     /// <summary>The stand-in plays for the player (its admin route): hands, arena points, a day passing.</summary>
-    private static void Progress(string login, string query)
+    internal static void Progress(string login, string query)
     {
         using (var client = new HttpClient())
         {
@@ -282,13 +288,14 @@ public class LobbyJobsTests : IDisposable
     }
 
     /// <summary>The shop view as its prefab holds it.</summary>
-    private static ShopView Shop()
+    internal static ShopView Shop()
     {
         return Prefab<ShopView>(Views().ShopView, view =>
         {
             // The prefab's tile icons and category markers (one for each tile panel, on the shop's canvas).
             Lobby.SetField(Lobby.Field<ShopTile>(view, "_gamechipsTilePrefab"), "_indexSprites", new Sprite[1]);
             Lobby.SetField(Lobby.Field<ShopTile>(view, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
+            Lobby.SetField(Lobby.Field<ShopTile>(view, "_bundleTilePrefab"), "_indexSprites", new Sprite[1]);
             view.gameObject.AddComponent<Canvas>();
             foreach (string panel in new[] { "_specialOfferItems", "_gamechipsItems", "_goldItems" })
             {

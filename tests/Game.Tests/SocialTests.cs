@@ -189,6 +189,8 @@ public class SocialTests
         TextScroller nick = Find<TextScroller>(details, "_nick");
         CardSetRenderer bestHand = Find<CardSetRenderer>(details, "_bestHandCards");
         Assert.True(StartTests.RunUntil(() => nick.Text == "Guest" + playerId && bestHand.CardSet != null), "the portal profile was not shown");
+        // The records the lobby keeps (its answer to player_info_request): a new guest's biggest bankroll is its chips.
+        Assert.Equal(Utilities.FormatMoneyShort(PlayerManager.Instance.OurPlayerInfoMoney.Gamechips.Value, "<color=#24CAD0FF><size=36>", "</size></color>"), Find<Text>(details, "_biggestBankroll").text);
 
         // A table's player tapped: the players panel lists the table's other players with that one selected.
         ObservableList<Buddy> players = new ObservableList<Buddy>();

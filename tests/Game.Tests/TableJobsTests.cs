@@ -193,8 +193,12 @@ public class TableJobsTests
         Lobby.Click(_actionPanel, "_backButton");
         Assert.True(Lobby.Run(() => hero.SeatStatus != SeatStatusType.PlayerSitOut), "not back");
 
-        // The settings' game page (as its prefab holds it) at the table: rebuy asks for chips, the buy-in window adds them.
+        // The settings' game page (as its prefab holds it) at the table, between hands: rebuy and the meter are offered;
+        // rebuy asks for chips, the buy-in window adds them.
+        Assert.True(PlayUntil(table, () => _actionPanel.Model.ActiveRebuyButton.Value), "no rebuy between hands");
         SettingsViewGamePage page = Lobby.OpenGamePage();
+        Assert.True(Lobby.Setting(page, "_anchor3").interactable, "rebuy suspended");
+        Assert.True(Lobby.Setting(page, "_anchor6").interactable, "the meter suspended");
         long before = hero.Money + hero.BetsHand;
         Lobby.Setting(page, "_anchor3").onClick.Invoke();
         BuyInWindowView rebuy = Lobby.WaitForWindow<BuyInWindowView>(table.TableGID);
@@ -208,6 +212,35 @@ public class TableJobsTests
         Lobby.Click(_actionPanel, "_standUpButton");
         Assert.True(Lobby.Run(() => !table.IsHeroOnTable()), "not standing");
         Assert.NotNull(TableManager.Instance.GetGameTableLogic(table.TableGID));
+    }
+
+    [Fact]
+    public void FiveCardDrawChangesTheCardsTappedAtTheHeroSeat()
+    {
+        LogIn();
+        ConnectionManager.Instance.RequestTableConnection(1, 1, GameType.POKER_5CARD_DRAW, 0);
+        GameTableLogic table = Lobby.WaitForTable();
+        Lobby.Click(Lobby.WaitForWindow<BuyInWindowView>(table.TableGID), "_playButton");
+        Button draw = Lobby.Find<Button>(_actionPanel, "_drawButton");
+        Assert.True(PlayUntil(table, () => table.HeroToAct.Value && draw.gameObject.activeSelf), "no draw question");
+
+        // The hero's seat takes taps on its cards (as the prefab holds them); the second and fourth are picked.
+        var heroSlot = (GameTableHeroSlotView)Lobby.SlotView(table, table.HeroSlotIndex);
+        Assert.Equal(SlotState.DRAW_CARDS, heroSlot.Model.SlotState.Value);
+        List<CardRenderer> cards = Lobby.Field<List<CardRenderer>>(Lobby.Field<CardSetRenderer>(heroSlot, "_cards5CardsDrawRenderer"), "_cardRenderers");
+        List<Card> before = Hero(table).Cards.ToList();
+        foreach (int i in new[] { 1, 3, 4, 4 })
+        {
+            (cards[i].GetComponent<HeroSlot5CardsDrawSelectableCard>() ?? cards[i].gameObject.AddComponent<HeroSlot5CardsDrawSelectableCard>()).OnPointerClick(null);
+        }
+        Assert.Equal(new[] { false, true, false, true, false }, heroSlot.Model.ShowCards.Value.Select(card => card.Selected));
+
+        draw.onClick.Invoke();
+        Assert.True(Lobby.Run(() => Hero(table).Cards.Count == 5 && !Hero(table).Cards.SequenceEqual(before)), "no cards changed");
+        List<Card> after = Hero(table).Cards.ToList();
+        Assert.Equal(new[] { before[0], before[2], before[4] }, new[] { after[0], after[2], after[4] });
+        Assert.DoesNotContain(after[1], before);
+        Assert.DoesNotContain(after[3], before);
     }
 
     [Fact]
