@@ -32,6 +32,8 @@ public class GUIController : Singleton<GUIController>
     public void ShowTablesView()
     {
         MiniTableList.EnableTablesSelection();
+        WindowsManager.Instance.SwitchContext(TableManager.Instance.CurrentTableGID);
+        SoundManager.Instance.SwitchContext(TableManager.Instance.CurrentTableGID);
     }
 
     public void ShowShopView()

@@ -180,6 +180,12 @@ public class TableManager : Singleton<TableManager>
         {
             OnCurrentTableGIDChanged(tableGID);
         }
+
+        // The windows and sounds of the table shown are those of its context (the table's GID).
+        if (Singleton<ViewsManager>.Instance.CurrentViewType == ViewsManager.ViewType.TABLES)
+        {
+            Singleton<GUIController>.Instance.ShowTablesView();
+        }
     }
 
     /// <summary>

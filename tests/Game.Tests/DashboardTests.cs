@@ -91,6 +91,8 @@ public class DashboardTests
         GameTableLogic table = Lobby.WaitForTable();
         Assert.Equal((GameType.POKER_TEXAS, 10L), (table.GameType, table.BigBlind));
         BuyInWindowView first = Lobby.WaitForWindow<BuyInWindowView>();
+        // The tables screen shows the windows of the current table's context.
+        Assert.True(Lobby.Run(() => Lobby.Field<IWindow>(WindowsManager.Instance, "_currentWindow") == (IWindow)first), "the table's window is not shown: ");
         first.OnBackAction();
         Assert.True(Lobby.Run(() => !table.IsHeroOnTable() && table.Slots.Any(slot => slot.IsEmpty) && Lobby.Window<BuyInWindowView>() == null), "no free seat");
 
