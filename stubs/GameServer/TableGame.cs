@@ -258,6 +258,7 @@ public partial class TableGame
 		foreach (TableSeat seat in Seated)
 		{
 			seat.InHand = Playable(seat);
+			seat.SittingDown = false;
 			seat.Folded = false;
 			seat.Bet = 0;
 			seat.HandTotal = 0;

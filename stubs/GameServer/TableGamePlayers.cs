@@ -122,6 +122,7 @@ public partial class TableGame
 			Session = session,
 			Stack = stack,
 			LastBuyIn = stack,
+			SittingDown = true,
 			HsmOn = _hsmOn.Contains(session.Account.Id),
 			AutoRebuy = autoRebuy != null && autoRebuy[0] != 0,
 			AutoRebuyValue = autoRebuy != null ? autoRebuy[1] : 0,

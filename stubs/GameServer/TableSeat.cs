@@ -7,6 +7,7 @@ using System.IO;
 public class TableSeat
 {
 	// The client's SeatStatusType and GameActionType values.
+	public const int StatusSittingDown = 3;
 	public const int StatusActive = 4;
 	public const int StatusSitOut = 5;
 	public const int ActionNone = 11;
@@ -25,6 +26,8 @@ public class TableSeat
 	public bool InHand;
 	public bool Folded;
 	public bool SittingOut;
+	/// <summary>Seated, waiting for the next hand to be dealt in.</summary>
+	public bool SittingDown;
 	public bool Left;
 	public bool HsmOn;
 	public bool AutoRebuy;
@@ -63,7 +66,7 @@ public class TableSeat
 		w.Write(PlayerId);
 		w.WriteUtf(Nick);
 		w.WriteUtf(Account != null ? Account.AvatarUrl : string.Empty);
-		w.Write(SittingOut ? StatusSitOut : StatusActive);
+		w.Write(SittingOut ? StatusSitOut : SittingDown ? StatusSittingDown : StatusActive);
 		w.Write(Stack);
 		w.Write(Bet);
 		w.Write(LastAction);

@@ -58,14 +58,10 @@ public class NotificationTests
         NotificationPanel panel = new GameObject("NotificationPanel").AddComponent<NotificationPanel>();
         Lobby.AddTablesScreen();
 
-        // Seated at a Hold'em table, the player turns the meter off and on (settings' game page): the trial's first award is shown.
+        // Sitting down at a Hold'em table with the meter on, the player is given the trial: its first award is shown.
         Lobby.Click(ViewsManager.Instance.Configurator.PlayView.GetComponent<PlayView>(), "_quickPlay");
         GameTableLogic table = Lobby.WaitForTable();
         Lobby.Click(Lobby.WaitForWindow<BuyInWindowView>(table.TableGID), "_playButton");
-        Assert.True(Lobby.Run(() => table.IsHeroOnTable()), "not seated");
-        SettingsViewGamePage page = Lobby.OpenGamePage();
-        Lobby.Setting(page, "_anchor6").onClick.Invoke();
-        Lobby.Setting(page, "_anchor6").onClick.Invoke();
         InfoNotification info = Shown<InfoNotification>(panel, "hsm_free");
         Assert.Equal("IDS_HSM_INTRODUCTION_BODY_BOTTOM", Lobby.Field<LocalizableText>(info, "_descriptionText").IDS);
 
@@ -75,7 +71,8 @@ public class NotificationTests
         SwipeAway(info, -150f);
         Assert.Equal(HandStrengthMeterBonusStatusType.AWARDED_FIRST_TIME, HandStrengthMeterModel.HandStrengthMeterBonusStatusType);
 
-        // Once more: the trial goes on, no first-time status.
+        // The meter turned off and on again (settings' game page): the trial goes on, no first-time status.
+        SettingsViewGamePage page = Lobby.OpenGamePage();
         Lobby.Setting(page, "_anchor6").onClick.Invoke();
         Lobby.Setting(page, "_anchor6").onClick.Invoke();
         Assert.True(Lobby.Run(() => HandStrengthMeterModel.HandStrengthMeterBonusStatusType == HandStrengthMeterBonusStatusType.AWARDED), "the trial did not go on");
