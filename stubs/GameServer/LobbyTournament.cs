@@ -38,6 +38,7 @@ public class LobbyTournament
 	public int StackStart;
 	public bool Omaha;
 	public int MinutesPerLevel = 5;
+	public const int BlindLevels = 10;
 	public long GuaranteedPot;
 	/// <summary>Signed players by id; change under LobbyState.SyncRoot.</summary>
 	public readonly List<int> Signed = new List<int>();
@@ -158,6 +159,13 @@ public class LobbyTournament
 		w.Write(FlagsFor(playerId));
 	}
 
+	/// <summary>The small blind of the level the tournament's clock is at (the structure that WriteConfig sends).</summary>
+	public long SmallBlindNow()
+	{
+		long played = Status == StatusRound ? Math.Max(0, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - Start) : 0;
+		return Math.Max(1, StackStart / 100) << (int)Math.Min(BlindLevels - 1, played / (MinutesPerLevel * 60L));
+	}
+
 	/// <summary>The client's TournamentPokerConfig with all five sections.</summary>
 	public void WritePokerConfig(BinaryWriter w)
 	{
@@ -182,10 +190,9 @@ public class LobbyTournament
 
 		// Blinds: ten levels doubling from StackStart / 100.
 		w.Write(1);
-		const int levels = 10;
-		w.Write(levels);
+		w.Write(BlindLevels);
 		long small = Math.Max(1, StackStart / 100);
-		for (int i = 0; i < levels; i++)
+		for (int i = 0; i < BlindLevels; i++)
 		{
 			w.Write(BlindsNormal);
 			w.Write(small);

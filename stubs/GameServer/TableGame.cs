@@ -64,8 +64,9 @@ public partial class TableGame
 	public readonly int Id;
 	public readonly string Gid;
 	public readonly int GameType;
-	public readonly long SmallBlind;
-	public readonly long BigBlind;
+	/// <summary>The blinds: a tournament table's follow the tournament's levels, from hand to hand.</summary>
+	public long SmallBlind { get; private set; }
+	public long BigBlind { get; private set; }
 	public readonly long MinBuyIn;
 	public readonly long MaxBuyIn;
 	public readonly LobbyTournament Tournament;
@@ -252,6 +253,11 @@ public partial class TableGame
 	{
 		_handNumber++;
 		string handId = Id + "-" + _handNumber;
+		if (Tournament != null)
+		{
+			SmallBlind = Tournament.SmallBlindNow();
+			BigBlind = SmallBlind * 2;
+		}
 		_board.Clear();
 		_history.Clear();
 		_street = 0;
