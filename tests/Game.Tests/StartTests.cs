@@ -60,13 +60,7 @@ public class StartTests
     [Fact]
     public void PortalAccountLogsInWithTheTypedPasswordSentAsItsHash()
     {
-        string login = RegisterAccount("secret7", out _);
-        Start();
-        LoginView view = OpenLoginView();
-
-        Type(view, "_login", login);
-        Type(view, "_pass", "secret7");
-        Click(view, "_loginButton");
+        string login = LogInAccount("secret7");
 
         Assert.True(RunUntil(LobbyReady), "the portal account did not reach the lobby");
         LocalClientSettingsService settings = Singleton<LocalClientSettingsService>.Instance;
@@ -78,14 +72,8 @@ public class StartTests
     [Fact]
     public void WrongPasswordShowsTheServersReasonAndClearsTheLoginType()
     {
-        string login = RegisterAccount("secret7", out _);
-        Start();
-        LoginView view = OpenLoginView();
-
-        Type(view, "_login", login);
-        Type(view, "_pass", "wrong-password");
-        Click(view, "_loginButton");
-
+        LogInAccount("wrong-password");
+        LoginView view = UnityEngine.Object.FindObjectOfType<LoginView>();
         Text error = Find<Text>(view, "_errorText");
         Assert.True(RunUntil(() => !string.IsNullOrEmpty(error.text)), "no reason was shown");
         Assert.Contains("Wrong login or password", error.text);
@@ -174,12 +162,7 @@ public class StartTests
     [Fact]
     public void LogOutGoesBackToTheLoginViews()
     {
-        string login = RegisterAccount("secret7", out _);
-        Start();
-        LoginView view = OpenLoginView();
-        Type(view, "_login", login);
-        Type(view, "_pass", "secret7");
-        Click(view, "_loginButton");
+        LogInAccount("secret7");
         Assert.True(RunUntil(LobbyReady), "the portal account did not reach the lobby");
         AppLifeCycleMobile firstLifeCycle = UnityEngine.Object.FindObjectOfType<AppLifeCycleMobile>();
 
@@ -306,6 +289,18 @@ public class StartTests
         Click(WaitFor<ChooseLoginMethodView>(), "_garvotiaLoginButton");
         Click(WaitFor<RegisterView>(), "_login");
         return WaitFor<LoginView>();
+    }
+
+    /// <summary>A registered account (password "secret7") logs in from the login view with the password typed.</summary>
+    private static string LogInAccount(string typedPassword)
+    {
+        string login = RegisterAccount("secret7", out _);
+        Start();
+        LoginView view = OpenLoginView();
+        Type(view, "_login", login);
+        Type(view, "_pass", typedPassword);
+        Click(view, "_loginButton");
+        return login;
     }
 
     /// <summary>The component T on the view's child named after the view's field.</summary>
