@@ -233,7 +233,7 @@ public class LobbyStateTests : IDisposable
 
     private static byte[] Stake(GameType gameType, int stakesId, long smallBlind, long bigBlind, long minBuyin, long maxBuyin)
     {
-        return TableLogicTests.Message(MessageType.IGM_TABLE, w =>
+        return ScriptedTableServer.Message(MessageType.IGM_TABLE, w =>
         {
             w.Write((int)gameType);
             w.Write(stakesId);
@@ -247,7 +247,7 @@ public class LobbyStateTests : IDisposable
 
     private static byte[] GameLogic(string command, string json)
     {
-        return TableLogicTests.Message(MessageType.IGM_GAME_LOGIC_MESSAGE, w =>
+        return ScriptedTableServer.Message(MessageType.IGM_GAME_LOGIC_MESSAGE, w =>
         {
             w.WriteUTFString(command);
             w.WriteUTFString(json);

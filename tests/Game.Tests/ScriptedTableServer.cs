@@ -47,6 +47,26 @@ public sealed class ScriptedTableServer : IDisposable
         get { return _tableStream != null; }
     }
 
+    /// <summary>IGM_TABLE of a six-seat Hold'em table, blinds 10/20, buy-in 400 to 2000.</summary>
+    public static byte[] Table(string gid, int tableId, int tournamentId)
+    {
+        return Message(MessageType.IGM_TABLE, w =>
+        {
+            w.WriteUTFString(gid);
+            w.Write(tableId);
+            w.WriteUTFString("Table " + tableId);
+            w.Write((int)GameType.POKER_TEXAS);
+            w.Write(6);
+            w.Write(10L);
+            w.Write(20L);
+            w.Write(400L);
+            w.Write(2000L);
+            w.Write(tournamentId);
+            w.Write(0);
+            w.Write(false);
+        });
+    }
+
     public static byte[] Message(MessageType type, Action<BinaryWriter> payload = null)
     {
         using (var stream = new MemoryStream())

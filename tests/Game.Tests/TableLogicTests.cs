@@ -20,21 +20,6 @@ public class TableLogicTests
         Singleton<PlayerManager>.Instance.OurPlayerID.Value = HERO;
     }
 
-    internal static byte[] Message(MessageType type, Action<BinaryWriter> payload)
-    {
-        using (var stream = new MemoryStream())
-        using (var writer = new BinaryWriter(stream))
-        {
-            writer.Write(0);
-            writer.Write((int)type);
-            payload(writer);
-            writer.Flush();
-            byte[] message = stream.ToArray();
-            BitConverter.GetBytes(message.Length).CopyTo(message, 0);
-            return message;
-        }
-    }
-
     private static void Seat(BinaryWriter writer, int slot, int playerId, long money)
     {
         writer.Write(slot);
@@ -52,22 +37,8 @@ public class TableLogicTests
     {
         string gid = TableManager.CreateTableGID(tableId, tournamentId);
         var connection = new TableConnection(new ConnectionConfig(), new TicketReconnection { GID = gid }, "127.0.0.1", new List<ushort>());
-        connection.HandleMessage(Message(MessageType.IGM_TABLE, w =>
-        {
-            w.WriteUTFString(gid);
-            w.Write(tableId);
-            w.WriteUTFString("Table " + tableId);
-            w.Write((int)GameType.POKER_TEXAS);
-            w.Write(6);
-            w.Write(10L);
-            w.Write(20L);
-            w.Write(400L);
-            w.Write(2000L);
-            w.Write(tournamentId);
-            w.Write(0);
-            w.Write(false);
-        }));
-        connection.HandleMessage(Message(MessageType.IGM_TABLE_SERVER, w =>
+        connection.HandleMessage(ScriptedTableServer.Table(gid, tableId, tournamentId));
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_TABLE_SERVER, w =>
         {
             w.Write(2);
             Seat(w, 0, HERO, 1000);
@@ -126,7 +97,7 @@ public class TableLogicTests
         GameTableLogic logic = connection.GameTableLogic;
         TableManager manager = Singleton<TableManager>.Instance;
 
-        connection.HandleMessage(Message(MessageType.IGM_GAME, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_GAME, w =>
         {
             w.Write((int)GameType.POKER_TEXAS);
             w.Write(0);
@@ -134,7 +105,7 @@ public class TableLogicTests
             w.Write(10L);
             w.Write(20L);
         }));
-        connection.HandleMessage(Message(MessageType.IGM_POKER_CARDS_MOVE, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_POKER_CARDS_MOVE, w =>
         {
             w.Write(0);
             w.Write((int)CardsActionType.DEAL);
@@ -144,7 +115,7 @@ public class TableLogicTests
         }));
         Assert.Equal("As Ah", logic.GetHeroSlotLogic().Cards.GetShortName());
 
-        connection.HandleMessage(Message(MessageType.IGM_GAME_STATUS, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_GAME_STATUS, w =>
         {
             w.Write(0);
             w.Write(15);
@@ -164,7 +135,7 @@ public class TableLogicTests
         Assert.Equal(0, logic.ActiveSlotID.Value);
         Assert.Equal(SlotState.POST_BB, logic.GetPlayerSlotLogic(3).SlotState);
 
-        connection.HandleMessage(Message(MessageType.IGM_GAME_QUERY, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_GAME_QUERY, w =>
         {
             w.Write(1);
             w.Write((int)PokerAnswerCategory.BIDDING);
@@ -181,7 +152,7 @@ public class TableLogicTests
         Assert.True(manager.HasTableEvent("T6"));
 
         // The turn moving to another seat ends the hero's question and its table event.
-        connection.HandleMessage(Message(MessageType.IGM_GAME_STATUS, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_GAME_STATUS, w =>
         {
             w.Write(3);
             w.Write(15);
@@ -192,7 +163,7 @@ public class TableLogicTests
         Assert.False(logic.HeroToAct.Value);
         Assert.False(manager.HasTableEvent("T6"));
 
-        connection.HandleMessage(Message(MessageType.IGM_BOARD_DATA, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_BOARD_DATA, w =>
         {
             w.Write(3);
             w.Write(new byte[] { 1, 5, 9 });
@@ -201,7 +172,7 @@ public class TableLogicTests
 
         MoneyMove moneyMove = null;
         logic.MoneyMoved += move => moneyMove = move;
-        connection.HandleMessage(Message(MessageType.IGM_POKER_MONEY_MOVE, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_POKER_MONEY_MOVE, w =>
         {
             w.Write((int)MoneyMoveAnimationType.ANIMATION_FROM_POT);
             w.Write(0);
@@ -215,7 +186,7 @@ public class TableLogicTests
         }));
         Assert.Equal(40L, moneyMove.PlayersMoney[0]);
 
-        connection.HandleMessage(Message(MessageType.IGM_POKER_FULL_HAND_HISTORY, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_POKER_FULL_HAND_HISTORY, w =>
         {
             w.WriteUTFString("H1");
             w.WriteBigUTFString("hand history");
@@ -232,14 +203,14 @@ public class TableLogicTests
         string chat = null;
         logic.ChatMessageReceived += (from, to, text) => chat = from + ">" + to + ":" + text;
 
-        connection.HandleMessage(Message(MessageType.IGM_TABLE_CHAT, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_TABLE_CHAT, w =>
         {
             w.Write(BOT);
             w.Write(HERO);
             w.WriteUTFString("NiceHand");
         }));
-        connection.HandleMessage(Message(MessageType.IGM_HAND_STRENGTH_METER_STATUS, w => w.Write((int)HandStrengthMeterStateType.ACTIVE)));
-        connection.HandleMessage(Message(MessageType.IGM_HAND_STRENGTH_METER_UPDATE, w =>
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_HAND_STRENGTH_METER_STATUS, w => w.Write((int)HandStrengthMeterStateType.ACTIVE)));
+        connection.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_HAND_STRENGTH_METER_UPDATE, w =>
         {
             w.Write(63);
             w.WriteUTFString("Pair");

@@ -253,21 +253,7 @@ public class TableViewTests : IDisposable
         _servers.Add(server);
         server.OnAccess = () => new[]
         {
-            ScriptedTableServer.Message(MessageType.IGM_TABLE, w =>
-            {
-                w.WriteUTFString(gid);
-                w.Write(tableId);
-                w.WriteUTFString("Table " + tableId);
-                w.Write((int)GameType.POKER_TEXAS);
-                w.Write(6);
-                w.Write(10L);
-                w.Write(20L);
-                w.Write(400L);
-                w.Write(2000L);
-                w.Write(0);
-                w.Write(0);
-                w.Write(false);
-            }),
+            ScriptedTableServer.Table(gid, tableId, 0),
             TableServer(heroId, heroStatus)
         };
 
