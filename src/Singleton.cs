@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// One instance of T per application. Instance gives the living instance: the one already made,
-/// else one found among the loaded objects, else a new one on a GameObject of its own that lives
-/// across scene loads. While the application is shutting down, Instance gives null for a type
+/// else one found among the loaded objects, else a new one on a GameObject of its own, which
+/// belongs to the scene like every other object. While the application is shutting down, Instance gives null for a type
 /// whose instance is gone, so objects destroyed at shutdown do not bring singletons back.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
@@ -40,7 +40,6 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
             GameObject go = new GameObject(typeof(T).Name);
             go.SetActive(false);
             _instance = go.AddComponent<T>();
-            DontDestroyOnLoad(go);
             go.SetActive(true);
 
             return _instance;

@@ -45,6 +45,7 @@ public class SocialTests
         // Ten minutes later the keep-alive feed renews the session.
         EngineLoop.Skip(600f);
         Assert.True(StartTests.RunUntil(() => (int)Account(playerId)["keep_alives"] == 1), "no keep-alive after 600 s");
+        StartTests.DropLobbyAndLogInAgain((string)account["login"]);
 
         // The next start logs the same Facebook user in by itself, as the same player.
         StartTests.Restart();

@@ -184,18 +184,20 @@ public class StartTests
         Start();
         Click(WaitFor<ChooseLoginMethodView>(), "_guestButton");
         Assert.True(RunUntil(LobbyReady), "the guest did not reach the lobby");
-        // A later start, which logs the stored guest in by itself (the first run's session keeps
-        // showing the choose-login view, also after a reload).
-        Restart();
-        Assert.True(RunUntil(LobbyReady), "the stored guest did not log in by itself");
+        // In the device's first session, the reloaded scene logs the stored guest in again.
+        DropLobbyAndLogInAgain(Singleton<LocalClientSettingsService>.Instance.GuestLogin);
+    }
+
+    /// <summary>
+    /// The server drops the player's lobby connection: the scene reloads and logs the same player in.
+    /// </summary>
+    internal static void DropLobbyAndLogInAgain(string login)
+    {
         AppLifeCycleMobile firstLifeCycle = UnityEngine.Object.FindObjectOfType<AppLifeCycleMobile>();
         int playerId = PlayerId();
-
-        // The server drops the player's lobby connection.
         using (var client = new HttpClient())
         {
-            client.PostAsync(ServerFixture.PORTAL + "/_standin/drop?login="
-                + Uri.EscapeDataString(Singleton<LocalClientSettingsService>.Instance.GuestLogin), null).Result.EnsureSuccessStatusCode();
+            client.PostAsync(ServerFixture.PORTAL + "/_standin/drop?login=" + Uri.EscapeDataString(login), null).Result.EnsureSuccessStatusCode();
         }
 
         Assert.True(RunUntil(() => firstLifeCycle == null), "the scene was not reloaded");
