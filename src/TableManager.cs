@@ -19,8 +19,8 @@ public class TableManager : Singleton<TableManager>
     public Action<string> OnCurrentTableGIDChanged;
 
     /// <summary>
-    /// While on, a table whose hero has to act becomes the current table, unless the current one
-    /// waits for the hero too.
+    /// While on, and the player's auto-switch setting too, a table whose hero has to act becomes the
+    /// current table, unless the current one waits for the hero too.
     /// </summary>
     public bool AutoSwitchActive { get; set; }
 
@@ -206,7 +206,7 @@ public class TableManager : Singleton<TableManager>
                 _tableEvents.Add(tableGID);
             }
 
-            if (AutoSwitchActive && (_currentTableGID == null || !_tableEvents.Contains(_currentTableGID)))
+            if (AutoSwitchActive && Singleton<ClientSettingsService>.Instance.AutoSwitch.Value && (_currentTableGID == null || !_tableEvents.Contains(_currentTableGID)))
             {
                 SetCurrentTable(tableGID);
             }
@@ -215,7 +215,7 @@ public class TableManager : Singleton<TableManager>
         {
             _tableEvents.Remove(tableGID);
 
-            if (AutoSwitchActive && tableGID == _currentTableGID && _tableEvents.Count > 0)
+            if (AutoSwitchActive && Singleton<ClientSettingsService>.Instance.AutoSwitch.Value && tableGID == _currentTableGID && _tableEvents.Count > 0)
             {
                 SetCurrentTable(_tableEvents[0]);
             }

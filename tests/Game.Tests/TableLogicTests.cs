@@ -241,7 +241,13 @@ public class TableLogicTests
         Assert.Single(manager.GameTablesModel.TablesWaitingToOpen);
 
         manager.AutoSwitchActive = true;
+        Singleton<ClientSettingsService>.Instance.AutoSwitch.Value = true;
         manager.TriggerTableEvent("T22", true);
+        Assert.Equal("T22", manager.CurrentTableGID);
+        // The player's auto-switch setting off, the current table stays.
+        Singleton<ClientSettingsService>.Instance.AutoSwitch.Value = false;
+        manager.TriggerTableEvent("T23", true);
+        manager.TriggerTableEvent("T22", false);
         Assert.Equal("T22", manager.CurrentTableGID);
 
         connections[0].Close();
