@@ -191,7 +191,8 @@ public class MissionService : Singleton<MissionService>
 			// Models are matched by slot, not by ID, so a new mission in an occupied slot
 			// overwrites that slot's model.
 			var missionModel = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.Find(x => x.Slot == mission.slot);
-			ShowNotification(mission, missionModel);
+			// The notice reads the models' deadlines, so it is shown once this slot's model is updated.
+			var oldMissionModel = missionModel == null ? null : new MissionModel { ID = missionModel.ID };
 
 			if (missionModel == null)
 			{
@@ -234,6 +235,7 @@ public class MissionService : Singleton<MissionService>
 			}
 
 			UpdateMissionList(missionModel);
+			ShowNotification(mission, oldMissionModel);
 		}
 
 		if (promoRequestNeeded)

@@ -43,6 +43,8 @@ public class BonusTests
         Assert.True(Lobby.Run(() => DashboardModelsContainer.Instance.MissionsModel.MissionList.Count == 3), "no missions");
         MissionService.Instance.AbortMission(0);
         Assert.True(Lobby.Run(() => notifications.GetLocalNotification("new_mission") != null), "no new mission notice");
+        // The aborted slot's next mission comes in an hour, and so does its notice.
+        Assert.InRange(notifications.GetLocalNotificationTimestamp("new_mission").Value, now + 3600 - 60, now + 3600 + 60);
         notifications.ScheduleLocalNotification("daily_bonus_reminder_24h", "bonus", now + MobileNotificationsManager.DAILY_BONUS_REMINDER_24H, LocalNotificationType.BONUS);
         notifications.ScheduleLocalNotification("free_arena", "arena", now + MobileNotificationsManager.FREE_ARENA_REMINDER_8H, LocalNotificationType.JACKPOT_ARENA);
 
