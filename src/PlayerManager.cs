@@ -9,16 +9,12 @@ using UnityEngine;
 /// Our player's data comes from the game server: Initialize asks for it on the lobby's game-logic
 /// channel (PLAYER_INFO_COMMAND), and the answer, or any later push, goes to UpdatePlayerInfo.
 /// Public profiles (nick, avatar, best hand) of any player come from the portal feed
-/// "PlayerBasicInfo" and are cached for a few minutes.
+/// "PlayerBasicInfo", fetched at each request.
 /// </summary>
 public class PlayerManager : Singleton<PlayerManager>
 {
     public const string PLAYER_INFO_COMMAND = "player_info_request";
 
-    /// <summary>
-    /// Seconds a fetched public profile is used before it is fetched again.
-    /// </summary>
-    private const float PROFILE_CACHE_TIME = 300f;
     private const int PROFILE_RETRIES = 2;
 
     public ObservableField<int> OurPlayerID = new ObservableField<int>();
@@ -27,7 +23,6 @@ public class PlayerManager : Singleton<PlayerManager>
     public PlayerStats PlayerStats = new PlayerStats();
 
     private readonly Dictionary<int, Player> _players = new Dictionary<int, Player>();
-    private readonly Dictionary<int, ProfileEntry> _profiles = new Dictionary<int, ProfileEntry>();
     private PlayerProfileFeed _profileFeed;
 
     /// <summary>
@@ -37,7 +32,6 @@ public class PlayerManager : Singleton<PlayerManager>
     public void Initialize(string xmlHost, int gameNumber)
     {
         _profileFeed = new PlayerProfileFeed(xmlHost, gameNumber);
-        _profiles.Clear();
 
         MobileSessionParams sessionParams = Singleton<MobileAppParams>.Instance.GetSessionParams();
         Player ourPlayer = GetOrAddPlayer(sessionParams.PlayerID);
@@ -64,7 +58,7 @@ public class PlayerManager : Singleton<PlayerManager>
 
     /// <summary>
     /// Our player's info as JSON; every key is optional, and only the keys present change:
-    /// {"nick","avatar_url","pro","level","xp","gamechips","gold","bronze_tickets","silver_tickets",
+    /// {"nick","pro","level","xp","gamechips","gold","bronze_tickets","silver_tickets",
     /// "golden_tickets","stats":{"cash_games_played","cash_games_money_won","cash_games_biggest_pot_won",
     /// "cash_games_biggest_stake_bb","biggest_bankroll"},"jackpot_arena_stats":{"&lt;arena type&gt;":{"arena_played"}}}.
     /// </summary>
@@ -84,10 +78,6 @@ public class PlayerManager : Singleton<PlayerManager>
         if (data.pro.HasValue)
         {
             ourPlayer.Pro = data.pro.Value;
-        }
-        if (data.nick != null || data.avatar_url != null)
-        {
-            UpdateCachedProfile(OurPlayerID.Value, data.nick, data.avatar_url);
         }
 
         if (data.level.HasValue) PlayerInfo.Level.Value = data.level.Value;
@@ -123,19 +113,6 @@ public class PlayerManager : Singleton<PlayerManager>
     }
 
     /// <summary>
-    /// Records a player met at a table or in a tournament; a null nick keeps the known one.
-    /// </summary>
-    public void UpdatePlayer(int playerId, string nick, bool pro)
-    {
-        Player player = GetOrAddPlayer(playerId);
-        if (nick != null)
-        {
-            player.Nick = nick;
-        }
-        player.Pro = pro;
-    }
-
-    /// <summary>
     /// Null for a player not met yet.
     /// </summary>
     public Player GetPlayer(int playerId)
@@ -145,21 +122,28 @@ public class PlayerManager : Singleton<PlayerManager>
     }
 
     /// <summary>
-    /// Calls back with the player's nick and avatar URL, at once when cached; not at all when the
-    /// portal cannot give them.
+    /// Calls back with the player's nick and avatar URL; not at all when the portal cannot give them.
     /// </summary>
     public void RequestBasicPlayerInfoAsync(int playerId, Action<BasicPlayerInfo> onInfo)
     {
-        RequestProfile(playerId, entry => onInfo(entry.Info));
+        RequestProfile(playerId, profile => onInfo(new BasicPlayerInfo
+        {
+            ID = playerId,
+            Nick = (string)profile["nick"] ?? string.Empty,
+            AvatarURL = (string)profile["avatar_url"] ?? string.Empty
+        }));
     }
 
     /// <summary>
-    /// Calls back with the player's results, at once when cached; not at all when the portal
-    /// cannot give them.
+    /// Calls back with the player's results; not at all when the portal cannot give them.
     /// </summary>
     public void RequestBasicPlayerResultsAsync(int playerId, Action<BasicPlayersResults> onResults)
     {
-        RequestProfile(playerId, entry => onResults(entry.Results));
+        RequestProfile(playerId, profile => onResults(new BasicPlayersResults
+        {
+            ID = playerId,
+            BestHand = (string)profile["best_hand"] ?? string.Empty
+        }));
     }
 
     private Player GetOrAddPlayer(int playerId)
@@ -173,51 +157,19 @@ public class PlayerManager : Singleton<PlayerManager>
         return player;
     }
 
-    private void RequestProfile(int playerId, Action<ProfileEntry> onProfile)
+    private void RequestProfile(int playerId, Action<JObject> onProfile)
     {
-        if (onProfile == null)
-        {
-            return;
-        }
-
-        ProfileEntry entry;
-        if (!_profiles.TryGetValue(playerId, out entry))
-        {
-            entry = new ProfileEntry();
-            _profiles.Add(playerId, entry);
-        }
-
-        if (entry.Info != null && Time.realtimeSinceStartup - entry.FetchTime < PROFILE_CACHE_TIME)
-        {
-            Notify(onProfile, entry);
-            return;
-        }
-
-        entry.Pending.Add(onProfile);
-        // One request at a time per player; the callbacks that come meanwhile wait for it.
-        if (entry.Pending.Count > 1)
-        {
-            return;
-        }
-
         if (_profileFeed == null)
         {
             Debug.LogWarning("PlayerManager: profile of player " + playerId + " asked for before Initialize");
-            entry.Pending.Clear();
             return;
         }
 
-        _profileFeed.RequestAsync(playerId, payload => OnProfileReceived(playerId, payload), () => OnProfileFailed(playerId, "no answer"), PROFILE_RETRIES);
+        _profileFeed.RequestAsync(playerId, payload => OnProfileReceived(playerId, payload, onProfile), () => OnProfileFailed(playerId, "no answer"), PROFILE_RETRIES);
     }
 
-    private void OnProfileReceived(int playerId, string payload)
+    private void OnProfileReceived(int playerId, string payload, Action<JObject> onProfile)
     {
-        ProfileEntry entry;
-        if (!_profiles.TryGetValue(playerId, out entry))
-        {
-            return;
-        }
-
         JObject profile;
         try
         {
@@ -235,97 +187,17 @@ public class PlayerManager : Singleton<PlayerManager>
             return;
         }
 
-        entry.Info = new BasicPlayerInfo
-        {
-            ID = playerId,
-            Nick = (string)profile["nick"] ?? string.Empty,
-            AvatarURL = (string)profile["avatar_url"] ?? string.Empty
-        };
-        entry.Results = new BasicPlayersResults
-        {
-            ID = playerId,
-            BestHand = (string)profile["best_hand"] ?? string.Empty
-        };
-        entry.FetchTime = Time.realtimeSinceStartup;
-
         Player player = GetPlayer(playerId);
         if (player != null)
         {
-            player.Nick = entry.Info.Nick;
+            player.Nick = (string)profile["nick"];
         }
-
-        List<Action<ProfileEntry>> pending = new List<Action<ProfileEntry>>(entry.Pending);
-        entry.Pending.Clear();
-        foreach (Action<ProfileEntry> onProfile in pending)
-        {
-            Notify(onProfile, entry);
-        }
+        onProfile(profile);
     }
 
-    private void OnProfileFailed(int playerId, string reason)
+    private static void OnProfileFailed(int playerId, string reason)
     {
         Debug.LogWarning("PlayerManager: no profile for player " + playerId + ": " + reason);
-
-        ProfileEntry entry;
-        if (!_profiles.TryGetValue(playerId, out entry))
-        {
-            return;
-        }
-
-        // A profile fetched before, though old, is better than none.
-        List<Action<ProfileEntry>> pending = new List<Action<ProfileEntry>>(entry.Pending);
-        entry.Pending.Clear();
-        if (entry.Info != null)
-        {
-            foreach (Action<ProfileEntry> onProfile in pending)
-            {
-                Notify(onProfile, entry);
-            }
-        }
-    }
-
-    /// <summary>
-    /// Our own nick or avatar from the game server replace the cached ones at once.
-    /// </summary>
-    private void UpdateCachedProfile(int playerId, string nick, string avatarUrl)
-    {
-        ProfileEntry entry;
-        if (!_profiles.TryGetValue(playerId, out entry) || entry.Info == null)
-        {
-            return;
-        }
-
-        if (nick != null)
-        {
-            entry.Info.Nick = nick;
-        }
-        if (avatarUrl != null)
-        {
-            entry.Info.AvatarURL = avatarUrl;
-        }
-    }
-
-    /// <summary>
-    /// A callback that fails (its view destroyed meanwhile, say) does not stop the others.
-    /// </summary>
-    private static void Notify(Action<ProfileEntry> onProfile, ProfileEntry entry)
-    {
-        try
-        {
-            onProfile(entry);
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
-        }
-    }
-
-    private class ProfileEntry
-    {
-        public BasicPlayerInfo Info;
-        public BasicPlayersResults Results;
-        public float FetchTime;
-        public readonly List<Action<ProfileEntry>> Pending = new List<Action<ProfileEntry>>();
     }
 
     /// <summary>
@@ -354,7 +226,6 @@ public class PlayerManager : Singleton<PlayerManager>
     private class PlayerInfoData
     {
         public string nick;
-        public string avatar_url;
         public bool? pro;
         public int? level;
         public long? xp;

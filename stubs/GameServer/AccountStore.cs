@@ -26,13 +26,14 @@ public class Account
 	public DateTime LastSeen;
 	public byte[] Photo;
 	public string PhotoFileName;
+	public int PhotoUploads;
 	public int RemindersSent;
 	public readonly HashSet<string> CreditedOrders = new HashSet<string>();
 
-	/// <summary>The uploaded photo's URL on the portal, or empty when there is none.</summary>
+	/// <summary>The uploaded photo's URL on the portal, one for each upload, or empty when there is none.</summary>
 	public string AvatarUrl
 	{
-		get { return Photo == null ? string.Empty : "https://" + PortalHost.Name + "/avatars/" + Id + ".jpg"; }
+		get { return Photo == null ? string.Empty : "https://" + PortalHost.Name + "/avatars/" + Id + ".jpg?upload=" + PhotoUploads; }
 	}
 }
 

@@ -399,6 +399,7 @@ public static class PortalHost
 			{
 				account.Photo = image;
 				account.PhotoFileName = query.Get("filename");
+				account.PhotoUploads++;
 			}
 			Console.WriteLine("GameServer: photo of " + account.Id + " (" + image.Length + " bytes) stored");
 			status = "ok";

@@ -212,37 +212,44 @@ public class SocialTests
     {
         GuestInLobby();
         int playerId = StartTests.PlayerId();
-        string file = Path.Combine(Path.GetTempPath(), "avatar" + Guid.NewGuid().ToString("N") + ".png");
-        Texture2D picture = new Texture2D(1280, 64);
-        picture.SetPixels(Enumerable.Repeat(new Color(0.8f, 0.2f, 0.1f, 1f), 1280 * 64).ToArray());
-        File.WriteAllBytes(file, picture.EncodeToPNG());
-        Environment.SetEnvironmentVariable("PICKER_IMAGE", file);
-        try
+        // The profile's avatar button, as its prefab holds it.
+        AvatarUploader uploader = new GameObject("AvatarUploader").AddComponent<AvatarUploader>();
+        EngineLoop.RunFrame();
+        // A second upload replaces the first at once: a new profile and a new image.
+        foreach (int width in new[] { 1280, 640 })
         {
-            // The profile's avatar button, as its prefab holds it: the picked image is scaled to 1024 px at most.
-            AvatarUploader uploader = new GameObject("AvatarUploader").AddComponent<AvatarUploader>();
-            EngineLoop.RunFrame();
-            Find<Button>(uploader, "_avatarButton").onClick.Invoke();
-            Sprite scaled = Find<Image>(uploader, "_avatar").sprite;
-            Assert.Equal(1024, scaled.texture.width);
-            Assert.Equal(51, scaled.texture.height);
-            Assert.True(StartTests.RunUntil(() => (int)Account(playerId)["photo_bytes"] > 0), "the photo was not uploaded");
+            string file = Path.Combine(Path.GetTempPath(), "avatar" + Guid.NewGuid().ToString("N") + ".png");
+            Texture2D picture = new Texture2D(width, 64);
+            picture.SetPixels(Enumerable.Repeat(new Color(0.8f, 0.2f, 0.1f, 1f), width * 64).ToArray());
+            File.WriteAllBytes(file, picture.EncodeToPNG());
+            Environment.SetEnvironmentVariable("PICKER_IMAGE", file);
+            try
+            {
+                // The picked image is scaled to 1024 px at most.
+                JObject before = Account(playerId);
+                string oldUrl = (string)before["avatar_url"];
+                Find<Button>(uploader, "_avatarButton").onClick.Invoke();
+                Sprite scaled = Find<Image>(uploader, "_avatar").sprite;
+                Assert.Equal(Math.Min(width, 1024), scaled.texture.width);
+                Assert.True(StartTests.RunUntil(() => (int)Account(playerId)["photo_bytes"] != (int)before["photo_bytes"]), "the photo was not uploaded");
 
-            // The portal's profile names the new avatar; an avatar image loads it: the uploaded JPEG.
-            BasicPlayerInfo info = null;
-            PlayerManager.Instance.RequestBasicPlayerInfoAsync(playerId, i => info = i);
-            Assert.True(StartTests.RunUntil(() => info != null), "no profile");
-            Assert.EndsWith("/avatars/" + playerId + ".jpg", info.AvatarURL);
-            GameObject avatar = new GameObject("Avatar");
-            Image image = avatar.AddComponent<Image>();
-            avatar.AddComponent<SpriteFromUrlDownloader>().URL = info.AvatarURL;
-            Assert.True(StartTests.RunUntil(() => image.sprite != null && image.sprite.texture != null && image.sprite.texture.width == 1024), "the new avatar was not shown");
-            Assert.Equal(51, image.sprite.texture.height);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PICKER_IMAGE", null);
-            File.Delete(file);
+                // The portal's profile names the new avatar; an avatar image loads it: the uploaded JPEG.
+                BasicPlayerInfo info = null;
+                PlayerManager.Instance.RequestBasicPlayerInfoAsync(playerId, i => info = i);
+                Assert.True(StartTests.RunUntil(() => info != null), "no profile");
+                Assert.Contains("/avatars/" + playerId + ".jpg", info.AvatarURL);
+                Assert.NotEqual(oldUrl, info.AvatarURL);
+                GameObject avatar = new GameObject("Avatar");
+                Image image = avatar.AddComponent<Image>();
+                avatar.AddComponent<SpriteFromUrlDownloader>().URL = info.AvatarURL;
+                Assert.True(StartTests.RunUntil(() => image.sprite != null && image.sprite.texture != null && image.sprite.texture.width == Math.Min(width, 1024)), "the new avatar was not shown");
+                Assert.Equal(scaled.texture.height, image.sprite.texture.height);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PICKER_IMAGE", null);
+                File.Delete(file);
+            }
         }
     }
 
