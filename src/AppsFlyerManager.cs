@@ -1,17 +1,14 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Install and revenue attribution. No attribution SDK is built in: the events the game reports
-/// are kept here, in order, and written to the log.
+/// are written to the log.
 /// </summary>
 public class AppsFlyerManager : Singleton<AppsFlyerManager>
 {
     private const string APPSFLYER_ID_KEY = "APPSFLYER_ID";
-    private const int MAX_KEPT_EVENTS = 200;
 
-    private readonly List<string> _trackedEvents = new List<string>();
     private string _appsFlyerId;
 
     /// <summary>
@@ -65,13 +62,6 @@ public class AppsFlyerManager : Singleton<AppsFlyerManager>
     private void Track(string eventName, string values)
     {
         string entry = eventName + (string.IsNullOrEmpty(values) ? string.Empty : " " + values);
-
-        // Only the latest events are kept.
-        if (_trackedEvents.Count >= MAX_KEPT_EVENTS)
-        {
-            _trackedEvents.RemoveAt(0);
-        }
-        _trackedEvents.Add(entry);
 
         Debug.Log("AppsFlyer [" + AppsFlyerId + "]: " + entry);
     }

@@ -17,7 +17,6 @@ public class GameTableLogic
     public int SlotCount;
     public long SmallBlind;
     public long BigBlind;
-    public long MinBuyIn;
     public long MaxBuyIn;
 
     public bool IsTournamentTable;
@@ -71,7 +70,6 @@ public class GameTableLogic
     public long CallAmount;
     public long RaiseMin;
     public long RaiseMax;
-    public int QueryTime;
 
     /// <summary>
     /// Table buttons the server offers the hero (bit = TablePlayerActionType: rebuy, add-on, ...).
@@ -83,8 +81,6 @@ public class GameTableLogic
     /// </summary>
     public ObservableField<int> CloudChatSlotID = new ObservableField<int>(-1);
     public int CloudChatPlayerID = -1;
-
-    public string LastBoardMessage = string.Empty;
 
     /// <summary>
     /// The table's config or seats changed.
@@ -104,7 +100,6 @@ public class GameTableLogic
     /// From player, to player, message.
     /// </summary>
     public Action<int, int, string> ChatMessageReceived;
-    public Action<string> BoardMessageReceived;
 
     private readonly List<PlayerSlotLogic> _slots = new List<PlayerSlotLogic>();
 
@@ -119,11 +114,6 @@ public class GameTableLogic
     public bool IsCashTable
     {
         get { return !IsTournamentTable; }
-    }
-
-    public IList<PlayerSlotLogic> Slots
-    {
-        get { return _slots; }
     }
 
     /// <summary>
@@ -222,7 +212,6 @@ public class GameTableLogic
         SlotCount = Math.Max(0, Math.Min(MAX_SLOTS, slotCount));
         SmallBlind = smallBlind;
         BigBlind = bigBlind;
-        MinBuyIn = minBuyIn;
         MaxBuyIn = maxBuyIn;
         TournamentID = tournamentId;
         TournamentTemplateId = tournamentTemplateId;
@@ -429,7 +418,6 @@ public class GameTableLogic
         CallAmount = callAmount;
         RaiseMin = raiseMin;
         RaiseMax = raiseMax;
-        QueryTime = time;
         HeroToAct.Value = true;
 
         TriggerTableEvent(true);
@@ -566,15 +554,6 @@ public class GameTableLogic
         if (ChatMessageReceived != null)
         {
             ChatMessageReceived(playerIdFrom, playerIdTo, message);
-        }
-    }
-
-    public void ReceiveBoardMessage(string message)
-    {
-        LastBoardMessage = message ?? string.Empty;
-        if (BoardMessageReceived != null)
-        {
-            BoardMessageReceived(LastBoardMessage);
         }
     }
 

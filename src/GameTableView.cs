@@ -104,11 +104,6 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
         return relativePosition >= 0 && relativePosition < _playerSlots.Count ? _playerSlots[relativePosition] : null;
     }
 
-    public CardSetRenderer BoardCardsRenderer
-    {
-        get { return _boardCardsRenderer; }
-    }
-
     protected override void Awake()
     {
         base.Awake();
@@ -217,122 +212,95 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
 
     private void OnTableChanged()
     {
-        Safe(() =>
+        if (_logic.HandRunning && !_handRunning)
         {
-            if (_logic.HandRunning && !_handRunning)
-            {
-                StartHand();
-            }
+            StartHand();
+        }
 
-            UpdateTable();
-        });
+        UpdateTable();
     }
 
     private void OnSlotChanged(PlayerSlotLogic slot)
     {
-        Safe(() =>
+        if (HeroSeatChanged())
         {
-            if (HeroSeatChanged())
-            {
-                UpdateTable();
-                return;
-            }
+            UpdateTable();
+            return;
+        }
 
-            UpdateSlot(slot.SlotID);
-            UpdatePots();
-            UpdateActionPanel();
-        });
+        UpdateSlot(slot.SlotID);
+        UpdatePots();
+        UpdateActionPanel();
     }
 
     private void OnGameStatusChanged()
     {
-        Safe(() =>
-        {
-            UpdateAllSlots();
-            UpdatePots();
-            UpdateActionPanel();
-        });
+        UpdateAllSlots();
+        UpdatePots();
+        UpdateActionPanel();
     }
 
     private void OnHandStarted(HandHistory handHistory)
     {
-        Safe(() =>
+        if (!_handRunning)
         {
-            if (!_handRunning)
-            {
-                StartHand();
-            }
-        });
+            StartHand();
+        }
     }
 
     private void OnHandEnded()
     {
-        Safe(() =>
-        {
-            _handRunning = false;
-            _timerSeat = -1;
-            ClearAutoActions();
-            UpdateAllSlots();
-            UpdateActionPanel();
-        });
+        _handRunning = false;
+        _timerSeat = -1;
+        ClearAutoActions();
+        UpdateAllSlots();
+        UpdateActionPanel();
     }
 
     private void OnQueryReceived()
     {
-        Safe(() =>
-        {
-            UpdateActionPanel();
-            AnswerWithAutoAction();
-        });
+        UpdateActionPanel();
+        AnswerWithAutoAction();
     }
 
     private void OnHeroToActChanged(bool value)
     {
-        Safe(() =>
+        UpdateSlot(_heroSeat);
+        UpdateActionPanel();
+        if (!value)
         {
-            UpdateSlot(_heroSeat);
-            UpdateActionPanel();
-            if (!value)
-            {
-                // Tells a window waiting on the fold button (check instead of fold?) that the question is over.
-                _actionPanelModel.ActiveFoldButtonInteractable.ForceValue = _actionPanelModel.ActiveFoldButtonInteractable.Value;
-            }
-        });
+            // Tells a window waiting on the fold button (check instead of fold?) that the question is over.
+            _actionPanelModel.ActiveFoldButtonInteractable.ForceValue = _actionPanelModel.ActiveFoldButtonInteractable.Value;
+        }
     }
 
     private void OnActiveSlotChanged(int slotId)
     {
-        Safe(() =>
-        {
-            _timerSeat = slotId;
-            _timerStartTime = UnixTime();
-            UpdateAllSlots();
-            UpdateActionPanel();
-        });
+        _timerSeat = slotId;
+        _timerStartTime = UnixTime();
+        UpdateAllSlots();
+        UpdateActionPanel();
     }
 
     private void OnTotalPotChanged(long value)
     {
-        Safe(UpdatePots);
+        UpdatePots();
     }
 
     private void OnBoardChanged(CardSet board)
     {
-        Safe(() =>
+        CardSet cards = board != null ? board.Clone() : new CardSet();
+        if (_boardCardsRenderer.CardSet != null && cards.Count > _boardCardsRenderer.CardSet.Count)
         {
-            CardSet cards = board != null ? board.Clone() : new CardSet();
-            if (_boardCardsRenderer.CardSet != null && cards.Count > _boardCardsRenderer.CardSet.Count)
-            {
-                // Only the new cards fly in; the cards already on the board stay.
-                _boardCardsRenderer.DealCardsAnimation(cards, null, 0, 1, false, _tableGID);
-            }
-            else
-            {
-                _boardCardsRenderer.CardSet = cards;
-            }
+            // Only the new cards fly in; the cards already on the board stay.
+            _boardCardsRenderer.DealCardsAnimation(cards, null, 0, 1, false, _tableGID);
+        }
+        else
+        {
+            _boardCardsRenderer.CardSet = cards;
+        }
 
-            UpdateActionPanel();
-        });
+        UpdateActionPanel();
     }
 
     /// <summary>
@@ -340,33 +308,30 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     /// </summary>
     private void OnCardsMoved(int slotId, CardsActionType action, CardSet cards)
     {
-        Safe(() =>
+        if (slotId < 0 || slotId >= _slotModels.Count)
         {
-            if (slotId < 0 || slotId >= _slotModels.Count)
-            {
-                return;
-            }
+            return;
+        }
 
-            GameTablePlayerSlotModel slotModel = _slotModels[slotId];
-            switch (action)
-            {
-                case CardsActionType.DEAL:
-                    UpdateSlot(slotId);
-                    slotModel.ShowCards.Value = cards != null ? cards.Clone() : new CardSet();
-                    slotModel.FoldCards.Value = false;
-                    slotModel.DealCards.ForceValue = true;
-                    break;
-                case CardsActionType.SHOW:
-                    _shownCards.Add(slotId);
-                    slotModel.ShowCards.Value = cards != null ? cards.Clone() : new CardSet();
-                    UpdateSlot(slotId);
-                    break;
-                case CardsActionType.MUCK:
-                    slotModel.FoldCards.Value = true;
-                    UpdateSlot(slotId);
-                    break;
-            }
-        });
+        GameTablePlayerSlotModel slotModel = _slotModels[slotId];
+        switch (action)
+        {
+            case CardsActionType.DEAL:
+                UpdateSlot(slotId);
+                slotModel.ShowCards.Value = cards != null ? cards.Clone() : new CardSet();
+                slotModel.FoldCards.Value = false;
+                slotModel.DealCards.ForceValue = true;
+                break;
+            case CardsActionType.SHOW:
+                _shownCards.Add(slotId);
+                slotModel.ShowCards.Value = cards != null ? cards.Clone() : new CardSet();
+                UpdateSlot(slotId);
+                break;
+            case CardsActionType.MUCK:
+                slotModel.FoldCards.Value = true;
+                UpdateSlot(slotId);
+                break;
+        }
     }
 
     /// <summary>
@@ -374,48 +339,39 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     /// </summary>
     private void OnMoneyMoved(MoneyMove moneyMove)
     {
-        Safe(() =>
+        if (moneyMove.Animation == MoneyMoveAnimationType.ANIMATION_FROM_POT)
         {
-            if (moneyMove.Animation == MoneyMoveAnimationType.ANIMATION_FROM_POT)
+            for (int i = 0; i < moneyMove.PlayersMoney.Count; i++)
             {
-                for (int i = 0; i < moneyMove.PlayersMoney.Count; i++)
+                if (moneyMove.PlayersMoney[i] > 0)
                 {
-                    if (moneyMove.PlayersMoney[i] > 0)
-                    {
-                        _winners.Add(i);
-                    }
+                    _winners.Add(i);
                 }
             }
+        }
 
-            _potsModel.MoneyMoves.ForceValue = moneyMove;
-            UpdateAllSlots();
-        });
+        _potsModel.MoneyMoves.ForceValue = moneyMove;
+        UpdateAllSlots();
     }
 
     private void OnCloudChatSlotChanged(int slotId)
     {
-        Safe(() =>
-        {
-            _cloudChatModel.MessageToPlayerID = _logic.CloudChatPlayerID;
-            _cloudChatModel.ActiveSlotID.Value = slotId;
-        });
+        _cloudChatModel.MessageToPlayerID = _logic.CloudChatPlayerID;
+        _cloudChatModel.ActiveSlotID.Value = slotId;
     }
 
     private void OnChatMessageReceived(int playerIdFrom, int playerIdTo, string message)
     {
-        Safe(() =>
+        int fromSeat = FindSeat(playerIdFrom);
+        if (fromSeat < 0)
         {
-            int fromSeat = FindSeat(playerIdFrom);
-            if (fromSeat < 0)
-            {
-                return;
-            }
+            return;
+        }
 
-            _cloudChatModel.SendedMessage = message;
-            _cloudChatModel.MessageToPlayerID = playerIdTo;
-            _cloudChatModel.IsGlobalMessage = playerIdTo <= 0;
-            _cloudChatModel.MessageFromSlotID.ForceValue = fromSeat;
-        });
+        _cloudChatModel.SendedMessage = message;
+        _cloudChatModel.MessageToPlayerID = playerIdTo;
+        _cloudChatModel.IsGlobalMessage = playerIdTo <= 0;
+        _cloudChatModel.MessageFromSlotID.ForceValue = fromSeat;
     }
 
     #endregion
@@ -580,8 +536,7 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     {
         for (int i = 0; i < _slotModels.Count; i++)
         {
-            int seat = i;
-            Safe(() => UpdateSlot(seat));
+            UpdateSlot(i);
         }
 
         UpdateDealerButton();
@@ -867,7 +822,7 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     /// </summary>
     public void RefreshActionPanel()
     {
-        Safe(UpdateActionPanel);
+        UpdateActionPanel();
     }
 
     /// <summary>
@@ -1127,21 +1082,6 @@ public class GameTableView : View<GameTableModel, EmptyController<GameTableModel
     private static ulong UnixTime()
     {
         return (ulong)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
-    }
-
-    /// <summary>
-    /// A failing view must not stop the table's logic that raised the event.
-    /// </summary>
-    private static void Safe(Action update)
-    {
-        try
-        {
-            update();
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
-        }
     }
 
     #endregion

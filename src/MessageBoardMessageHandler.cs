@@ -17,6 +17,5 @@ public class MessageBoardMessageHandler : TableConnectionMessageHandler
 
         string message = reader.ReadUTFString();
         Debug.Log("Table " + GameTableLogic.TableGID + ": " + message);
-        GameTableLogic.ReceiveBoardMessage(message);
     }
 }

@@ -4,9 +4,9 @@ using UnityEngine;
 /// <summary>
 /// Plays the game's music and sound effects by context: "CONTEXT_DASHBOARD", a table's GID, or
 /// "CONTEXT_GLOBAL", which is heard everywhere. Only the current context and the global one are
-/// heard; each context keeps its own music, which comes back when its context does. Sound and
-/// music follow the mute settings of ClientSettingsService. There is no audio device here: what
-/// would be heard is written to the log (music changes only; effects are dropped).
+/// heard; each context keeps its own music, which comes back when its context does. Music follows
+/// the music mute setting of ClientSettingsService. There is no audio device here: what would be
+/// heard is written to the log (music changes only; effects are dropped).
 /// </summary>
 public class SoundManager : Singleton<SoundManager>
 {
@@ -14,13 +14,12 @@ public class SoundManager : Singleton<SoundManager>
 
     private readonly Dictionary<string, SoundName> _musicByContext = new Dictionary<string, SoundName>();
     private string _currentContext = GLOBAL_CONTEXT;
-    private bool _soundMuted;
     private bool _musicMuted;
     private bool _initialized;
     private string _audibleMusic;
 
     /// <summary>
-    /// Follows the sound and music mute settings from now on.
+    /// Follows the music mute setting from now on.
     /// </summary>
     public void Init()
     {
@@ -30,7 +29,6 @@ public class SoundManager : Singleton<SoundManager>
         }
         _initialized = true;
 
-        Singleton<ClientSettingsService>.Instance.MuteSound.AddListener(OnMuteSoundChange, true);
         Singleton<ClientSettingsService>.Instance.MuteMusic.AddListener(OnMuteMusicChange, true);
     }
 
@@ -41,8 +39,8 @@ public class SoundManager : Singleton<SoundManager>
             _musicByContext[context ?? GLOBAL_CONTEXT] = soundName;
             UpdateMusic();
         }
-        // A sound effect is heard once, when not muted and its context is current or global;
-        // with no audio device there is nothing to keep for it.
+        // A sound effect is heard once, when its context is current or global; with no audio
+        // device there is nothing to keep for it.
     }
 
     /// <summary>
@@ -68,16 +66,10 @@ public class SoundManager : Singleton<SoundManager>
     {
         if (_initialized && Singleton<ClientSettingsService>.Instance != null)
         {
-            Singleton<ClientSettingsService>.Instance.MuteSound.RemoveListener(OnMuteSoundChange);
             Singleton<ClientSettingsService>.Instance.MuteMusic.RemoveListener(OnMuteMusicChange);
         }
 
         base.OnDestroy();
-    }
-
-    private void OnMuteSoundChange(bool muted)
-    {
-        _soundMuted = muted;
     }
 
     private void OnMuteMusicChange(bool muted)

@@ -82,17 +82,6 @@ public class TableManager : Singleton<TableManager>
         return null;
     }
 
-    public GameTableModel GetGameTableModel(string tableGID)
-    {
-        GameTableModel model;
-        if (tableGID != null && _models.TryGetValue(tableGID, out model))
-        {
-            return model;
-        }
-
-        return null;
-    }
-
     public GameTableView GetGameTableView(string tableGID)
     {
         GameTableView view;
@@ -136,15 +125,10 @@ public class TableManager : Singleton<TableManager>
 
         if (view.Model == null)
         {
-            RunViewUpdate(() => view.Model = new MultitablingPreviewModel());
+            view.Model = new MultitablingPreviewModel();
         }
 
         MultitablingPreviewModel model = view.Model;
-        if (model == null)
-        {
-            return;
-        }
-
         foreach (GameTableModel table in GameTablesModel.Tables)
         {
             MiniGameTableModel miniTable = GetMiniTable(table.TableGID.Value);
@@ -295,7 +279,7 @@ public class TableManager : Singleton<TableManager>
         _connections[gid] = connection;
 
         // The table connection showed the connection loader when it started connecting.
-        RunViewUpdate(ConnectionLoaderService.HideConnectionLoader);
+        ConnectionLoaderService.HideConnectionLoader();
 
         Action closed = connection.ConnectionClosed;
         connection.ConnectionClosed = () =>
@@ -322,7 +306,7 @@ public class TableManager : Singleton<TableManager>
         if (GameTablesModel.Tables.Count >= MAX_TABLES && !connection.IsReconnect)
         {
             GameTablesModel.TablesWaitingToOpen.Add(model);
-            RunViewUpdate(() => TableCountLimitExceededWindowService.ShowWindow(connection, model));
+            TableCountLimitExceededWindowService.ShowWindow(connection, model);
             return;
         }
 
@@ -394,7 +378,7 @@ public class TableManager : Singleton<TableManager>
             else
             {
                 SetCurrentTable(null);
-                RunViewUpdate(() => Singleton<ViewsManager>.Instance.ShowDashboard());
+                Singleton<ViewsManager>.Instance.ShowDashboard();
             }
         }
     }
@@ -412,7 +396,7 @@ public class TableManager : Singleton<TableManager>
         if (_currentTableGID == null || !_models.ContainsKey(_currentTableGID))
         {
             SetCurrentTable(gid);
-            RunViewUpdate(() => Singleton<ViewsManager>.Instance.ShowTables());
+            Singleton<ViewsManager>.Instance.ShowTables();
         }
     }
 
@@ -491,20 +475,5 @@ public class TableManager : Singleton<TableManager>
         }
 
         return 0;
-    }
-
-    /// <summary>
-    /// Screens and windows follow the tables; a failing view must not stop the table's logic.
-    /// </summary>
-    private static void RunViewUpdate(Action update)
-    {
-        try
-        {
-            update();
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
-        }
     }
 }

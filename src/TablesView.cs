@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -66,7 +65,7 @@ public class TablesView : MonoBehaviour
 
     private void OnTableAdded(GameTableModel table)
     {
-        Safe(() => _tablesViewList.AddItem(table));
+        _tablesViewList.AddItem(table);
         if (table.TableGID.Value == _currentTableGID)
         {
             BindCurrentTable();
@@ -75,13 +74,13 @@ public class TablesView : MonoBehaviour
 
     private void OnTableRemoved(GameTableModel table)
     {
-        Safe(() => _tablesViewList.RemoveItem(table));
+        _tablesViewList.RemoveItem(table);
     }
 
     private void OnCurrentTableGIDChanged(string tableGID)
     {
         _currentTableGID = tableGID;
-        Safe(() => _tablesViewList.CurrentTableGID = tableGID);
+        _tablesViewList.CurrentTableGID = tableGID;
         BindCurrentTable();
     }
 
@@ -105,7 +104,7 @@ public class TablesView : MonoBehaviour
                     model.ActiveRebuyButton.Value = true;
                 }
 
-                Safe(() => _gameActionPanelView.Model = model);
+                _gameActionPanelView.Model = model;
                 if (tableView != null)
                 {
                     tableView.RefreshActionPanel();
@@ -118,7 +117,7 @@ public class TablesView : MonoBehaviour
             HandStrengthMeterModel model = tableView != null ? tableView.HandStrengthMeterModel : null;
             if (!ReferenceEquals(_handStrengthMeterView.Model, model))
             {
-                Safe(() => _handStrengthMeterView.Model = model);
+                _handStrengthMeterView.Model = model;
             }
         }
 
@@ -127,28 +126,13 @@ public class TablesView : MonoBehaviour
             TableInfoModel model = tableView != null ? tableView.TableInfoModel : null;
             if (!ReferenceEquals(_tableInfoView.Model, model))
             {
-                Safe(() =>
+                _tableInfoView.Model = model;
+                if (model != null)
                 {
-                    _tableInfoView.Model = model;
-                    if (model != null)
-                    {
-                        // The table info view draws itself when the table id changes.
-                        model.TableGID.ForceValue = _currentTableGID;
-                    }
-                });
+                    // The table info view draws itself when the table id changes.
+                    model.TableGID.ForceValue = _currentTableGID;
+                }
             }
-        }
-    }
-
-    private static void Safe(Action update)
-    {
-        try
-        {
-            update();
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
         }
     }
 }

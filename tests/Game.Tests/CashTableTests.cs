@@ -90,7 +90,7 @@ public class CashTableTests : IDisposable
     private static string Seats(GameTableLogic logic)
     {
         return "hero " + PlayerManager.Instance.OurPlayerID.Value + ", balance " + Balance + ", seats "
-            + string.Join(" ", logic.Slots.Where(s => !s.IsEmpty).Select(s => s.SlotID + ":" + s.PlayerID + "/" + s.Money));
+            + string.Join(" ", Lobby.Slots(logic).Where(s => !s.IsEmpty).Select(s => s.SlotID + ":" + s.PlayerID + "/" + s.Money));
     }
 
     private static void WaitForQuery(GameTableLogic logic)
@@ -112,7 +112,7 @@ public class CashTableTests : IDisposable
         var states = new List<(int, long, long, GameActionType)>();
         logic.GameStatusChanged += () =>
         {
-            foreach (PlayerSlotLogic slot in logic.Slots.Where(s => !s.IsEmpty))
+            foreach (PlayerSlotLogic slot in Lobby.Slots(logic).Where(s => !s.IsEmpty))
             {
                 states.Add((slot.SlotID, slot.Money, slot.BetsHand, slot.LastAction));
             }
@@ -149,11 +149,10 @@ public class CashTableTests : IDisposable
         ConnectLobby();
         GameTableLogic logic = QuickPlay(STAKE_SMALL, 500);
 
-        // Above the table's maximum: the table says so and offers the buy-in again.
+        // Above the table's maximum: the table offers the buy-in again.
         logic.BuyInWindowModel.Initialized = false;
         Connection(logic).SendBuyInMessage(new TicketBuyin { MoneyRequested = 5000 });
         Assert.True(EngineLoop.Run(() => logic.BuyInWindowModel.Initialized, TIMEOUT), "no new offer");
-        Assert.Contains("400 - 1000", logic.LastBoardMessage);
         Assert.False(logic.IsHeroOnTable());
         Assert.Equal(START_CHIPS, Balance);
         ConnectionManager.Instance.DisconnectFromTable(logic.TableGID);
@@ -228,14 +227,14 @@ public class CashTableTests : IDisposable
         {
             if (before == null)
             {
-                before = logic.Slots.Where(s => !s.IsEmpty).ToDictionary(s => s.SlotID, s => s.Money);
+                before = Lobby.Slots(logic).Where(s => !s.IsEmpty).ToDictionary(s => s.SlotID, s => s.Money);
             }
         };
         logic.GameStatusChanged += () =>
         {
             if (before != null && !ended)
             {
-                foreach (PlayerSlotLogic slot in logic.Slots.Where(s => s.TakesPartInHand))
+                foreach (PlayerSlotLogic slot in Lobby.Slots(logic).Where(s => s.TakesPartInHand))
                 {
                     last[slot.SlotID] = slot.Money;
                 }
@@ -263,7 +262,7 @@ public class CashTableTests : IDisposable
         {
             if (ended && after == null)
             {
-                after = logic.Slots.Where(s => !s.IsEmpty).ToDictionary(s => s.SlotID, s => s.Money);
+                after = Lobby.Slots(logic).Where(s => !s.IsEmpty).ToDictionary(s => s.SlotID, s => s.Money);
             }
         };
 

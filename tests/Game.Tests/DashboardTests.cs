@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -94,10 +95,10 @@ public class DashboardTests
         // The tables screen shows the windows of the current table's context.
         Assert.True(Lobby.Run(() => Lobby.Field<IWindow>(WindowsManager.Instance, "_currentWindow") == (IWindow)first), "the table's window is not shown: ");
         first.OnBackAction();
-        Assert.True(Lobby.Run(() => !table.IsHeroOnTable() && table.Slots.Any(slot => slot.IsEmpty) && Lobby.Window<BuyInWindowView>() == null), "no free seat");
+        Assert.True(Lobby.Run(() => !table.IsHeroOnTable() && Lobby.Slots(table).Any(slot => slot.IsEmpty) && Lobby.Window<BuyInWindowView>() == null), "no free seat");
 
         // The player picks a free seat: its sit button reserves it, the buy-in seats the player there.
-        int seat = table.Slots.Take(table.SlotCount).First(slot => slot.IsEmpty).SlotID;
+        int seat = Lobby.Slots(table).First(slot => slot.IsEmpty).SlotID;
         GameTablePlayerSlotView slotView = Lobby.SlotView(table, seat);
         Assert.True(Lobby.Run(() => slotView.CurrentState == SlotState.SIT_DOWN), "the seat shows " + slotView.CurrentState);
         Lobby.Click(slotView, "_sitButton");
@@ -216,6 +217,12 @@ public static class Lobby
     public static void Click(Component view, string button)
     {
         Find<Button>(view, button).onClick.Invoke();
+    }
+
+    /// <summary>The table's seats.</summary>
+    public static IEnumerable<PlayerSlotLogic> Slots(GameTableLogic table)
+    {
+        return Enumerable.Range(0, table.SlotCount).Select(table.GetPlayerSlotLogic);
     }
 
     public static T Field<T>(object target, string name)

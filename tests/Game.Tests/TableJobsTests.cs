@@ -117,7 +117,7 @@ public class TableJobsTests
 
         // Back at the table, a seat asks for the buy-in again: the window again, now the lower stake.
         ViewsManager.Instance.GoBack();
-        GameController.Instance.ReserveSeat(high.TableGID, high.Slots.Take(high.SlotCount).First(slot => slot.IsEmpty).SlotID);
+        GameController.Instance.ReserveSeat(high.TableGID, Lobby.Slots(high).First(slot => slot.IsEmpty).SlotID);
         window = Lobby.WaitForWindow("OutOfGamechipsWindowView", window);
         Lobby.Click(window, "_lowerStakesButton");
 
@@ -306,7 +306,7 @@ public class TableJobsTests
     {
         LogIn();
         GameTableLogic table = SitDown();
-        PlayerSlotLogic other = table.Slots.First(slot => !slot.IsEmpty && slot.PlayerID != Hero(table).PlayerID);
+        PlayerSlotLogic other = Lobby.Slots(table).First(slot => !slot.IsEmpty && slot.PlayerID != Hero(table).PlayerID);
 
         // A tap on another player's avatar opens the phrases for that player; one is sent.
         GameTableView view = TableManager.Instance.GetGameTableView(table.TableGID);

@@ -176,8 +176,9 @@ public class TableViewTests : IDisposable
         }));
 
         GameTableView table = Singleton<TableManager>.Instance.GetGameTableView("T5");
-        RunUntil(() => table.BoardCardsRenderer.CardSet != null && table.BoardCardsRenderer.CardSet.Count == 3);
-        Assert.Equal("2c 3c 4c", table.BoardCardsRenderer.CardSet.GetShortName());
+        CardSetRenderer board = Lobby.Field<CardSetRenderer>(table, "_boardCardsRenderer");
+        RunUntil(() => board.CardSet != null && board.CardSet.Count == 3);
+        Assert.Equal("2c 3c 4c", board.CardSet.GetShortName());
 
         // The hero sits at the bottom (view position 0) in the hero slot, holding the dealt cards.
         GameTablePlayerSlotView heroSlot = table.GetSlotView(0);
