@@ -34,7 +34,7 @@ public class OfferTests : IDisposable
         Lobby.SetField(window, "_gamechipsSprites", new Sprite[3]);
         ContextualOffer prefab = Lobby.Field<ContextualOffer>(window, "_contextualOffer");
         Lobby.SetField(Lobby.Field<ShopTile>(prefab, "_gamechipsTilePrefab"), "_indexSprites", new Sprite[1]);
-        prefab.SetOfferCategory(ShopModel.ShopCategory.GAMECHIPS);
+        Lobby.SetField(prefab, "_offerCategory", ShopModel.ShopCategory.GAMECHIPS);
 
         Lobby.AddTablesScreen();
         Lobby.Click(ViewsManager.Instance.Configurator.PlayView.GetComponent<PlayView>(), "_quickPlay");
@@ -73,11 +73,12 @@ public class OfferTests : IDisposable
     {
         string login = LobbyJobsTests.StartAsGuest();
 
-        // The next start: the shop and the news are in the scene before the lobby's promotions arrive.
+        // The next start: the shop (made from its prefab) and the news are in the scene before the lobby's promotions arrive.
         StartTests.Restart();
         LobbyJobsTests.NewsPalettes();
-        ShopView shop = LobbyJobsTests.Shop();
+        LobbyJobsTests.Shop();
         EngineLoop.RunFrame();
+        ShopView shop = ViewsManager.Instance.Configurator.ShopView.GetComponent<ShopView>();
         RectTransform offers = Lobby.Field<RectTransform>(shop, "_firstTimeOfferParent");
         Func<FirstTimeOfferShopTile> tiles = () => offers.GetComponentsInChildren<FirstTimeOfferShopTile>().SingleOrDefault();
         Assert.True(Lobby.Run(() => tiles() != null), "no offer in the shop");

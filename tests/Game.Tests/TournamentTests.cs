@@ -143,10 +143,16 @@ public class TournamentTests
         Lobby.Click(bronze, "_button");
         Assert.Equal(ShopModel.ShopCategory.VIP, DashboardModelsContainer.Instance.ShopModel.ActiveShopType.Value);
 
-        // At the jackpot round's table the prize window draws the pot from the arena's prizes.
-        Lobby.WaitForTable();
+        // At the jackpot round's table the prize window draws the pot from the arena's prizes; it closes by itself after 7 s.
+        GameTableLogic table = Lobby.WaitForTable();
         JackpotArenaPrizeWindowView prize = Lobby.WaitForWindow<JackpotArenaPrizeWindowView>();
         Assert.Contains(prize.Model.PotTotal, new long[] { 1000, 5000, 25000 });
+        Assert.True(Lobby.Run(() => Lobby.Window<JackpotArenaPrizeWindowView>() == null, 10f), "the prize window stayed open");
+
+        // A later prize window (the next jackpot round's) opens as the first did; its play-now button closes it.
+        WindowsManager.Instance.ShowWindow(WindowViewFactory.Instance.CreateJackpotArenaPrizeWindow(table.TableGID, BRONZE_JACKPOT,
+            prize.Model.PotTotal, prize.Model.PrizesList), table.TableGID);
+        prize = Lobby.WaitForWindow<JackpotArenaPrizeWindowView>();
         Lobby.Click(prize, "_playNowButton");
         EngineLoop.RunFrame();
         Assert.Null(Lobby.Window<JackpotArenaPrizeWindowView>());

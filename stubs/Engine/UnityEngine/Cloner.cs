@@ -57,6 +57,7 @@ namespace UnityEngine
         {
             var copy = new GameObject(isRoot ? source.name + "(Clone)" : source.name, source.IsPlaceholder);
             copy._activeSelf = source._activeSelf;
+            copy.IsPrefab = source.IsPrefab && !isRoot;
             map[source] = copy;
             map[source.transform] = copy.transform;
             CopyTransform(source.transform, copy.transform);

@@ -11,6 +11,9 @@ namespace UnityEngine
         internal bool _dontDestroyOnLoad;
         /// <summary>True for the blank stand-in objects made in place of missing prefab/scene content.</summary>
         internal bool IsPlaceholder;
+        /// <summary>True for a placeholder that stands for a prefab (an asset): it and its children never wake, start,
+        /// update or get destroyed; only its instances live.</summary>
+        internal bool IsPrefab;
         private Transform _transform;
 
         public GameObject() : this("New Game Object") { }
@@ -37,6 +40,8 @@ namespace UnityEngine
         public Transform transform => _transform;
 
         public GameObject gameObject => this;
+
+        internal bool InPrefab => IsPrefab || (_transform.parent != null && _transform.parent.gameObject.InPrefab);
 
         public bool activeSelf => _activeSelf;
 

@@ -99,7 +99,7 @@ namespace UnityEngine
                 _awakeQueue = new List<MonoBehaviour>();
                 foreach (MonoBehaviour mb in queue)
                 {
-                    if (mb._destroyed || mb._gameObject == null || !mb._gameObject.activeInHierarchy) continue;
+                    if (mb._destroyed || mb._gameObject == null || !mb._gameObject.activeInHierarchy || mb._gameObject.InPrefab) continue;
                     CallAwake(mb);
                     if (mb._enabled && !mb._destroyed && mb._gameObject.activeInHierarchy) CallOnEnable(mb);
                 }
@@ -148,7 +148,7 @@ namespace UnityEngine
                     if (!(c is MonoBehaviour mb) || mb._destroyed) continue;
                     if (active)
                     {
-                        if (!go.activeInHierarchy) return;
+                        if (!go.activeInHierarchy || go.InPrefab) return;
                         CallAwake(mb);
                         if (mb._enabled && !mb._destroyed && go.activeInHierarchy) CallOnEnable(mb);
                     }
@@ -166,7 +166,8 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour b)
         {
-            if (!(b is MonoBehaviour mb) || mb._destroyed || mb._gameObject == null || !mb._gameObject.activeInHierarchy) return;
+            if (!(b is MonoBehaviour mb) || mb._destroyed || mb._gameObject == null || !mb._gameObject.activeInHierarchy
+                || mb._gameObject.InPrefab) return;
             if (mb._enabled)
             {
                 if (!mb._awoken) CallAwake(mb);

@@ -55,10 +55,21 @@ namespace UnityEngine
 
         // ---- Destroy ----
         /// <summary>Destroys the object at the end of the current frame (as Unity does).</summary>
-        public static void Destroy(Object obj) => Lifecycle.ScheduleDestroy(obj);
+        public static void Destroy(Object obj)
+        {
+            if (IsAsset(obj)) Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+            else Lifecycle.ScheduleDestroy(obj);
+        }
 
         /// <summary>Destroys the object now.</summary>
-        public static void DestroyImmediate(Object obj) => Lifecycle.DestroyNow(obj);
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsAsset(obj)) Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+            else Lifecycle.DestroyNow(obj);
+        }
+
+        /// <summary>A prefab (a placeholder standing for one) or a part of it: an asset, not a scene object.</summary>
+        private static bool IsAsset(Object obj) => (obj as GameObject ?? (obj as Component)?.gameObject) is GameObject go && go.InPrefab;
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -76,7 +87,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in Lifecycle.AllGameObjects())
             {
-                if (!go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy || go.InPrefab) continue;
                 if (type.IsInstanceOfType(go)) return go;
                 foreach (Component c in go.ComponentList)
                     if (type.IsInstanceOfType(c) && !c._destroyed) return c;

@@ -71,6 +71,7 @@ namespace UnityEngine
                     if (value != null) continue;
                     object blank = MakeBlank(f.FieldType, f.Name, owner);
                     if (blank != null) f.SetValue(target, blank);
+                    if ((blank as GameObject ?? (blank as Component)?.gameObject) is GameObject go) go.IsPrefab = PrefabFields.Holds(f);
                 }
             }
             finally
