@@ -344,10 +344,7 @@ public class SocialTests
         ScrollSnap snap = null;
         Assert.True(StartTests.RunUntil(() => (snap = UnityEngine.Object.FindObjectOfType<ScrollSnap>()) != null && !snap.DuringAnimation
             && snap.GetCurrentView() != null && snap.GetCurrentView().name.StartsWith(typeof(T).Name)), typeof(T).Name + " was not shown");
-        T view = snap.GetCurrentView().GetComponent<T>();
-        // One more frame, so that the view's Start has added its listeners.
-        EngineLoop.RunFrame();
-        return view;
+        return snap.GetCurrentView().GetComponent<T>();
     }
 
     private static T Find<T>(Component view, string name) where T : Component

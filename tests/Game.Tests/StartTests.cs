@@ -280,10 +280,7 @@ public class StartTests
             current = snap == null ? null : snap.GetCurrentView();
             return current != null && current.gameObject.activeInHierarchy && current.name.StartsWith(name);
         }), name + " was not shown");
-        T view = current.GetComponent<T>();
-        // One more frame, so that the view's Start has added its listeners.
-        EngineLoop.RunFrame();
-        return view;
+        return current.GetComponent<T>();
     }
 
     private static LoginView OpenLoginView()

@@ -190,10 +190,17 @@ namespace UnityEngine
                     continue;
                 }
                 if (!mb.isActiveAndEnabled) continue;
-                PendingStart.Remove(mb);
-                mb._started = true;
-                Messages.Send(mb, "Start");
+                StartNow(mb);
             }
+        }
+
+        /// <summary>Calls Start now on a behaviour that has woken, is active and enabled and has not started.</summary>
+        internal static void StartNow(MonoBehaviour mb)
+        {
+            if (!mb._awoken || mb._started || mb._destroyed || !mb.isActiveAndEnabled) return;
+            PendingStart.Remove(mb);
+            mb._started = true;
+            Messages.Send(mb, "Start");
         }
 
         /// <summary>Calls Update (or LateUpdate) on every started, active and enabled behaviour.</summary>

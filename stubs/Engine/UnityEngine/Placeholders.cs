@@ -134,7 +134,8 @@ namespace UnityEngine
 
         /// <summary>A placeholder object asked for a component it lacks: add a blank one (concrete types only).
         /// When a blank it added earlier is of a base class of the type asked for, the prefab held one component
-        /// of the derived type: the blank is replaced by it, keeping the values set on the blank's fields.</summary>
+        /// of the derived type: the blank is replaced by it, keeping the values set on the blank's fields. As the prefab's
+        /// own would have, the component has woken and started (when its object is active) by the time the caller gets it.</summary>
         internal static Component AddBlank(GameObject go, Type type)
         {
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface
@@ -154,6 +155,7 @@ namespace UnityEngine
                         if (!f.IsStatic && !f.IsLiteral) f.SetValue(added, f.GetValue(guessed));
                 Lifecycle.DestroyNow(guessed);
             }
+            if (added is MonoBehaviour mb) Lifecycle.StartNow(mb);
             return added;
         }
     }
