@@ -91,11 +91,5 @@ namespace UnityEngine.EventSystems
 		{
 			Execute(EventTriggerType.Scroll, eventData);
 		}
-
-		/// <summary>Called when the object is selected (an input field gets focus).</summary>
-		public virtual void OnSelect(BaseEventData eventData)
-		{
-			Execute(EventTriggerType.Select, eventData);
-		}
 	}
 }

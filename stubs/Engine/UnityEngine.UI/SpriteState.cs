@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI.SpriteState: the sprites a selectable swaps to in each state.
+// Stand-in for Unity's UnityEngine.UI.SpriteState: the sprites a selectable swaps to in each state, which src only
+// copies whole (none of them is read or set).
 using System;
 
 namespace UnityEngine.UI
@@ -6,10 +7,5 @@ namespace UnityEngine.UI
 	[Serializable]
 	public struct SpriteState
 	{
-		public Sprite highlightedSprite { get; set; }
-
-		public Sprite pressedSprite { get; set; }
-
-		public Sprite disabledSprite { get; set; }
 	}
 }

@@ -78,9 +78,6 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationPause(paused) to every live MonoBehaviour (the app going to/from background).</summary>
         public static void SendApplicationPause(bool paused) => Lifecycle.Broadcast("OnApplicationPause", paused);
 
-        /// <summary>Sends OnApplicationFocus(focused) to every live MonoBehaviour.</summary>
-        public static void SendApplicationFocus(bool focused) => Lifecycle.Broadcast("OnApplicationFocus", focused);
-
         private static void RaiseSafely(Action handlers)
         {
             if (handlers == null) return;

@@ -220,7 +220,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends a message with a bool (OnApplicationPause/Focus) or none to every live behaviour.</summary>
+        /// <summary>Sends a message with a bool (OnApplicationPause) or none to every live behaviour.</summary>
         internal static void Broadcast(string name, bool? arg)
         {
             foreach (MonoBehaviour mb in Behaviours.ToArray())
