@@ -3,8 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// A MonoBehaviour showing a model. Setting Model unbinds the previous model and binds the new one
-/// at once; the controller (made on first use when the view has none) gets the same model. The
-/// model is unbound when the view is destroyed, and onDestroy is called after that.
+/// at once, or, on an inactive view that has not started yet, at its Start (a view's Start builds
+/// what Bind fills before it calls base.Start). The controller (made on first use when the view has
+/// none) gets the same model. The model is unbound when the view is destroyed, and onDestroy is
+/// called after that.
 /// </summary>
 public class View<TModel, TController> : MonoBehaviour
     where TModel : Model
@@ -18,6 +20,7 @@ public class View<TModel, TController> : MonoBehaviour
     private TModel _model;
     private TController _controller;
     private bool _isBound;
+    private bool _started;
 
     public TModel Model
     {
@@ -38,7 +41,7 @@ public class View<TModel, TController> : MonoBehaviour
                 controller.Model = value;
             }
 
-            if (_model != null)
+            if (_model != null && (_started || gameObject.activeInHierarchy))
             {
                 _isBound = true;
                 Bind();
@@ -77,6 +80,12 @@ public class View<TModel, TController> : MonoBehaviour
 
     protected virtual void Start()
     {
+        _started = true;
+        if (_model != null && !_isBound)
+        {
+            _isBound = true;
+            Bind();
+        }
     }
 
     protected virtual void OnEnable()

@@ -277,17 +277,20 @@ public static class Lobby
     }
 
     /// <summary>
-    /// The settings' game page (as the settings view's prefab holds it) shown at the current table,
-    /// with the model the settings view gives it there (the table's settings data).
+    /// The settings' game page (as the settings view's prefab holds it) shown at the current table
+    /// through the top panel's settings button, with the model the settings view gives it there.
     /// </summary>
     public static SettingsViewGamePage OpenGamePage()
     {
-        SettingsViewGamePage page = new GameObject("SettingsViewGamePage").AddComponent<SettingsViewGamePage>();
+        // The top panel (as the game scene holds it): its settings button at a table shows the game page.
+        TopPanel top = UnityEngine.Object.FindObjectOfType<TopPanel>() ?? new GameObject("TopPanel").AddComponent<TopPanel>();
         EngineLoop.RunFrame();
-        SettingsModel settings = DashboardModelsContainer.Instance.SettingsModel;
-        Assert.Equal(TableManager.Instance.CurrentTableGID, settings.CurrentTableGID);
-        page.Model = new SettingsViewGamePageModel { TableGID = settings.CurrentTableGID, Data = settings.GetTable(settings.CurrentTableGID) };
-        return page;
+        Click(top, "_settingsButton");
+        SwipeableView page = Field<SwipeableView>(ViewsManager.Instance.Configurator.SettingsView.GetComponent<SettingsView>(), "_gameSettingsPage");
+        Assert.True(Run(() => page.gameObject.activeInHierarchy), "the settings' game page is not shown");
+        EngineLoop.RunFrame();
+        Assert.Equal(TableManager.Instance.CurrentTableGID, page.GetComponent<SettingsViewGamePage>().Model.TableGID);
+        return page.GetComponent<SettingsViewGamePage>();
     }
 
     /// <summary>What the program writes to the console while the action runs (Application.OpenURL's lines).</summary>
