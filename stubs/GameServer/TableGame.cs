@@ -795,7 +795,7 @@ public partial class TableGame
 	}
 
 	/// <summary>
-	/// Between hands: stand-in opponents out of chips buy in again, players who left lose their seats,
+	/// Between hands: stand-in opponents out of chips buy in again at cash tables, players who left lose their seats,
 	/// players out of chips rebuy when they asked for it (or, at tournament tables, are offered rebuys).
 	/// </summary>
 	private void AfterHand()
@@ -814,9 +814,9 @@ public partial class TableGame
 				_seats[seat.Index] = null;
 				changed = true;
 			}
-			else if (seat.IsBot && seat.Stack == 0)
+			else if (seat.IsBot && seat.Stack == 0 && !IsTournament)
 			{
-				seat.Stack = IsTournament ? Tournament.StackStart : MaxBuyIn;
+				seat.Stack = MaxBuyIn;
 				changed = true;
 			}
 			else if (!seat.IsBot && !IsTournament && seat.AutoRebuy)

@@ -446,9 +446,6 @@ public partial class TableGame
 			else if (Buttons(seat) == 0 && seat.Session != null)
 			{
 				SendResult(seat, Seated.Count(s => s.Stack > 0) + 1, 0);
-				seat.Session = null;
-				seat.Left = true;
-				_seats[seat.Index] = null;
 				changed = true;
 			}
 		}
@@ -459,13 +456,15 @@ public partial class TableGame
 			Credit(left[0].Account, prize);
 			SendResult(left[0], 1, prize);
 			LobbyUserCommands.SendTokensToPlayer(left[0].PlayerId);
-			left[0].Stack = 0;
 			changed = true;
 		}
 		return changed;
 	}
 
-	/// <summary>IGM_TOURNAMENT_RESULTS with the player's place: place, score, two prize type/value pairs, the player.</summary>
+	/// <summary>
+	/// IGM_TOURNAMENT_RESULTS with the player's place: place, score, two prize type/value pairs, the player.
+	/// The player's tournament is over: the seat is given up (a winner is not offered a rebuy).
+	/// </summary>
 	private void SendResult(TableSeat seat, int place, long prize)
 	{
 		seat.Session.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_RESULTS, w =>
@@ -480,6 +479,9 @@ public partial class TableGame
 			w.Write(seat.PlayerId);
 			w.WriteUtf(seat.Nick);
 		}));
+		seat.Session = null;
+		seat.Left = true;
+		_seats[seat.Index] = null;
 		if (!Seated.Any(s => s != seat && !s.IsBot && !s.Left && s.Stack > 0))
 		{
 			TournamentPlay.Finished(Tournament);

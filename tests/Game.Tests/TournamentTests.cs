@@ -200,13 +200,18 @@ public class TournamentTests
         Command(UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE, BRONZE_PRELIMINARY);
         GameTableLogic table = Lobby.WaitForTable();
         TournamentData tournament = Tournaments.GetTournamentData(table.TournamentID);
+        // The win window prefab's offer (gold, after a preliminary): its tile's icons.
+        ContextualOffer offer = Lobby.Field<ContextualOffer>(Lobby.Field<TournamentWinWindowView>(WindowViewFactory.Instance, "_tournamentWinWindowView"), "_contextOfferWindowPanel");
+        Lobby.SetField(Lobby.Field<ShopTile>(offer, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
 
-        // All in every hand: out of chips, the bankruptcy window is declined (back); else the others bust.
+        // All in every hand: out of chips, the bankruptcy window is declined (back); else the others bust
+        // (busted opponents are out: the seats never hold more than the three starting stacks).
         Component result = null;
         bool bankrupt = false;
         Assert.True(Lobby.Run(() =>
         {
             Act(table, true);
+            Assert.True(table.Slots.Sum(s => s.Money + s.BetsHand) <= 3 * 1500, "chips from nowhere");
             RebuyWindowView rebuy = Lobby.Window<RebuyWindowView>();
             if (rebuy != null && rebuy.Model != null && rebuy.Model.TableActionButtons[9])
             {
