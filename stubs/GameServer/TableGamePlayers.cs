@@ -372,6 +372,11 @@ public partial class TableGame
 			if (command == CommandDontRebuy)
 			{
 				seat.RebuyDeclined = true;
+				// Out of chips between hands: the player is out at once (no hand would start for it).
+				if (seat.Stack + seat.PendingChips == 0 && !seat.InHand)
+				{
+					SendResult(seat, Seated.Count(s => s.Stack > 0) + 1, 0);
+				}
 			}
 			if (rebuy)
 			{

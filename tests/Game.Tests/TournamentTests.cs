@@ -219,6 +219,8 @@ public class TournamentTests
                 bankrupt = true;
                 Assert.True(Lobby.Find<Transform>(rebuy, "_doubleRebuyButton").gameObject.activeSelf);
                 Assert.Equal("IDS_REBUY_PANEL_REQUIRED_INFO", Lobby.Find<LocalizableText>(rebuy, "_info").IDS);
+                // Declined after the table's pause between hands (1 s): the player is out at once all the same.
+                System.Threading.Thread.Sleep(1500);
                 rebuy.OnBackAction();
             }
             result = (Component)Lobby.Window<TournamentLoseWindowView>() ?? Lobby.Window<TournamentWinWindowView>();
