@@ -42,6 +42,8 @@ public class LobbyTournament
 	public long GuaranteedPot;
 	/// <summary>Signed players by id; change under LobbyState.SyncRoot.</summary>
 	public readonly List<int> Signed = new List<int>();
+	/// <summary>Signed players whose tournament is over (their result sent); change under LobbyState.SyncRoot.</summary>
+	public readonly List<int> Out = new List<int>();
 
 	public static List<LobbyTournament> CreateConfigured()
 	{

@@ -137,14 +137,15 @@ public static class LobbyUserCommands
 		});
 	}
 
-	/// <summary>IGM_TOURNAMENTS_SIGNED: int32 count, then the ids of the tournaments the player signed up for.</summary>
+	/// <summary>IGM_TOURNAMENTS_SIGNED: int32 count, then the ids of the tournaments the player signed up for and is still in.</summary>
 	public static byte[] SignedMessage(TcpSession session)
 	{
 		return TcpWire.Build(MessageType.IGM_TOURNAMENTS_SIGNED, w =>
 		{
 			lock (LobbyState.SyncRoot)
 			{
-				List<int> ids = LobbyState.Tournaments.Where(t => t.Signed.Contains(session.Account.Id)).Select(t => t.Id).ToList();
+				List<int> ids = LobbyState.Tournaments.Where(t => t.Signed.Contains(session.Account.Id) && !t.Out.Contains(session.Account.Id)
+					&& t.Status < LobbyTournament.StatusClose).Select(t => t.Id).ToList();
 				w.Write(ids.Count);
 				foreach (int id in ids)
 				{

@@ -487,6 +487,7 @@ public partial class TableGame
 		seat.Session = null;
 		seat.Left = true;
 		_seats[seat.Index] = null;
+		TournamentPlay.Out(Tournament, seat.PlayerId);
 		if (!Seated.Any(s => s != seat && !s.IsBot && !s.Left && s.Stack > 0))
 		{
 			TournamentPlay.Finished(Tournament);

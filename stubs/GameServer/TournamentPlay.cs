@@ -254,7 +254,17 @@ public static class TournamentPlay
 		}
 	}
 
-	/// <summary>The tournament's table has no player left: the tournament is over.</summary>
+	/// <summary>The player's tournament is over (the result sent): the player's signed list drops it.</summary>
+	public static void Out(LobbyTournament tournament, int playerId)
+	{
+		lock (LobbyState.SyncRoot)
+		{
+			tournament.Out.Add(playerId);
+		}
+		LobbyState.SendToPlayer(playerId, LobbyUserCommands.SignedMessage);
+	}
+
+	/// <summary>The tournament's table has no player left: the tournament is over, its players' signed lists drop it.</summary>
 	public static void Finished(LobbyTournament tournament)
 	{
 		lock (LobbyState.SyncRoot)
@@ -266,6 +276,7 @@ public static class TournamentPlay
 			tournament.Status = LobbyTournament.StatusClose;
 		}
 		SendServer(tournament);
+		tournament.Signed.ForEach(id => LobbyState.SendToPlayer(id, LobbyUserCommands.SignedMessage));
 	}
 
 	/// <summary>IGM_TOURNAMENT_SERVER to every lobby.</summary>

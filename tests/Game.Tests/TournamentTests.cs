@@ -197,8 +197,16 @@ public class TournamentTests
     public void TheResultWindowsButtonLeavesTheFinishedArenaForTheArenaView()
     {
         LogIn();
+        // The arenas once opened (their tutorial seen), the choose-arena view as its prefab holds it: the arena's
+        // button shows the sign-up; then the tournaments view.
+        ClientSettingsService.Instance.OpenedJackpotArenaTutorial.Value = true;
+        PlayArenaUtilities.PlayArena("lobby");
+        ChoosePreliminaryButtonView bronze = new GameObject("ChooseArenaView").AddComponent<ChooseArenaView>()
+            .GetComponentsInChildren<ChoosePreliminaryButtonView>().Single(b => b.Model.TemplateId == BRONZE_PRELIMINARY);
+        ViewsManager.Instance.ShowTournamentsView();
         Command(UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE, BRONZE_PRELIMINARY);
         GameTableLogic table = Lobby.WaitForTable();
+        Assert.True(bronze.Model.Registered);
         TournamentData tournament = Tournaments.GetTournamentData(table.TournamentID);
         // The win window prefab's offer (gold, after a preliminary): its tile's icons.
         ContextualOffer offer = Lobby.Field<ContextualOffer>(Lobby.Field<TournamentWinWindowView>(WindowViewFactory.Instance, "_tournamentWinWindowView"), "_contextOfferWindowPanel");
@@ -235,6 +243,8 @@ public class TournamentTests
         ViewsManager views = ViewsManager.Instance;
         Assert.True(Lobby.Run(() => views.CurrentViewType == ViewsManager.ViewType.DASHBOARD
             && views.GetDashboardScrollSnap().GetCurrentView() == views.Configurator.ChooseArenaSubView), "not back at the arenas");
+        // The arena is over: its button takes a new sign-up.
+        Assert.True(Lobby.Run(() => !bronze.Model.Registered && Lobby.Find<Button>(bronze, "_button").interactable), "the arena's button stays registered");
     }
 
     /// <summary>The hero's answer when asked: all in (or call, check), else fold (or check). Always true.</summary>
