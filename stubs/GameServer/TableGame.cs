@@ -819,6 +819,10 @@ public partial class TableGame
 				seat.Stack = MaxBuyIn;
 				changed = true;
 			}
+			else if (seat.LeaveNextHand != 0)
+			{
+				changed |= LeaveAfterHand(seat);
+			}
 			else if (!seat.IsBot && !IsTournament && seat.AutoRebuy)
 			{
 				changed |= AutoRebuy(seat);

@@ -227,7 +227,7 @@ public partial class TableGame
 		}
 	}
 
-	/// <summary>IGM_BUTTON_CLICKED: sit down, stand up, sit out, back, add money, the hand strength meter.</summary>
+	/// <summary>IGM_BUTTON_CLICKED: sit down, stand up, sit out (now or next hand), back, add money, the hand strength meter.</summary>
 	public void Button(TcpSession session, int action, int flags)
 	{
 		lock (_sync)
@@ -243,14 +243,24 @@ public partial class TableGame
 					}
 					break;
 				case ButtonStandUp:
-				case ButtonStandUpNextHand:
 					if (seat != null && !IsTournament)
 					{
 						StandUp(seat);
 					}
 					break;
-				case ButtonSitOut:
+				case ButtonStandUpNextHand:
 				case ButtonSitOutNextHand:
+					// 1 asks for it at the end of the hand (at once when the seat is in none), 0 takes the request back.
+					if (seat != null)
+					{
+						seat.LeaveNextHand = flags != 0 ? action : 0;
+						if (!seat.InHand && LeaveAfterHand(seat))
+						{
+							SendSeats();
+						}
+					}
+					break;
+				case ButtonSitOut:
 				case ButtonImBack:
 					if (seat != null)
 					{
@@ -292,6 +302,26 @@ public partial class TableGame
 			}
 			Monitor.PulseAll(_sync);
 		}
+	}
+
+	/// <summary>The seat's request for the end of the hand, if any: it stands up (not at tournament tables) or sits out.</summary>
+	private bool LeaveAfterHand(TableSeat seat)
+	{
+		int action = seat.LeaveNextHand;
+		seat.LeaveNextHand = 0;
+		if (action == ButtonStandUpNextHand && !IsTournament)
+		{
+			StandUp(seat);
+		}
+		else if (action == ButtonSitOutNextHand)
+		{
+			seat.SittingOut = true;
+		}
+		else
+		{
+			return false;
+		}
+		return true;
 	}
 
 	/// <summary>IGM_AUTOREBUY_CONFIG: enabled, rebuy value (1: rebuy when out of chips; 100: top up), top-up percentage.</summary>

@@ -26,6 +26,8 @@ public class TableSeat
 	public bool InHand;
 	public bool Folded;
 	public bool SittingOut;
+	/// <summary>The button asked for at the end of the hand: stand up or sit out next hand (0: none).</summary>
+	public int LeaveNextHand;
 	/// <summary>Seated, waiting for the next hand to be dealt in.</summary>
 	public bool SittingDown;
 	public bool Left;

@@ -205,6 +205,13 @@ public class TableJobsTests
         Lobby.Click(rebuy, "_playButton");
         Assert.True(PlayUntil(table, () => hero.Money + hero.BetsHand > before + 100), "no chips added");
 
+        // Sit out next hand turned on and off again while the hero is asked: taken back, the hero plays the next hand.
+        Assert.True(Lobby.Run(() => PanelAsks(table)), "not asked");
+        string hand = table.HandHistory.ID;
+        Lobby.Setting(page, "_anchor5").onClick.Invoke();
+        Lobby.Setting(page, "_anchor5").onClick.Invoke();
+        Assert.True(PlayUntil(table, () => table.HandHistory.ID != hand && hero.TakesPartInHand), "sat out though taken back");
+
         // Sit out next hand from the page, then stand up from the panel.
         Lobby.Setting(page, "_anchor5").onClick.Invoke();
         Assert.True(PlayUntil(table, () => hero.SeatStatus == SeatStatusType.PlayerSitOut || !table.IsHeroOnTable()), "still playing");
