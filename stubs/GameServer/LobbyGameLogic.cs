@@ -378,7 +378,7 @@ public static class LobbyGameLogic
 		return 2000 * (index + 1);
 	}
 
-	private static long ArenaPointsRequired(int index)
+	public static long ArenaPointsRequired(int index)
 	{
 		return 50 * (index + 1);
 	}
@@ -420,7 +420,7 @@ public static class LobbyGameLogic
 					claimed = p.ArenaClaimed[i],
 					prizes = new[] { new { type = "gc", value = ArenaPrize(i) } },
 				}).ToList(),
-				arena_milestone = new { points = p.ArenaPoints, points_required = ArenaPointsRequired(arena) },
+				arena_milestone = new { points = p.ArenaPoints[arena], points_required = ArenaPointsRequired(arena) },
 				points_per_arena_type = new long[] { 10, 25, 50 },
 			});
 		}
@@ -479,12 +479,11 @@ public static class LobbyGameLogic
 		lock (LobbyState.SyncRoot)
 		{
 			int index = p.ArenaMilestone;
-			if (p.ArenaClaimed[index] || p.ArenaPoints < ArenaPointsRequired(index))
+			if (p.ArenaClaimed[index] || p.ArenaPoints[index] < ArenaPointsRequired(index))
 			{
 				return;
 			}
 			p.ArenaClaimed[index] = true;
-			p.ArenaPoints = 0;
 			Credit(p.Account, ArenaPrize(index));
 		}
 	}

@@ -24,7 +24,7 @@ public class LobbyPlayer
 	public readonly long[] GrindPoints = new long[GrindLevels];
 	public readonly bool[] GrindLevelClaimed = new bool[GrindLevels];
 	public readonly bool[] GrindCollectionClaimed = new bool[GrindCollection];
-	public long ArenaPoints;
+	public readonly long[] ArenaPoints = new long[ArenaCollection];
 	public readonly bool[] ArenaClaimed = new bool[ArenaCollection];
 	public int VipLevel;
 	public long VipPoints;

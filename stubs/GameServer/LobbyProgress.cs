@@ -14,7 +14,10 @@ public static class LobbyProgress
 	/// <summary>Cash grind points one hand earns.</summary>
 	public const long GrindPointsPerHand = 25;
 
-	/// <summary>Counts played hands: mission counters, grind points into the first levels not full, one VIP point each.</summary>
+	/// <summary>
+	/// Counts played hands: mission counters, grind points into the first levels not full, one VIP point each; arena
+	/// points into the first cups not full.
+	/// </summary>
 	public static void HandsPlayed(LobbyPlayer player, int hands, long arenaPoints, bool expire)
 	{
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -41,7 +44,12 @@ public static class LobbyProgress
 			}
 			player.VipPoints += hands;
 			player.HandsPlayed += hands;
-			player.ArenaPoints += arenaPoints;
+			for (int cup = 0; cup < LobbyPlayer.ArenaCollection && arenaPoints > 0; cup++)
+			{
+				long add = Math.Min(arenaPoints, Math.Max(0, LobbyGameLogic.ArenaPointsRequired(cup) - player.ArenaPoints[cup]));
+				player.ArenaPoints[cup] += add;
+				arenaPoints -= add;
+			}
 		}
 	}
 

@@ -68,8 +68,8 @@ public class LobbyJobsTests : IDisposable
         GrindManager grind = Singleton<GrindManager>.Instance;
         Assert.True(Run(() => grind.CashGrind != null && grind.JackpotArenaGrind != null), "no collections");
 
-        // Enough hands to fill the first ring's five cards (100..500 points), and 50 arena points.
-        Progress(login, "hands=60&arena=50");
+        // Enough hands to fill the first ring's five cards (100..500 points), and 150 arena points (the first two cups').
+        Progress(login, "hands=60&arena=150");
         Assert.True(Run(() => grind.CashGrind.GetPrizesToClaim() == 5), "levels not filled");
         CashGrindCollectionView cash = Prefab<CashGrindCollectionView>(Views().CashGrindCollectionView, view =>
         {
@@ -104,6 +104,9 @@ public class LobbyJobsTests : IDisposable
         Assert.True(Run(() => claimCup.gameObject.activeSelf && Find<Text>(arena, "_progressPercent").text.Contains("100")), "cup not ready");
         claimCup.onClick.Invoke();
         Assert.True(Run(() => grind.JackpotArenaGrind.IsMilestoneClaimed(0) && Chips() == chips + 4500), "cup not paid");
+        // The points past the first cup fill the second: 100 of 100.
+        Find<Button>(arena, "_goToNextLevel").onClick.Invoke();
+        Assert.True(Run(() => claimCup.gameObject.activeSelf && Find<Text>(arena, "_progressPercent").text.Contains("100")), "second cup not ready");
 
         // A seated player's badges (here the player's own seat): one ring at a cash table, one cup at an arena.
         SlotGrindItem cashBadge = Prefab<SlotGrindItem>(null, null);
