@@ -51,7 +51,7 @@ public static class CrmBanners
 		builder.Append("<title>").Append(SecurityElement.Escape(texts[0])).Append("</title>");
 		builder.Append("<description>").Append(SecurityElement.Escape(texts[1])).Append("</description>");
 		builder.Append("<image src=\"").Append(SecurityElement.Escape(image)).Append("\"/>");
-		builder.Append("<timer color=\"#FFFFFF\"/>");
+		builder.Append("<timer color=\"white\"/>");
 		builder.Append("<button color=\"").Append(Color(promotionId)).Append("\">").Append(SecurityElement.Escape(texts[2])).Append("</button>");
 		builder.Append("</body>");
 		return builder.ToString();
@@ -93,9 +93,10 @@ public static class CrmBanners
 		return png.ToArray();
 	}
 
+	/// <summary>A colour by the name the client's CrmView knows (red, yellow, green, blue, gray, black, white).</summary>
 	private static string Color(int promotionId)
 	{
-		string[] colors = { "#2E7D32", "#1565C0", "#C62828", "#EF6C00" };
+		string[] colors = { "green", "blue", "red", "yellow" };
 		return colors[Math.Abs(promotionId) % colors.Length];
 	}
 

@@ -152,6 +152,8 @@ public class LobbyJobsTests : IDisposable
         Assert.True(Run(() => news.NewsCount.Value == 4 && Singleton<VIPManager>.Instance.VipStatus != null), "not every banner shown");
         Func<string, CrmView> banner = title => Lobby.Field<System.Collections.Generic.Dictionary<int, INewsItemView>>(Singleton<CrmManager>.Instance, "_newsViews").Values.OfType<CrmView>().SingleOrDefault(v => Find<Text>(v, "_title").text == title);
         Assert.Equal("2000 chips are waiting for you.", Find<Text>(banner("Welcome chips"), "_description").text);
+        // Its button in the colour the banner names (blue), not the fallback yellow.
+        Assert.Equal(new Color(0, 0, 1, 1), Find<Image>(banner("Welcome chips"), "_button").color);
         Action<string> click = title => Find<Image>(banner(title), "_button").GetComponent<Button>().onClick.Invoke();
 
         // Open the chips shop; the claim pays 2000 chips and the banner goes.
