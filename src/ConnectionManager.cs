@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Owns the connections to the game server: asks the portal's room list for the server's host and
-/// ports, then opens the lobby, the tables and the tournament rooms there.
+/// ports, then opens the lobby and the tables there.
 /// </summary>
 public class ConnectionManager : Singleton<ConnectionManager>
 {
@@ -13,7 +13,6 @@ public class ConnectionManager : Singleton<ConnectionManager>
 
     private readonly List<TableConnection> _tableConnections = new List<TableConnection>();
     private readonly Dictionary<string, TableConnection> _tableConnectionsByTicket = new Dictionary<string, TableConnection>();
-    private readonly Dictionary<int, TournamentRoomConnection> _tournamentRoomConnections = new Dictionary<int, TournamentRoomConnection>();
 
     private Action _roomsReady;
     private Action _roomsFailed;
@@ -183,35 +182,6 @@ public class ConnectionManager : Singleton<ConnectionManager>
         connection.Close();
     }
 
-    /// <summary>
-    /// The tournament room connection of a tournament, opened on first use; the server then sends the
-    /// tournament's players on it and the tournament's poker config on the lobby.
-    /// </summary>
-    public TournamentRoomConnection ConnectToTournamentRoom(int tournamentId)
-    {
-        TournamentRoomConnection connection;
-        if (_tournamentRoomConnections.TryGetValue(tournamentId, out connection))
-        {
-            return connection;
-        }
-
-        connection = new TournamentRoomConnection(CreateConfig(ConnectionConfig.SERVICE_TOURNAMENT_ROOM, tournamentId), _host, _ports);
-        connection.ConnectionClosed = () => _tournamentRoomConnections.Remove(tournamentId);
-        _tournamentRoomConnections[tournamentId] = connection;
-        connection.Connect();
-        return connection;
-    }
-
-    public void DisconnectFromTournamentRoom(int tournamentId)
-    {
-        TournamentRoomConnection connection;
-        if (_tournamentRoomConnections.TryGetValue(tournamentId, out connection))
-        {
-            _tournamentRoomConnections.Remove(tournamentId);
-            connection.Close();
-        }
-    }
-
     public void CloseAllConnections()
     {
         Debug.Log("ConnectionManager: closing all connections");
@@ -223,11 +193,6 @@ public class ConnectionManager : Singleton<ConnectionManager>
 
         _tableConnections.Clear();
         _tableConnectionsByTicket.Clear();
-
-        foreach (int tournamentId in new List<int>(_tournamentRoomConnections.Keys))
-        {
-            DisconnectFromTournamentRoom(tournamentId);
-        }
 
         if (VirtualLobbyConnection != null)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the game server: the tournaments the lobby lists, and their wire forms (the client's
-// TournamentConfig, TournamentConfigServer, TournamentPokerConfig and TournamentPlayer, field by field).
+// TournamentConfig, TournamentConfigServer and TournamentPokerConfig, field by field).
 // Edit CreateConfigured to change them.
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ public class LobbyTournament
 	public const int FlagOmaha = 11;
 	public const int BlindsNormal = 1;
 	public const int PrizeGameChips = 2;
-	public const int PlayerAccepted = 2;
 
 	public int Id;
 	public int TemplateId;
@@ -233,19 +232,5 @@ public class LobbyTournament
 			(2, 2, pot * 3 / 10),
 			(3, 3, pot / 5),
 		};
-	}
-
-	/// <summary>The client's TournamentPlayer: PlayerInfoMini, flag, VIP, emoticon, then status, table, stack, place.</summary>
-	public void WritePlayer(BinaryWriter w, Account account)
-	{
-		w.Write(account.Id);
-		w.WriteUtf(account.Nick);
-		w.WriteUtf(string.Empty);
-		w.Write(0);
-		w.Write(0u);
-		w.Write(PlayerAccepted);
-		w.Write(0);
-		w.Write((ulong)StackStart);
-		w.Write(0);
 	}
 }

@@ -19,7 +19,6 @@ public static class TournamentPlay
 	public const int StartDelayMs = 1500;
 	public const int ArenaPlayersMax = 3;
 	public const long FreeTicketInterval = 4 * 3600;
-	public const int PlayerPlaying = 5;
 	public const int StatusAbort = 8;
 
 	/// <summary>Per tier (bronze, silver, golden): the preliminary (round 0, chips) and the jackpot round (round 1, gold).</summary>
@@ -239,18 +238,6 @@ public static class TournamentPlay
 		foreach (Account player in players)
 		{
 			LobbyState.SendToPlayer(player.Id, s => Ticket(gid, tableId));
-			foreach (TcpSession room in LobbyState.RoomSessions(tournament.Id))
-			{
-				room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_SERVER, w =>
-				{
-					w.Write(tournament.Id);
-					w.Write(player.Id);
-					w.Write(PlayerPlaying);
-					w.Write(tableId);
-					w.Write((ulong)tournament.StackStart);
-					w.Write(0);
-				}));
-			}
 		}
 	}
 

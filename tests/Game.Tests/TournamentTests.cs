@@ -58,8 +58,7 @@ public class TournamentTests
         ViewsManager.Instance.ShowTournamentListView(TournamentsFilterType.EVENTS, OMAHA_EVENT);
         Assert.Equal(OMAHA_EVENT, DashboardModelsContainer.Instance.TournamentListModel.TournamentIdToSelect);
 
-        // The details: payouts, blinds, the structure; the players come on the tournament's room.
-        ConnectionManager.Instance.ConnectToTournamentRoom(OMAHA_EVENT);
+        // The details: payouts, blinds, the structure.
         Tournaments.RequestTournamentDetails(OMAHA_EVENT);
         TournamentData data = Tournaments.GetTournamentData(OMAHA_EVENT);
         Assert.True(Lobby.Run(() => data.DetailsReceived), "no details");
@@ -71,22 +70,21 @@ public class TournamentTests
     }
 
     [Fact]
-    public void RegisteringAndLeavingMoveTheBuyInAndTheRoomsPlayers()
+    public void RegisteringAndLeavingMoveTheBuyInAndThePlayersSigned()
     {
         LogIn();
-        ConnectionManager.Instance.ConnectToTournamentRoom(OMAHA_EVENT);
         TournamentData data = Tournaments.GetTournamentData(OMAHA_EVENT);
         long chips = Chips;
         Assert.True(data.CanJoin);
 
         Command(UserCommandType.EUCMD_TOURNAMENT_JOIN, OMAHA_EVENT);
-        Assert.True(Lobby.Run(() => data.Registered && Chips == chips - 1100 && Tournaments.GetHeroTournamentState(OMAHA_EVENT) != null), "not registered");
+        Assert.True(Lobby.Run(() => data.Registered && Chips == chips - 1100), "not registered");
         Assert.Equal(1, data.PlayersSigned);
         Assert.True(data.CanLeave);
         Assert.False(data.CanJoin);
 
         Command(UserCommandType.EUCMD_TOURNAMENT_LEAVE, OMAHA_EVENT);
-        Assert.True(Lobby.Run(() => !data.Registered && Chips == chips && Tournaments.GetHeroTournamentState(OMAHA_EVENT) == null), "still registered");
+        Assert.True(Lobby.Run(() => !data.Registered && Chips == chips), "still registered");
         Assert.Equal(0, data.PlayersSigned);
 
         // Joining by template signs up for the open tournament of that template.
