@@ -3,8 +3,13 @@
 // balance, blinds, dealing from a shuffled deck, the players' queries and answers, the streets (or the
 // draw at five-card draw), the pots awarded by TableHandEvaluator, the hand history, table chat, the
 // hand strength meter and, at tournament tables, rebuys and the add-on. Everything goes out in the
-// table protocol (TABLE_PROTOCOL.md). Delays are short; GAMESERVER_TABLE_SLOWDOWN (a factor) makes them
-// longer for a person watching.
+// table protocol (framing as ../shared/DESIGN.md section 6; each payload where it is built). The GID is
+// "T<table>" or "T<table>.<tournament>". A hand: IGM_GAME, IGM_POKER_HAND_HISTORY, the cards (real ones to
+// the seat's own connection, zero bytes to the others), IGM_GAME_STATUS at each turn with IGM_GAME_QUERY to
+// the player to act, the money moves and IGM_BOARD_DATA of the streets, then the pots' money moves,
+// IGM_POKER_FULL_HAND_HISTORY and IGM_TABLE_SERVER. The structures a client sends come after a presence
+// byte (TableServer.Handle); a five-card draw answer carries the mask of the cards to exchange.
+// Delays are short; GAMESERVER_TABLE_SLOWDOWN (a factor) makes them longer for a person watching.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -8,7 +8,7 @@ using System.Threading;
 
 /// <summary>
 /// A table server for the table view tests: one table on a local port, speaking the table protocol
-/// (stubs/GameServer/TABLE_PROTOCOL.md). It accepts the client (IGM_ACCEPT, then IGM_SESSION_DATA
+/// (as stubs/GameServer/TableGame.cs). It accepts the client (IGM_ACCEPT, then IGM_SESSION_DATA
 /// on the client's IGM_ACCESS), records what the client sends and sends what the test scripts.
 /// </summary>
 public sealed class ScriptedTableServer : IDisposable

@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The table handlers and the table logic: server messages (as stubs/GameServer/TABLE_PROTOCOL.md
-/// lays them out) fed to a table connection, without a server.
+/// The table handlers and the table logic: server messages (as stubs/GameServer/TableGame.cs
+/// sends them) fed to a table connection, without a server.
 /// </summary>
 public class TableLogicTests
 {
