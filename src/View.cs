@@ -3,10 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// A MonoBehaviour showing a model. Setting Model unbinds the previous model and binds the new one
-/// at once, or, on an inactive view that has not started yet, at its Start (a view's Start builds
-/// what Bind fills before it calls base.Start). The controller (made on first use when the view has
-/// none) gets the same model. The model is unbound when the view is destroyed, and onDestroy is
-/// called after that.
+/// at once when the view has started, or is awake and active; else at its Start (a view's Start
+/// builds what Bind fills before it calls base.Start). The controller (made on first use when the
+/// view has none) gets the same model. The model is unbound when the view is destroyed, and
+/// onDestroy is called after that.
 /// </summary>
 public class View<TModel, TController> : MonoBehaviour
     where TModel : Model
@@ -20,6 +20,7 @@ public class View<TModel, TController> : MonoBehaviour
     private TModel _model;
     private TController _controller;
     private bool _isBound;
+    private bool _awake;
     private bool _started;
 
     public TModel Model
@@ -41,7 +42,7 @@ public class View<TModel, TController> : MonoBehaviour
                 controller.Model = value;
             }
 
-            if (_model != null && (_started || gameObject.activeInHierarchy))
+            if (_model != null && (_started || (_awake && gameObject.activeInHierarchy)))
             {
                 _isBound = true;
                 Bind();
@@ -76,6 +77,7 @@ public class View<TModel, TController> : MonoBehaviour
 
     protected virtual void Awake()
     {
+        _awake = true;
     }
 
     protected virtual void Start()

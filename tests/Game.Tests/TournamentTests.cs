@@ -217,7 +217,7 @@ public class TournamentTests
         Assert.True(Lobby.Run(() =>
         {
             Act(table, true);
-            Assert.True(table.Slots.Sum(s => s.Money + s.BetsHand) <= 3 * 1500, "chips from nowhere");
+            Assert.True(Lobby.Slots(table).Sum(s => s.Money + s.BetsHand) <= 3 * 1500, "chips from nowhere");
             RebuyWindowView rebuy = Lobby.Window<RebuyWindowView>();
             if (rebuy != null && rebuy.Model != null && rebuy.Model.TableActionButtons[9])
             {
