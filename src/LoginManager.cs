@@ -241,6 +241,7 @@ public class LoginManager : Singleton<LoginManager>
 		Singleton<AnalyticsManager>.Instance.Send(Singleton<EFMobile>.Instance.CreateLinkSuccessEvent());
 		Singleton<LocalClientSettingsService>.Instance.LastLoginType = data.LoginType;
 		GuestTransferTargetLoginType = LoginType.None;
+		_logoutFromGuest = false;
 		Singleton<LocalClientSettingsService>.Instance.GuestLogin = string.Empty;
 		Singleton<LocalClientSettingsService>.Instance.GuestPass = string.Empty;
 		if (data.LoginType == LoginType.GarvoTia)

@@ -67,6 +67,8 @@ public class SocialTests
         JObject account = Account(guestId);
         Assert.False((bool)account["guest"]);
         Assert.True((bool)account["facebook"]);
+        // The link is done: a reload of the scene logs the Facebook user in, with no second transfer.
+        StartTests.DropLobbyAndLogInAgain((string)account["login"]);
     }
 
     [Fact]
