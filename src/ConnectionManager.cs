@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Owns the connections to the game server: asks the portal's room list for the server's host and
-/// ports, then opens the lobby and the tables there.
+/// ports, then opens the lobby, the tables and the tournament rooms there.
 /// </summary>
 public class ConnectionManager : Singleton<ConnectionManager>
 {
@@ -13,6 +13,7 @@ public class ConnectionManager : Singleton<ConnectionManager>
 
     private readonly List<TableConnection> _tableConnections = new List<TableConnection>();
     private readonly Dictionary<string, TableConnection> _tableConnectionsByTicket = new Dictionary<string, TableConnection>();
+    private readonly Dictionary<int, TournamentRoomConnection> _tournamentRoomConnections = new Dictionary<int, TournamentRoomConnection>();
 
     private Action _roomsReady;
     private Action _roomsFailed;
@@ -182,6 +183,34 @@ public class ConnectionManager : Singleton<ConnectionManager>
         connection.Close();
     }
 
+    /// <summary>
+    /// The tournament room connection of a tournament, opened on first use (a tournament table's
+    /// config); the server then sends the tournament's players on it. It closes with the player's
+    /// last table of the tournament.
+    /// </summary>
+    public void ConnectToTournamentRoom(int tournamentId)
+    {
+        if (_tournamentRoomConnections.ContainsKey(tournamentId))
+        {
+            return;
+        }
+
+        var connection = new TournamentRoomConnection(CreateConfig(ConnectionConfig.SERVICE_TOURNAMENT_ROOM, tournamentId), _host, _ports);
+        connection.ConnectionClosed = () => _tournamentRoomConnections.Remove(tournamentId);
+        _tournamentRoomConnections[tournamentId] = connection;
+        connection.Connect();
+    }
+
+    private void DisconnectFromTournamentRoom(int tournamentId)
+    {
+        TournamentRoomConnection connection;
+        if (_tournamentRoomConnections.TryGetValue(tournamentId, out connection))
+        {
+            _tournamentRoomConnections.Remove(tournamentId);
+            connection.Close();
+        }
+    }
+
     public void CloseAllConnections()
     {
         Debug.Log("ConnectionManager: closing all connections");
@@ -193,6 +222,11 @@ public class ConnectionManager : Singleton<ConnectionManager>
 
         _tableConnections.Clear();
         _tableConnectionsByTicket.Clear();
+
+        foreach (int tournamentId in new List<int>(_tournamentRoomConnections.Keys))
+        {
+            DisconnectFromTournamentRoom(tournamentId);
+        }
 
         if (VirtualLobbyConnection != null)
         {
@@ -236,6 +270,12 @@ public class ConnectionManager : Singleton<ConnectionManager>
             {
                 _tableConnectionsByTicket.Remove(entry.Key);
             }
+        }
+
+        int tournamentId = connection.GameTableLogic.TournamentID;
+        if (connection.GameTableLogic.IsTournamentTable && !_tableConnections.Exists(c => c.GameTableLogic.TournamentID == tournamentId))
+        {
+            DisconnectFromTournamentRoom(tournamentId);
         }
     }
 

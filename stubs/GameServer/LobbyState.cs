@@ -110,4 +110,13 @@ public static class LobbyState
 			session.Send(message(session));
 		}
 	}
+
+	/// <summary>The tournament rooms open on a tournament.</summary>
+	public static List<TcpSession> RoomSessions(int tournamentId)
+	{
+		lock (SyncRoot)
+		{
+			return _sessions.FindAll(s => s.Service == TcpSession.ServiceTournamentRoom && s.TournamentId == tournamentId);
+		}
+	}
 }

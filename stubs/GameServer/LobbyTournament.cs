@@ -1,5 +1,5 @@
 // Stand-in for the game server: the tournaments the lobby lists, and their wire forms (the client's
-// TournamentConfig, TournamentConfigServer and TournamentPokerConfig, field by field).
+// TournamentConfig, TournamentConfigServer, TournamentPokerConfig and TournamentPlayer, field by field).
 // Edit CreateConfigured to change them.
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,9 @@ public class LobbyTournament
 	public const int FlagOmaha = 11;
 	public const int BlindsNormal = 1;
 	public const int PrizeGameChips = 2;
+	public const int PlayerAccepted = 2;
+	public const int PlayerPlaying = 5;
+	public const int PlayerFinished = 7;
 
 	public int Id;
 	public int TemplateId;
@@ -39,6 +42,8 @@ public class LobbyTournament
 	public int MinutesPerLevel = 5;
 	public const int BlindLevels = 10;
 	public long GuaranteedPot;
+	/// <summary>The tournament's table once it runs.</summary>
+	public int TableId;
 	/// <summary>Signed players by id; change under LobbyState.SyncRoot.</summary>
 	public readonly List<int> Signed = new List<int>();
 	/// <summary>Signed players whose tournament is over (their result sent); change under LobbyState.SyncRoot.</summary>
@@ -232,5 +237,30 @@ public class LobbyTournament
 			(2, 2, pot * 3 / 10),
 			(3, 3, pot / 5),
 		};
+	}
+
+	/// <summary>The client's TournamentPlayer: PlayerInfoMini, flag, VIP, emoticon, then the player's state.</summary>
+	public void WritePlayer(BinaryWriter w, Account account)
+	{
+		w.Write(account.Id);
+		w.WriteUtf(account.Nick);
+		w.WriteUtf(string.Empty);
+		w.Write(0);
+		w.Write(0u);
+		WritePlayerState(w, account.Id, 0);
+	}
+
+	/// <summary>
+	/// The client's TournamentPlayer.DeserializeServer: status (accepted, playing at the table, or finished),
+	/// table, stack, place. Call under LobbyState.SyncRoot.
+	/// </summary>
+	public void WritePlayerState(BinaryWriter w, int playerId, int place)
+	{
+		bool finished = Out.Contains(playerId);
+		bool playing = Status == StatusRound && !finished;
+		w.Write(finished ? PlayerFinished : playing ? PlayerPlaying : PlayerAccepted);
+		w.Write(playing ? TableId : 0);
+		w.Write((ulong)(finished ? 0 : StackStart));
+		w.Write(place);
 	}
 }

@@ -274,6 +274,17 @@ public static class LobbyUserCommands
 			tournament.Signed.Add(account.Id);
 		}
 		TournamentChanged(tournament, account);
+		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
+		{
+			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER, w =>
+			{
+				w.Write(tournamentId);
+				lock (LobbyState.SyncRoot)
+				{
+					tournament.WritePlayer(w, account);
+				}
+			}));
+		}
 		TournamentPlay.CheckStart(tournament);
 	}
 
@@ -297,6 +308,14 @@ public static class LobbyUserCommands
 			}
 		}
 		TournamentChanged(tournament, account);
+		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
+		{
+			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_REMOVE, w =>
+			{
+				w.Write(tournamentId);
+				w.Write(account.Id);
+			}));
+		}
 	}
 
 	/// <summary>After a sign-up change: the player's signed list and balance, and the tournament's state to every lobby.</summary>
@@ -309,6 +328,29 @@ public static class LobbyUserCommands
 			lock (LobbyState.SyncRoot)
 			{
 				tournament.WriteServer(w, s.Account.Id);
+			}
+		}));
+	}
+
+	/// <summary>IGM_TOURNAMENT_PLAYERS on a tournament room: the id, an int32 count, then the players.</summary>
+	public static void SendTournamentPlayers(TcpSession session, int tournamentId)
+	{
+		LobbyTournament tournament = LobbyState.Tournament(tournamentId);
+		if (tournament == null)
+		{
+			return;
+		}
+		session.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYERS, w =>
+		{
+			lock (LobbyState.SyncRoot)
+			{
+				List<Account> players = tournament.Signed.Select(AccountStore.FindById).Where(a => a != null).ToList();
+				w.Write(tournamentId);
+				w.Write(players.Count);
+				foreach (Account player in players)
+				{
+					tournament.WritePlayer(w, player);
+				}
 			}
 		}));
 	}

@@ -517,7 +517,7 @@ public partial class TableGame
 		seat.Session = null;
 		seat.Left = true;
 		_seats[seat.Index] = null;
-		TournamentPlay.Out(Tournament, seat.PlayerId);
+		TournamentPlay.Out(Tournament, seat.PlayerId, place);
 		if (!Seated.Any(s => s != seat && !s.IsBot && !s.Left && s.Stack > 0))
 		{
 			TournamentPlay.Finished(Tournament);

@@ -12,6 +12,7 @@ public class TcpSession
 {
 	public const byte ServiceLobby = 0;
 	public const byte ServiceTable = 1;
+	public const byte ServiceTournamentRoom = 2;
 
 	/// <summary>The oldest client version let in (the client's Constants.GAME_VERSION_NUMBER).</summary>
 	public const int MinGameVersion = 0x01000301;
@@ -25,6 +26,7 @@ public class TcpSession
 
 	public Account Account;
 	public byte Service = 255;
+	public int TournamentId;
 	public int GameNumber;
 	public string TableGid;
 	public bool CodeOff;
@@ -182,7 +184,7 @@ public class TcpSession
 		reader.ReadUtf();
 		reader.ReadUInt32();
 		reader.ReadInt32();
-		reader.ReadInt32();
+		int tournamentId = reader.ReadInt32();
 		reader.ReadByte();
 		string tableGid = null;
 		if (reader.BaseStream.Position < reader.BaseStream.Length && reader.ReadBoolean())
@@ -201,6 +203,7 @@ public class TcpSession
 
 		Service = service;
 		GameNumber = gameNumber;
+		TournamentId = tournamentId;
 		TableGid = tableGid;
 
 		if (gameVersion < MinGameVersion)
@@ -219,6 +222,10 @@ public class TcpSession
 		if (service == ServiceLobby)
 		{
 			LobbyUserCommands.SendLobbyStart(this);
+		}
+		else if (service == ServiceTournamentRoom)
+		{
+			LobbyUserCommands.SendTournamentPlayers(this, tournamentId);
 		}
 		else if (service == ServiceTable && !TableServer.Join(this))
 		{

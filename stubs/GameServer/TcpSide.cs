@@ -1,4 +1,4 @@
-// Stand-in for the game server: the TCP side (the lobby; tables connect here too). Listens on
+// Stand-in for the game server: the TCP side (lobby, tournament rooms; tables connect here too). Listens on
 // 127.0.0.1, port GAMESERVER_TCP_PORT (default 7771), one thread per client (TcpSession). The room list and
 // the seat tickets give out Host (the portal's host name, which resolves to 127.0.0.1) and Ports.
 using System;

@@ -215,6 +215,7 @@ public static class TournamentPlay
 			}
 			tournament.Status = LobbyTournament.StatusRound;
 			tournament.Start = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			tournament.TableId = tableId;
 			if (arena != null)
 			{
 				tournament.GuaranteedPot = arena.Prizes[Random.Shared.Next(arena.Prizes.Count)];
@@ -238,17 +239,36 @@ public static class TournamentPlay
 		foreach (Account player in players)
 		{
 			LobbyState.SendToPlayer(player.Id, s => Ticket(gid, tableId));
+			SendPlayerState(tournament, player.Id, 0);
 		}
 	}
 
-	/// <summary>The player's tournament is over (the result sent): the player's signed list drops it.</summary>
-	public static void Out(LobbyTournament tournament, int playerId)
+	/// <summary>The player's tournament is over (the result sent): the player's signed list drops it, its rooms see the place.</summary>
+	public static void Out(LobbyTournament tournament, int playerId, int place)
 	{
 		lock (LobbyState.SyncRoot)
 		{
 			tournament.Out.Add(playerId);
 		}
 		LobbyState.SendToPlayer(playerId, LobbyUserCommands.SignedMessage);
+		SendPlayerState(tournament, playerId, place);
+	}
+
+	/// <summary>IGM_TOURNAMENT_PLAYER_SERVER to the tournament's rooms: the id, the player, the player's state.</summary>
+	private static void SendPlayerState(LobbyTournament tournament, int playerId, int place)
+	{
+		foreach (TcpSession room in LobbyState.RoomSessions(tournament.Id))
+		{
+			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_SERVER, w =>
+			{
+				w.Write(tournament.Id);
+				w.Write(playerId);
+				lock (LobbyState.SyncRoot)
+				{
+					tournament.WritePlayerState(w, playerId, place);
+				}
+			}));
+		}
 	}
 
 	/// <summary>The tournament's table has no player left: the tournament is over, its players' signed lists drop it.</summary>

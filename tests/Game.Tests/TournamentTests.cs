@@ -206,32 +206,19 @@ public class TournamentTests
         GameTableLogic table = Lobby.WaitForTable();
         Assert.True(bronze.Model.Registered);
         TournamentData tournament = Tournaments.GetTournamentData(table.TournamentID);
-        // The win window prefab's offer (gold, after a preliminary): its tile's icons.
-        ContextualOffer offer = Lobby.Field<ContextualOffer>(Lobby.Field<TournamentWinWindowView>(WindowViewFactory.Instance, "_tournamentWinWindowView"), "_contextOfferWindowPanel");
-        Lobby.SetField(Lobby.Field<ShopTile>(offer, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
+        // The tournament's room: the hero's state names the table.
+        Assert.True(Lobby.Run(() => Tournaments.GetHeroTournamentState(table.TournamentID)?.TableNumber == table.TableID), "the hero's state does not name the table");
 
-        // All in every hand: out of chips, the bankruptcy window is declined (back); else the others bust
-        // (busted opponents are out: the seats never hold more than the three starting stacks).
-        Component result = null;
+        // All in every hand: out of chips, the bankruptcy window is declined (back) after the table's pause
+        // between hands (1 s): the player is out at once all the same. Else the others bust.
         bool bankrupt = false;
-        Assert.True(Lobby.Run(() =>
+        Component result = PlayAllIn(table, rebuy =>
         {
-            Act(table, true);
-            Assert.True(Lobby.Slots(table).Sum(s => s.Money + s.BetsHand) <= 3 * 1500, "chips from nowhere");
-            RebuyWindowView rebuy = Lobby.Window<RebuyWindowView>();
-            if (rebuy != null && rebuy.Model != null && rebuy.Model.TableActionButtons[9])
-            {
-                // Bankrupt: the double rebuy is offered and the window counts down.
-                bankrupt = true;
-                Assert.True(Lobby.Find<Transform>(rebuy, "_doubleRebuyButton").gameObject.activeSelf);
-                Assert.Equal("IDS_REBUY_PANEL_REQUIRED_INFO", Lobby.Find<LocalizableText>(rebuy, "_info").IDS);
-                // Declined after the table's pause between hands (1 s): the player is out at once all the same.
-                System.Threading.Thread.Sleep(1500);
-                rebuy.OnBackAction();
-            }
-            result = (Component)Lobby.Window<TournamentLoseWindowView>() ?? Lobby.Window<TournamentWinWindowView>();
-            return result != null;
-        }, 60f), "no result");
+            bankrupt = true;
+            System.Threading.Thread.Sleep(1500);
+            rebuy.OnBackAction();
+        });
+        Assert.True(Lobby.Run(() => Tournaments.GetHeroTournamentState(table.TournamentID).Status == TournamentPlayerStatus.FINISHED), "the hero's state is not finished");
         EngineLoop.RunFrame();
         Assert.Equal(bankrupt, result is TournamentLoseWindowView);
         Assert.True(Lobby.Run(() => tournament.TournamentStatus == TournamentStatusType.CLOSE), "the tournament did not close");
@@ -243,6 +230,36 @@ public class TournamentTests
             && views.GetDashboardScrollSnap().GetCurrentView() == views.Configurator.ChooseArenaSubView), "not back at the arenas");
         // The arena is over: its button takes a new sign-up.
         Assert.True(Lobby.Run(() => !bronze.Model.Registered && Lobby.Find<Button>(bronze, "_button").interactable), "the arena's button stays registered");
+    }
+
+    /// <summary>
+    /// All in every hand until the lose or win window; bankrupt is called once when the bankruptcy window
+    /// (the double rebuy offered, the window counting down) opens.
+    /// </summary>
+    private static Component PlayAllIn(GameTableLogic table, Action<RebuyWindowView> bankrupt)
+    {
+        Component result = null;
+        RebuyWindowView offered = null;
+        // The win window prefab's offer (gold, after a preliminary): its tile's icons.
+        ContextualOffer offer = Lobby.Field<ContextualOffer>(Lobby.Field<TournamentWinWindowView>(WindowViewFactory.Instance, "_tournamentWinWindowView"), "_contextOfferWindowPanel");
+        Lobby.SetField(Lobby.Field<ShopTile>(offer, "_goldTilePrefab"), "_indexSprites", new Sprite[1]);
+        Assert.True(Lobby.Run(() =>
+        {
+            Act(table, true);
+            // Busted opponents are out: the seats never hold more than the three starting stacks.
+            Assert.True(Lobby.Slots(table).Sum(s => s.Money + s.BetsHand) <= 3 * 1500, "chips from nowhere");
+            RebuyWindowView rebuy = Lobby.Window<RebuyWindowView>();
+            if (rebuy != null && rebuy != offered && rebuy.Model != null && rebuy.Model.TableActionButtons[9])
+            {
+                offered = rebuy;
+                Assert.True(Lobby.Find<Transform>(rebuy, "_doubleRebuyButton").gameObject.activeSelf);
+                Assert.Equal("IDS_REBUY_PANEL_REQUIRED_INFO", Lobby.Find<LocalizableText>(rebuy, "_info").IDS);
+                bankrupt(rebuy);
+            }
+            result = (Component)Lobby.Window<TournamentLoseWindowView>() ?? Lobby.Window<TournamentWinWindowView>();
+            return result != null;
+        }, 60f), "no result");
+        return result;
     }
 
     /// <summary>The hero's answer when asked: all in (or call, check), else fold (or check). Always true.</summary>
