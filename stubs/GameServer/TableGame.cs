@@ -182,6 +182,11 @@ public partial class TableGame
 					}
 					if (!CanStartHand())
 					{
+						// A tournament table may wait for a bankrupt player's rebuy, until the offer runs out.
+						if (IsTournament && TournamentAfterHand())
+						{
+							SendSeats();
+						}
 						Monitor.Wait(_sync, 200);
 						continue;
 					}

@@ -15,6 +15,8 @@ public partial class TableGame
 	private const int CommandRebuyPlusAddon = (int)UserCommandType.EUCMD_TOURNAMENT_REBUY_PLUS_ADDON;
 	private const int CommandDontRebuy = (int)UserCommandType.EUCMD_TOURNAMENT_DONT_REBUY;
 	public const int MaxRebuys = 3;
+	/// <summary>The client's bankruptcy window counts down this long (RebuyWindowView.AUTO_CLOSE_DELAY) and sends nothing.</summary>
+	private const int RebuyWindowSeconds = 15;
 	private const int PrizeGameChips = 2;
 
 	/// <summary>What players asked for before they sat: the quick start's buy-in, the seat, auto-rebuy, the meter.</summary>
@@ -423,6 +425,7 @@ public partial class TableGame
 				seat.Rebuys += rebuy ? 1 : 0;
 				seat.AddonTaken |= addon;
 				seat.RebuyDeclined = false;
+				seat.RebuyDeadline = default;
 				if (seat.InHand)
 				{
 					seat.PendingChips += chips;
@@ -478,10 +481,17 @@ public partial class TableGame
 				_seats[seat.Index] = null;
 				changed = true;
 			}
-			else if (Buttons(seat) == 0 && seat.Session != null)
+			else if (seat.Session != null)
 			{
-				SendResult(seat, Seated.Count(s => s.Stack > 0) + 1, 0);
-				changed = true;
+				if (seat.RebuyDeadline == default)
+				{
+					seat.RebuyDeadline = DateTime.UtcNow.AddSeconds(RebuyWindowSeconds);
+				}
+				if (Buttons(seat) == 0 || DateTime.UtcNow >= seat.RebuyDeadline)
+				{
+					SendResult(seat, Seated.Count(s => s.Stack > 0) + 1, 0);
+					changed = true;
+				}
 			}
 		}
 		List<TableSeat> left = Seated.Where(s => s.Stack > 0).ToList();

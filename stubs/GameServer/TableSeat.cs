@@ -1,6 +1,7 @@
 // Stand-in for the game server: one seat of a table (TableGame): who sits there (a player's table
 // connection, or a stand-in opponent), the stack, the chips bet in the hand, the last action and the
 // cards. Change fields under the table's lock.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -42,6 +43,8 @@ public class TableSeat
 	public int Rebuys;
 	public bool AddonTaken;
 	public bool RebuyDeclined;
+	/// <summary>Out of chips at a tournament table: when the bankruptcy window's offer runs out.</summary>
+	public DateTime RebuyDeadline;
 	public readonly List<byte> Cards = new List<byte>();
 
 	public bool IsBot

@@ -232,6 +232,25 @@ public class TournamentTests
         Assert.True(Lobby.Run(() => !bronze.Model.Registered && Lobby.Find<Button>(bronze, "_button").interactable), "the arena's button stays registered");
     }
 
+    [Fact]
+    public void ABankruptcyWindowLeftToRunOutEndsThePlayersTournament()
+    {
+        LogIn();
+        // All in every hand until out of chips (a won arena is left and played again); the window counts down.
+        bool bankrupt = false;
+        Component result;
+        do
+        {
+            Command(UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE, BRONZE_PRELIMINARY);
+            result = PlayAllIn(Lobby.WaitForTable(), rebuy => bankrupt = true);
+            EngineLoop.RunFrame();
+            Lobby.Click(result, result is TournamentLoseWindowView ? "_okButton" : "_playAgainButton");
+            Assert.True(Lobby.Run(() => TableManager.Instance.GameTablesModel.Tables.Count == 0), "the finished arena's table stayed open");
+        }
+        while (!bankrupt);
+        Assert.IsType<TournamentLoseWindowView>(result);
+    }
+
     /// <summary>
     /// All in every hand until the lose or win window; bankrupt is called once when the bankruptcy window
     /// (the double rebuy offered, the window counting down) opens.
