@@ -93,6 +93,11 @@ public partial class TableGame
 				return;
 			}
 			TableSeat seat = _seats.FirstOrDefault(s => s != null && s.Session == session);
+			if (seat != null && IsTournament)
+			{
+				// Still in the tournament: out at this point, as for a declined rebuy.
+				SendResult(seat, Seated.Count(s => s != seat && s.Stack > 0) + 1, 0);
+			}
 			if (seat != null)
 			{
 				StandUp(seat);
@@ -526,7 +531,10 @@ public partial class TableGame
 		}));
 		seat.Session = null;
 		seat.Left = true;
-		_seats[seat.Index] = null;
+		if (!seat.InHand)
+		{
+			_seats[seat.Index] = null;
+		}
 		TournamentPlay.Out(Tournament, seat.PlayerId, place);
 		if (!Seated.Any(s => s != seat && !s.IsBot && !s.Left && s.Stack > 0))
 		{

@@ -251,6 +251,27 @@ public class TournamentTests
         Assert.IsType<TournamentLoseWindowView>(result);
     }
 
+    [Fact]
+    public void LeavingATournamentTableWhileStillInEndsThePlayersTournament()
+    {
+        LogIn();
+        GameActionPanelView panel = Lobby.AddTablesScreen().GetComponentInChildren<GameActionPanelView>();
+        Command(UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE, BRONZE_PRELIMINARY);
+        GameTableLogic table = Lobby.WaitForTable();
+        TournamentData tournament = Tournaments.GetTournamentData(table.TournamentID);
+
+        // Still playing, as the tournament's room says: the action panel's leave asks first; yes leaves.
+        Assert.True(Lobby.Run(() => Tournaments.GetHeroTournamentState(table.TournamentID)?.Status == TournamentPlayerStatus.PLAYING
+            && panel.Model != null && panel.Model.ActiveLeaveTableButton.Value), "no leave button");
+        Lobby.Click(panel, "_leaveTableButton");
+        MessageWindowView confirm = Lobby.WaitForWindow<MessageWindowView>(table.TableGID);
+        Lobby.Field<Transform>(confirm, "_buttonsGroup").GetComponentsInChildren<Button>()[0].onClick.Invoke();
+        Assert.True(Lobby.Run(() => TableManager.Instance.GameTablesModel.Tables.Count == 0), "the table stayed open");
+
+        // The player is out: the tournament, with no one else left in, ends and leaves the signed list.
+        Assert.True(Lobby.Run(() => tournament.TournamentStatus == TournamentStatusType.CLOSE && !tournament.Registered), "the tournament goes on without the player");
+    }
+
     /// <summary>
     /// All in every hand until the lose or win window; bankrupt is called once when the bankruptcy window
     /// (the double rebuy offered, the window counting down) opens.
