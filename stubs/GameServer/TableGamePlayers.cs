@@ -83,7 +83,7 @@ public partial class TableGame
 		}
 	}
 
-	/// <summary>The connection closed: the player leaves the table (folding a running hand) and the stack goes back to the lobby.</summary>
+	/// <summary>The connection closed: the player leaves the table (folding a running hand) and the stack goes back to the lobby; a tournament player is out.</summary>
 	public void Leave(TcpSession session)
 	{
 		lock (_sync)
@@ -93,13 +93,13 @@ public partial class TableGame
 				return;
 			}
 			TableSeat seat = _seats.FirstOrDefault(s => s != null && s.Session == session);
-			if (seat != null && IsTournament)
-			{
-				// Still in the tournament: out at this point, as for a declined rebuy.
-				SendResult(seat, Seated.Count(s => s != seat && s.Stack > 0) + 1, 0);
-			}
 			if (seat != null)
 			{
+				if (IsTournament)
+				{
+					// Still in the tournament: out at this point, as for a declined rebuy.
+					SendResult(seat, Seated.Count(s => s != seat && s.Stack > 0) + 1, 0);
+				}
 				StandUp(seat);
 			}
 			_lastSession = DateTime.UtcNow;
