@@ -183,6 +183,7 @@ public class TableManager : Singleton<TableManager>
             return;
         }
 
+        bool autoSwitch = AutoSwitchActive && Singleton<ClientSettingsService>.Instance.AutoSwitch.Value;
         if (active)
         {
             if (!_tableEvents.Contains(tableGID))
@@ -190,7 +191,7 @@ public class TableManager : Singleton<TableManager>
                 _tableEvents.Add(tableGID);
             }
 
-            if (AutoSwitchActive && Singleton<ClientSettingsService>.Instance.AutoSwitch.Value && (_currentTableGID == null || !_tableEvents.Contains(_currentTableGID)))
+            if (autoSwitch && (_currentTableGID == null || !_tableEvents.Contains(_currentTableGID)))
             {
                 SetCurrentTable(tableGID);
             }
@@ -199,7 +200,7 @@ public class TableManager : Singleton<TableManager>
         {
             _tableEvents.Remove(tableGID);
 
-            if (AutoSwitchActive && Singleton<ClientSettingsService>.Instance.AutoSwitch.Value && tableGID == _currentTableGID && _tableEvents.Count > 0)
+            if (autoSwitch && tableGID == _currentTableGID && _tableEvents.Count > 0)
             {
                 SetCurrentTable(_tableEvents[0]);
             }

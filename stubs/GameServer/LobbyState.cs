@@ -111,12 +111,14 @@ public static class LobbyState
 		}
 	}
 
-	/// <summary>The tournament rooms open on a tournament.</summary>
-	public static List<TcpSession> RoomSessions(int tournamentId)
+	/// <summary>Sends the message to every tournament room open on the tournament.</summary>
+	public static void SendToRooms(int tournamentId, byte[] message)
 	{
+		List<TcpSession> rooms;
 		lock (SyncRoot)
 		{
-			return _sessions.FindAll(s => s.Service == TcpSession.ServiceTournamentRoom && s.TournamentId == tournamentId);
+			rooms = _sessions.FindAll(s => s.Service == TcpSession.ServiceTournamentRoom && s.TournamentId == tournamentId);
 		}
+		rooms.ForEach(room => room.Send(message));
 	}
 }

@@ -274,17 +274,14 @@ public static class LobbyUserCommands
 			tournament.Signed.Add(account.Id);
 		}
 		TournamentChanged(tournament, account);
-		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
+		LobbyState.SendToRooms(tournamentId, TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER, w =>
 		{
-			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER, w =>
+			w.Write(tournamentId);
+			lock (LobbyState.SyncRoot)
 			{
-				w.Write(tournamentId);
-				lock (LobbyState.SyncRoot)
-				{
-					tournament.WritePlayer(w, account);
-				}
-			}));
-		}
+				tournament.WritePlayer(w, account);
+			}
+		}));
 		TournamentPlay.CheckStart(tournament);
 	}
 
@@ -308,14 +305,11 @@ public static class LobbyUserCommands
 			}
 		}
 		TournamentChanged(tournament, account);
-		foreach (TcpSession room in LobbyState.RoomSessions(tournamentId))
+		LobbyState.SendToRooms(tournamentId, TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_REMOVE, w =>
 		{
-			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_REMOVE, w =>
-			{
-				w.Write(tournamentId);
-				w.Write(account.Id);
-			}));
-		}
+			w.Write(tournamentId);
+			w.Write(account.Id);
+		}));
 	}
 
 	/// <summary>After a sign-up change: the player's signed list and balance, and the tournament's state to every lobby.</summary>

@@ -257,18 +257,15 @@ public static class TournamentPlay
 	/// <summary>IGM_TOURNAMENT_PLAYER_SERVER to the tournament's rooms: the id, the player, the player's state.</summary>
 	private static void SendPlayerState(LobbyTournament tournament, int playerId, int place)
 	{
-		foreach (TcpSession room in LobbyState.RoomSessions(tournament.Id))
+		LobbyState.SendToRooms(tournament.Id, TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_SERVER, w =>
 		{
-			room.Send(TcpWire.Build(MessageType.IGM_TOURNAMENT_PLAYER_SERVER, w =>
+			w.Write(tournament.Id);
+			w.Write(playerId);
+			lock (LobbyState.SyncRoot)
 			{
-				w.Write(tournament.Id);
-				w.Write(playerId);
-				lock (LobbyState.SyncRoot)
-				{
-					tournament.WritePlayerState(w, playerId, place);
-				}
-			}));
-		}
+				tournament.WritePlayerState(w, playerId, place);
+			}
+		}));
 	}
 
 	/// <summary>The tournament's table has no player left: the tournament is over, its players' signed lists drop it.</summary>
