@@ -78,14 +78,13 @@ public class TournamentTests
         Assert.True(data.CanJoin);
 
         Command(UserCommandType.EUCMD_TOURNAMENT_JOIN, OMAHA_EVENT);
-        Assert.True(Lobby.Run(() => data.Registered && Chips == chips - 1100), "not registered");
-        Assert.Equal(1, data.PlayersSigned);
+        // The signed list and the balance come to the player before the tournament's state to every lobby.
+        Assert.True(Lobby.Run(() => data.Registered && Chips == chips - 1100 && data.PlayersSigned == 1), "not registered");
         Assert.True(data.CanLeave);
         Assert.False(data.CanJoin);
 
         Command(UserCommandType.EUCMD_TOURNAMENT_LEAVE, OMAHA_EVENT);
-        Assert.True(Lobby.Run(() => !data.Registered && Chips == chips), "still registered");
-        Assert.Equal(0, data.PlayersSigned);
+        Assert.True(Lobby.Run(() => !data.Registered && Chips == chips && data.PlayersSigned == 0), "still registered");
 
         // Joining by template signs up for the open tournament of that template.
         Command(UserCommandType.EUCMD_TOURNAMENT_JOIN_BY_TEMPLATE, data.TemplateID);
