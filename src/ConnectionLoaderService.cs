@@ -14,11 +14,10 @@ public class ConnectionLoaderService : Singleton<ConnectionLoaderService>
     public static void ShowConnectionLoader()
     {
         _viewCounter++;
+        // Cancels a pending delayed hide so the overlay is not closed just after being reshown.
+        Singleton<ConnectionLoaderService>.Instance.StopAllCoroutines();
         if (!_connectionLoaderVisible)
         {
-            // Cancels a pending delayed hide so the overlay is not closed just after being
-            // reshown.
-            Singleton<ConnectionLoaderService>.Instance.StopAllCoroutines();
             _view = Singleton<WindowViewFactory>.Instance.CreateConnectionLoader() as ConnectionLoaderView;
             Singleton<WindowsManager>.Instance.ShowWindow(_view);
             _connectionLoaderVisible = true;

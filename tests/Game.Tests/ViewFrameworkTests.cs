@@ -143,6 +143,26 @@ public class ViewFrameworkTests : IDisposable
         Assert.True(tableWindow == null);
     }
 
+    [Fact]
+    public void TheConnectionLoaderShownAgainWithinItsHidesDelayStaysOpen()
+    {
+        // The loader's count is static: a show and its hide first leave it closed.
+        ConnectionLoaderService.ShowConnectionLoader();
+        ConnectionLoaderService.HideConnectionLoader();
+        EngineLoop.Run(null, 1.5f);
+
+        ConnectionLoaderService.ShowConnectionLoader();
+        ConnectionLoaderView loader = UnityEngine.Object.FindObjectOfType<ConnectionLoaderView>();
+        ConnectionLoaderService.HideConnectionLoader();
+        EngineLoop.Run(null, 0.5f);
+        ConnectionLoaderService.ShowConnectionLoader();
+        EngineLoop.Run(null, 1.5f);
+
+        Assert.True(loader != null);
+        ConnectionLoaderService.HideConnectionLoader();
+        RunUntil(() => loader == null);
+    }
+
     private static GameTableModel Table(long smallBlind, long bigBlind)
     {
         var table = new GameTableModel();
