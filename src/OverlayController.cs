@@ -24,7 +24,9 @@ public class OverlayController : MonoBehaviour
     public void Show(Action onCompleteFunction)
     {
         gameObject.SetActive(true);
-        // The overlay is activated before fading in, so the fade is visible from alpha 0.
+        // The overlay is activated before fading in, so the fade is visible from alpha 0. A running
+        // fade-out is killed first, so it does not deactivate the overlay after this Show.
+        _canvasGroup.DOKill();
         _canvasGroup.DOFade(1, ANIMATION_DURATION).SetEase(Ease.Linear).OnComplete(() =>
         {
             if (onCompleteFunction != null)

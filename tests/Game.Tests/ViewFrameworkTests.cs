@@ -163,6 +163,23 @@ public class ViewFrameworkTests : IDisposable
         RunUntil(() => loader == null);
     }
 
+    [Fact]
+    public void TheOverlayShownDuringItsFadeOutStaysShown()
+    {
+        OverlayController overlay = new GameObject("Overlay").AddComponent<OverlayController>();
+        CanvasGroup canvasGroup = Lobby.Field<CanvasGroup>(overlay, "_canvasGroup");
+        overlay.Show(null);
+        RunUntil(() => canvasGroup.alpha >= 1f);
+
+        overlay.Hide(null);
+        EngineLoop.RunFrame();
+        overlay.Show(null);
+        EngineLoop.Run(null, 0.5f);
+
+        Assert.True(overlay.gameObject.activeSelf);
+        Assert.Equal(1f, canvasGroup.alpha);
+    }
+
     private static GameTableModel Table(long smallBlind, long bigBlind)
     {
         var table = new GameTableModel();
