@@ -24,7 +24,10 @@ public class RunInBackgroundTimer : MonoBehaviour
     {
         if (_timerCoroutine != null && _destroyed == false)
         {
-            StartCoroutine(_timerCoroutine);
+            // Resumed on the global runner that StartTimer used, so it runs once a frame and
+            // StopTimer can stop it.
+            Singleton<GlobalCoroutineRunner>.Instance.StopCoroutine(_timerCoroutine);
+            Singleton<GlobalCoroutineRunner>.Instance.StartCoroutine(_timerCoroutine);
         }
     }
 

@@ -180,6 +180,27 @@ public class ViewFrameworkTests : IDisposable
         Assert.Equal(1f, canvasGroup.alpha);
     }
 
+    [Fact]
+    public void ABackgroundTimerReenabledMidCountdownStepsOnceAFrameAndStops()
+    {
+        var go = new GameObject("Timer");
+        go.AddComponent<Image>();
+        RunInBackgroundTimer timer = go.AddComponent<RunInBackgroundTimer>();
+        int updates = 0;
+        bool completed = false;
+        timer.StartTimer(0.5f, () => updates++, () => completed = true);
+        go.SetActive(false);
+        go.SetActive(true);
+
+        updates = 0;
+        EngineLoop.RunFrame();
+        Assert.Equal(1, updates);
+
+        timer.StopTimer();
+        EngineLoop.Run(null, 1f);
+        Assert.False(completed);
+    }
+
     private static GameTableModel Table(long smallBlind, long bigBlind)
     {
         var table = new GameTableModel();
