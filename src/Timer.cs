@@ -49,12 +49,12 @@ internal class Timer : MonoBehaviour
       }
       else
       {
+        StopTimer();
+
         if (OnCountingEndAction != null)
         {
           OnCountingEndAction();
         }
-
-        StopTimer();
 
         break;
       }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -199,6 +200,27 @@ public class ViewFrameworkTests : IDisposable
         timer.StopTimer();
         EngineLoop.Run(null, 1f);
         Assert.False(completed);
+    }
+
+    [Fact]
+    public void ACountdownRestartedByItsEndCallbackCountsAgain()
+    {
+        Type type = typeof(VisualLoader).Assembly.GetType("Timer");
+        Component timer = new GameObject("Timer").AddComponent(type);
+        MethodInfo startCounting = type.GetMethod("StartCounting");
+        int ends = 0;
+        Action onEnd = () =>
+        {
+            if (++ends == 1)
+            {
+                startCounting.Invoke(timer, new object[] { 0.2 });
+            }
+        };
+        type.GetField("OnCountingEndAction").SetValue(timer, onEnd);
+
+        startCounting.Invoke(timer, new object[] { 0.2 });
+
+        RunUntil(() => ends == 2);
     }
 
     private static GameTableModel Table(long smallBlind, long bigBlind)
