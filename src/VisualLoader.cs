@@ -99,6 +99,12 @@ public abstract class VisualLoader : MonoBehaviour
 
 	private IEnumerator ShowLoader()
 	{
+		// A new load replaces one still running, and may show the indicator again.
+		if (_loader != null)
+		{
+			GlobalCoroutineRunner.Instance.StopCoroutine(_loader);
+		}
+		_hidden = false;
 		_loader = GlobalCoroutineRunner.Instance.StartCoroutine(LoadAsset());
 		yield return new WaitForSeconds(INSTANT_ASSET_LOADING_TIME);
 		ShowIfNotAlreadyHidden();
@@ -115,6 +121,13 @@ public abstract class VisualLoader : MonoBehaviour
 			goTransform.ResetTransform();
 			_loaderCanvasGroup = go.GetComponent<CanvasGroup>();
 			_loaderCanvasGroup.alpha = 0;
+			_loaderCanvasGroup.DOFade(1, LOADER_SHOW_TIME);
+		}
+		else if (!_hidden && _loaderCanvasGroup != null)
+		{
+			// The indicator of an earlier load is shown again.
+			_loaderCanvasGroup.DOKill();
+			_loaderCanvasGroup.gameObject.SetActive(true);
 			_loaderCanvasGroup.DOFade(1, LOADER_SHOW_TIME);
 		}
 	}

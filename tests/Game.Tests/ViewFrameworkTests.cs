@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -221,6 +223,41 @@ public class ViewFrameworkTests : IDisposable
         startCounting.Invoke(timer, new object[] { 0.2 });
 
         RunUntil(() => ends == 2);
+    }
+
+    [Fact]
+    public void ASlowSecondLoadShowsTheIndicatorAgainAndALoadReplacedMidwayNeverFinishes()
+    {
+        var loader = Lobby.AddUnder<SlowLoader>(null, l => Lobby.SetField(l, "_loadOnStart", false));
+        int completed = 0;
+        loader.Load(new AssetId { Bundle = "b", Asset = "first" }, () => completed++);
+        RunUntil(() => completed == 1);
+
+        loader.Load(new AssetId { Bundle = "b", Asset = "second" }, () => completed++);
+        EngineLoop.Run(null, 0.2f);
+        Assert.True(Lobby.Field<CanvasGroup>(loader, "_loaderCanvasGroup").gameObject.activeSelf);
+        loader.Load(new AssetId { Bundle = "b", Asset = "third" }, () => completed++);
+        EngineLoop.Run(null, 1f);
+
+        Assert.Equal(new[] { "first", "third" }, loader.Loaded);
+        Assert.Equal(2, completed);
+    }
+
+    /// <summary>
+    /// A loader whose asset takes 0.3 s to arrive.
+    /// </summary>
+    private class SlowLoader : VisualLoader
+    {
+        public readonly List<string> Loaded = new List<string>();
+
+        protected override IEnumerator LoadAsset()
+        {
+            string asset = _asset.Asset;
+            yield return new WaitForSeconds(0.3f);
+            Loaded.Add(asset);
+            HideLoader();
+            OnLoadComplete();
+        }
     }
 
     private static GameTableModel Table(long smallBlind, long bigBlind)
