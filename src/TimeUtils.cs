@@ -166,19 +166,19 @@ public class TimeUtils
     {
         CultureInfo culture = Utilities.GetCultureInfo();
         // Strips everything except day and month tokens and separators, which removes the year
-        // from the culture's short date. For "dd/MM/yyyy" this leaves "dd/MM/".
-        Regex dateFormatRegex = new Regex(@"[^dM/ -]");
+        // from the culture's short date. For "dd/MM/yyyy" this leaves "dd/MM/", for "dd.MM.yyyy" "dd.MM.".
+        Regex dateFormatRegex = new Regex(@"[^dM/. -]");
         string shortDatePattern = culture.DateTimeFormat.ShortDatePattern;
 
         shortDatePattern = dateFormatRegex.Replace(shortDatePattern, string.Empty);
 
         // Trims one stray separator left where the year was, at either end.
-        if (shortDatePattern.StartsWith("/") || shortDatePattern.StartsWith("-"))
+        if (shortDatePattern.StartsWith("/") || shortDatePattern.StartsWith("-") || shortDatePattern.StartsWith("."))
         {
             shortDatePattern = shortDatePattern.Substring(1, shortDatePattern.Length - 1);
         }
 
-        if (shortDatePattern.EndsWith("/") || shortDatePattern.EndsWith("-"))
+        if (shortDatePattern.EndsWith("/") || shortDatePattern.EndsWith("-") || shortDatePattern.EndsWith("."))
         {
             shortDatePattern = shortDatePattern.Substring(0, shortDatePattern.Length - 1);
         }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Xunit;
 
 public class FormattingTests
@@ -28,6 +29,24 @@ public class FormattingTests
         Assert.Equal("1h 2m", TimeUtils.ConvertTimestampToSignificantParts(3725));
         Assert.Equal("59s", TimeUtils.ConvertTimestampToSignificantParts(59));
         Assert.Equal("1d 1h", TimeUtils.ConvertTimestampToSignificantParts(90061));
+    }
+
+    [Fact]
+    public void DayAndMonthKeepTheCulturesDots()
+    {
+        // A German device; the German texts are not here, so the language is set as its setter
+        // would set it.
+        var language = typeof(LocalizationManager).GetField("_currentLanguage", BindingFlags.NonPublic | BindingFlags.Static);
+        object before = language.GetValue(null);
+        try
+        {
+            language.SetValue(null, "de");
+            Assert.Equal("05.12", TimeUtils.GetDayMonthDate(new System.DateTime(2024, 12, 5)));
+        }
+        finally
+        {
+            language.SetValue(null, before);
+        }
     }
 
     [Fact]
