@@ -306,7 +306,7 @@ public static class Utilities
                 return new CultureInfo("tr-TR");
             default:
                 // Any unlisted language falls back to this English culture.
-                return new CultureInfo("en-EN");
+                return new CultureInfo("en-US");
         }
     }
 
