@@ -41,6 +41,8 @@ public class AssetDownloader : Singleton<AssetDownloader>
 				// used directly as a UI sprite.
 				Texture2D nonCompressedTexture = new Texture2D(compressedTexture.width, compressedTexture.height, TextureFormat.ARGB32, false); // non compressed depth 32
 				request.LoadImageIntoTexture(nonCompressedTexture);
+				// Each read of request.texture makes a new texture; this one only gave the size.
+				Destroy(compressedTexture);
 
 				nonCompressedTexture.filterMode = FilterMode.Bilinear;
 				nonCompressedTexture.wrapMode = TextureWrapMode.Clamp;
