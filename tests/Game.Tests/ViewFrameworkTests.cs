@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -141,6 +144,120 @@ public class ViewFrameworkTests : IDisposable
         manager.RemoveContext("T5");
         EngineLoop.RunFrame();
         Assert.True(tableWindow == null);
+    }
+
+    [Fact]
+    public void TheConnectionLoaderShownAgainWithinItsHidesDelayStaysOpen()
+    {
+        // The loader's count is static: a show and its hide first leave it closed.
+        ConnectionLoaderService.ShowConnectionLoader();
+        ConnectionLoaderService.HideConnectionLoader();
+        EngineLoop.Run(null, 1.5f);
+
+        ConnectionLoaderService.ShowConnectionLoader();
+        ConnectionLoaderView loader = UnityEngine.Object.FindObjectOfType<ConnectionLoaderView>();
+        ConnectionLoaderService.HideConnectionLoader();
+        EngineLoop.Run(null, 0.5f);
+        ConnectionLoaderService.ShowConnectionLoader();
+        EngineLoop.Run(null, 1.5f);
+
+        Assert.True(loader != null);
+        ConnectionLoaderService.HideConnectionLoader();
+        RunUntil(() => loader == null);
+    }
+
+    [Fact]
+    public void TheOverlayShownDuringItsFadeOutStaysShown()
+    {
+        OverlayController overlay = new GameObject("Overlay").AddComponent<OverlayController>();
+        CanvasGroup canvasGroup = Lobby.Field<CanvasGroup>(overlay, "_canvasGroup");
+        overlay.Show(null);
+        RunUntil(() => canvasGroup.alpha >= 1f);
+
+        overlay.Hide(null);
+        EngineLoop.RunFrame();
+        overlay.Show(null);
+        EngineLoop.Run(null, 0.5f);
+
+        Assert.True(overlay.gameObject.activeSelf);
+        Assert.Equal(1f, canvasGroup.alpha);
+    }
+
+    [Fact]
+    public void ABackgroundTimerReenabledMidCountdownStepsOnceAFrameAndStops()
+    {
+        var go = new GameObject("Timer");
+        go.AddComponent<Image>();
+        RunInBackgroundTimer timer = go.AddComponent<RunInBackgroundTimer>();
+        int updates = 0;
+        bool completed = false;
+        timer.StartTimer(0.5f, () => updates++, () => completed = true);
+        go.SetActive(false);
+        go.SetActive(true);
+
+        updates = 0;
+        EngineLoop.RunFrame();
+        Assert.Equal(1, updates);
+
+        timer.StopTimer();
+        EngineLoop.Run(null, 1f);
+        Assert.False(completed);
+    }
+
+    [Fact]
+    public void ACountdownRestartedByItsEndCallbackCountsAgain()
+    {
+        Type type = typeof(VisualLoader).Assembly.GetType("Timer");
+        Component timer = new GameObject("Timer").AddComponent(type);
+        MethodInfo startCounting = type.GetMethod("StartCounting");
+        int ends = 0;
+        Action onEnd = () =>
+        {
+            if (++ends == 1)
+            {
+                startCounting.Invoke(timer, new object[] { 0.2 });
+            }
+        };
+        type.GetField("OnCountingEndAction").SetValue(timer, onEnd);
+
+        startCounting.Invoke(timer, new object[] { 0.2 });
+
+        RunUntil(() => ends == 2);
+    }
+
+    [Fact]
+    public void ASlowSecondLoadShowsTheIndicatorAgainAndALoadReplacedMidwayNeverFinishes()
+    {
+        var loader = Lobby.AddUnder<SlowLoader>(null, l => Lobby.SetField(l, "_loadOnStart", false));
+        int completed = 0;
+        loader.Load(new AssetId { Bundle = "b", Asset = "first" }, () => completed++);
+        RunUntil(() => completed == 1);
+
+        loader.Load(new AssetId { Bundle = "b", Asset = "second" }, () => completed++);
+        EngineLoop.Run(null, 0.2f);
+        Assert.True(Lobby.Field<CanvasGroup>(loader, "_loaderCanvasGroup").gameObject.activeSelf);
+        loader.Load(new AssetId { Bundle = "b", Asset = "third" }, () => completed++);
+        EngineLoop.Run(null, 1f);
+
+        Assert.Equal(new[] { "first", "third" }, loader.Loaded);
+        Assert.Equal(2, completed);
+    }
+
+    /// <summary>
+    /// A loader whose asset takes 0.3 s to arrive.
+    /// </summary>
+    private class SlowLoader : VisualLoader
+    {
+        public readonly List<string> Loaded = new List<string>();
+
+        protected override IEnumerator LoadAsset()
+        {
+            string asset = _asset.Asset;
+            yield return new WaitForSeconds(0.3f);
+            Loaded.Add(asset);
+            HideLoader();
+            OnLoadComplete();
+        }
     }
 
     private static GameTableModel Table(long smallBlind, long bigBlind)
