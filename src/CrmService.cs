@@ -80,7 +80,7 @@ public class CrmService : Singleton<CrmService>
 			try
 			{
 				XmlReaderSettings settings = new XmlReaderSettings();
-				settings.ProhibitDtd = false;
+				settings.DtdProcessing = DtdProcessing.Prohibit;
 				settings.XmlResolver = null;
 
 				// Strips anything before the first '<'; with no '<' the index is -1 and Remove
