@@ -160,6 +160,12 @@ public class ProgressiveBonusShopTile : View<ProgressiveBonusModel, EmptyControl
 
 	private IEnumerator CheckStatusCoroutine()
 	{
+		// A ready bonus has nothing to wait for; its status is asked for again after the claim.
+		if (Model.BonusReady.Value)
+		{
+			yield break;
+		}
+
 		long timeToBonus = Model.BonusReadyTimestamp.Value - TimeUtils.GetTimestampNow();
 		// Waits until the bonus becomes ready; a past timestamp gives a negative wait, which ends
 		// on the next frame.

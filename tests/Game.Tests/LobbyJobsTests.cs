@@ -237,6 +237,13 @@ public class LobbyJobsTests : IDisposable
         EngineLoop.RunFrame();
         Assert.Equal("500", Find<Text>(tile, "_value").text);
 
+        // A status while the bonus is ready (as a VIP prize claim asks for one) comes once; nothing asks again.
+        int statuses = 0;
+        bonus.BonusStatusReady += () => statuses++;
+        Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendProgressiveDailyBonusInfoGetUserCommand();
+        Assert.False(EngineLoop.Run(() => statuses > 1, 2f), "the ready bonus's status is asked for again and again");
+        Assert.Equal(1, statuses);
+
         long chips = Chips();
         Find<Button>(tile, "_button").onClick.Invoke();
         Assert.True(Run(() => Chips() == chips + 500 && !bonus.BonusReady.Value && bonus.DaysClaimed.Value == 1), "bonus not paid");
