@@ -29,11 +29,11 @@ public class CrmManager : Singleton<CrmManager>
 		{
 			foreach (var keyValuePair in _deferredPromotions)
 			{
-				AddPromotion(keyValuePair.Value);
+				OnPromotionInfoFullDataReceived(keyValuePair.Value);
 			}
 
 			// Cleared only after every deferred entry is added; a deferred id already in
-			// _promotions makes AddPromotion throw on the duplicate key.
+			// _promotions replaces the shown one's data, as a resent promotion does.
 			_deferredPromotions.Clear();
 		}
 	}
