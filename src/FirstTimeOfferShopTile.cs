@@ -41,7 +41,8 @@ public class FirstTimeOfferShopTile : MonoBehaviour
 		// Bonus is the total set against the base value: 15,000 / 5,000 gives +200%.
 		int percent = (int)((totalChipValue / (float)firstTimeOfferModel.ShopItemDetails.ValueWithoutBonus - 1f) * 100);
 		_bonus.text = "+" + percent + "%";
-		// A listener is added on every call, so repeated calls make a click fire several times.
+		// Removed first, so a repeated call leaves one listener and a click fires once.
+		_button.onClick.RemoveListener (OnButtonClick);
 		_button.onClick.AddListener (OnButtonClick);
 	}
 

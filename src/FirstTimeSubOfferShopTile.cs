@@ -49,6 +49,7 @@ public class FirstTimeSubOfferShopTile : MonoBehaviour
 		// The button starts enabled above and stays so only if an instalment can be collected or
 		// the offer has finished.
 		_button.interactable = Singleton<SpecialOfferManager>.Instance.IsFirstTimeSubOfferActiveReadyToCollect() || Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.FirstTimeOfferData.status == "finished";
+		_button.onClick.RemoveListener (OnButtonClick);
 		_button.onClick.AddListener (OnButtonClick);
 	}
 
