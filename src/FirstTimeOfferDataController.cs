@@ -18,6 +18,7 @@ public class FirstTimeOfferDataController
 		{ 
 			_crm = value;
 			CheckFTOComplete();
+			CheckShopComplete();
 		}
 	}
 
@@ -26,6 +27,7 @@ public class FirstTimeOfferDataController
 		{ 
 			_firstTimeOffer = value; 
 			CheckFTOComplete();
+			CheckShopComplete();
 		}
 	}
 
