@@ -62,9 +62,9 @@ public class ContextualOffer : MonoBehaviour
 			_goldTile.OnClick -= Purchase;
 		}
 
-		Destroy(_gamechipsTile);
-		Destroy(_bundleTile);
-		Destroy(_goldTile);
+		Destroy(_gamechipsTile != null ? _gamechipsTile.gameObject : null);
+		Destroy(_bundleTile != null ? _bundleTile.gameObject : null);
+		Destroy(_goldTile != null ? _goldTile.gameObject : null);
 
 		_gamechipsTile = null;
 		_bundleTile = null;

@@ -51,6 +51,24 @@ public class OfferTests : IDisposable
     }
 
     [Fact]
+    public void AnOfferTurnedToGoldKeepsNoChipsTile()
+    {
+        // An offer as a window's prefab holds it (chips), turned to gold as the win window does after a preliminary.
+        GameObject holder = new GameObject("ContextualOffer");
+        holder.SetActive(false);
+        ContextualOffer offer = holder.AddComponent<ContextualOffer>();
+        Lobby.SetField(offer, "_offerCategory", ShopModel.ShopCategory.GAMECHIPS);
+        holder.SetActive(true);
+        GameObject chipsTile = Lobby.Field<ShopTile>(offer, "_gamechipsTile").gameObject;
+        GameObject bundleTile = Lobby.Field<BundleShopTile>(offer, "_bundleTile").gameObject;
+
+        offer.SetOfferCategory(ShopModel.ShopCategory.GOLD);
+        EngineLoop.RunFrame();
+        Assert.True(chipsTile == null && bundleTile == null, "the chips tiles stay in the offer");
+        Assert.NotNull(Lobby.Field<ShopTile>(offer, "_goldTile"));
+    }
+
+    [Fact]
     public void TheShopShowsTheVipBundleWithItsGoldAndThePurchasePaysIt()
     {
         LobbyJobsTests.StartAsGuest();
