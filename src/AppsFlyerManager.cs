@@ -39,7 +39,7 @@ public class AppsFlyerManager : Singleton<AppsFlyerManager>
         Track("af_purchase", "item=" + item.ID + " revenue=" + item.PriceValue + " currency=" + item.PriceCurrency);
     }
 
-    public void TrackTransactionStartEvent(string itemId, long price, string currency, int bonusPercent, int vipLevel)
+    public void TrackTransactionStartEvent(string itemId, float price, string currency, int bonusPercent, int vipLevel)
     {
         Track("af_initiated_checkout", "item=" + itemId + " price=" + price + " currency=" + currency + " bonus=" + bonusPercent + " vip=" + vipLevel);
     }

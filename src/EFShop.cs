@@ -21,7 +21,7 @@ public class EFShop : EventFactoryBase<EFShop>
     /// The price is recorded in the given currency, along with the happy-hours value and market
     /// level.
     /// </summary>
-    public AnalyticsEvent CreateTransactionStartEvent(string itemID, long price, string currency, int happyHours, int marketLevel)
+    public AnalyticsEvent CreateTransactionStartEvent(string itemID, float price, string currency, int happyHours, int marketLevel)
     {
         var analyticsEvent = CreateEvent("shop", "bazar_transaction");
         analyticsEvent.AddParam("Item_ID", itemID);

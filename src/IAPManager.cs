@@ -82,8 +82,8 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
         var developerPayload = _playerId.ToString() + "|" + product.metadata.localizedPrice + "|" + product.metadata.isoCurrencyCode;
         IAPItemDetails item = GetItem(id);
         // The analytics level is the VIP level plus one.
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFShop>.Instance.CreateTransactionStartEvent(id, (long)item.PriceValue, item.PriceCurrency, item.BonusPercent, Singleton<VIPManager>.Instance.VipStatus.CurrentLevel + 1));
-        Singleton<AppsFlyerManager>.Instance.TrackTransactionStartEvent(id, (long)item.PriceValue, item.PriceCurrency, item.BonusPercent, Singleton<VIPManager>.Instance.VipStatus.CurrentLevel + 1);
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFShop>.Instance.CreateTransactionStartEvent(id, (float)item.PriceValue, item.PriceCurrency, item.BonusPercent, Singleton<VIPManager>.Instance.VipStatus.CurrentLevel + 1));
+        Singleton<AppsFlyerManager>.Instance.TrackTransactionStartEvent(id, (float)item.PriceValue, item.PriceCurrency, item.BonusPercent, Singleton<VIPManager>.Instance.VipStatus.CurrentLevel + 1);
         
         _controller.InitiatePurchase(id, developerPayload);
     }

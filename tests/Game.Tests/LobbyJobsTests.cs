@@ -207,9 +207,9 @@ public class LobbyJobsTests : IDisposable
         Singleton<IAPManager>.Instance.OnPurchaseResult += (id, r) => result = r;
         EngineLoop.RunFrame();
 
-        // Unpaid: declined, the buy overlay goes away, no chips.
+        // Unpaid: declined, the buy overlay goes away, no chips. The checkout is tracked at the store's price (0.99).
         long chips = Chips();
-        Find<Button>(first, "_button").onClick.Invoke();
+        Assert.Contains("price=0.99 ", Lobby.Console(() => Find<Button>(first, "_button").onClick.Invoke()));
         Assert.True(Run(() => result != null), "no purchase result");
         Assert.Equal(IAPPurchaseResult.PAYMENT_DECLINED, result);
         Assert.False(Lobby.Field<Canvas>(Singleton<ShopBuyOverlay>.Instance, "_canvas").gameObject.activeSelf);
