@@ -74,15 +74,17 @@ public class CrmView : NewsItemView<Model, EmptyController<Model>>
 		_buttonLabel.color = GetColorFromDescription(color, _labelColors);
 
 		Button button = _button.GetComponent<Button>();
-		// Listeners are added, never removed here, so each call stacks another click handler.
+		// The earlier click handler goes, so a click runs only the action set last.
+		button.onClick.RemoveAllListeners();
 		button.onClick.AddListener(onClick);
 	}
 
 	public void SetTimer(bool visible, long endTimestamp, string color, UnityAction onTimeEnd)
 	{
 		_timeEnd = onTimeEnd;
-		// The timer shows only when asked for and the end is still in the future; otherwise no
-		// timer subscription is made.
+		// An earlier subscription goes first. The timer shows only when asked for and the end is
+		// still in the future; otherwise no timer subscription is made.
+		Singleton<TimerService>.Instance.Unsubscribe(TimerUpdate);
 		if (visible && endTimestamp - TimeUtils.GetTimestampNow() > 0)
 		{
 			_timer.gameObject.SetActive(true);

@@ -90,6 +90,10 @@ public class IAPItemsFeed : DataFeedBase
 		SecurityParser securityParser = new SecurityParser();
 		securityParser.LoadXml(result);
 		List<IAPItem> list = new List<IAPItem>();
+		if (securityParser.ToXml().Children == null)
+		{
+			return list;
+		}
 		for (int i = 0; i < securityParser.ToXml().Children.Count; i++)
 		{
 			SecurityElement securityElement = securityParser.ToXml().Children[i] as SecurityElement;
