@@ -207,9 +207,9 @@ public class LobbyJobsTests : IDisposable
         Singleton<IAPManager>.Instance.OnPurchaseResult += (id, r) => result = r;
         EngineLoop.RunFrame();
 
-        // Unpaid: declined, the buy overlay goes away, no chips.
+        // Unpaid: declined, the buy overlay goes away, no chips. The checkout is tracked at the store's price (0.99).
         long chips = Chips();
-        Find<Button>(first, "_button").onClick.Invoke();
+        Assert.Contains("price=0.99 ", Lobby.Console(() => Find<Button>(first, "_button").onClick.Invoke()));
         Assert.True(Run(() => result != null), "no purchase result");
         Assert.Equal(IAPPurchaseResult.PAYMENT_DECLINED, result);
         Assert.False(Lobby.Field<Canvas>(Singleton<ShopBuyOverlay>.Instance, "_canvas").gameObject.activeSelf);
@@ -236,6 +236,13 @@ public class LobbyJobsTests : IDisposable
         ProgressiveBonusShopTile tile = Lobby.Field<RectTransform>(shop, "_progressiveBonusParent").GetComponentInChildren<ProgressiveBonusShopTile>();
         EngineLoop.RunFrame();
         Assert.Equal("500", Find<Text>(tile, "_value").text);
+
+        // A status while the bonus is ready (as a VIP prize claim asks for one) comes once; nothing asks again.
+        int statuses = 0;
+        bonus.BonusStatusReady += () => statuses++;
+        Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendProgressiveDailyBonusInfoGetUserCommand();
+        Assert.False(EngineLoop.Run(() => statuses > 1, 2f), "the ready bonus's status is asked for again and again");
+        Assert.Equal(1, statuses);
 
         long chips = Chips();
         Find<Button>(tile, "_button").onClick.Invoke();
