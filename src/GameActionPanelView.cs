@@ -626,10 +626,10 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 		// pressed, slider values set from code are also rounded to the big blind.
 		if (_betUpdateFromSlider)
 		{
-			// Snaps a dragged value to whole big blinds and caps it at RaiseMax, with no floor at
+			// Snaps a dragged value to whole big blinds, caps it at RaiseMax and lifts it to
 			// RaiseMin. Example: big blind 20, slider at 157 gives 8*20 = 160. A value set by code
 			// is taken unrounded, because SetBetMoneyCount has already clamped it.
-			_betMoneyCount = (long) Mathf.Min((Mathf.RoundToInt(raiseValue / Model.BigBlind) * Model.BigBlind), Model.RaiseMax);
+			_betMoneyCount = (long) Mathf.Max(Mathf.Min((Mathf.RoundToInt(raiseValue / Model.BigBlind) * Model.BigBlind), Model.RaiseMax), Model.RaiseMin);
 		}
 		else
 		{

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -86,6 +87,25 @@ public class TableViewTests : IDisposable
         Click(_actionPanel, "_foldButton");
         PokerQuery fold = ReceiveQuery(server);
         Assert.Equal(PokerQueryType.FOLD, fold.QueryType);
+    }
+
+    [Fact]
+    public void TheRaiseSliderDraggedToItsLowestStaysAtTheMinimumRaise()
+    {
+        ScriptedTableServer server = OpenTable(5, HERO, SeatStatusType.PlayerActive);
+        StartHand(server);
+        server.Send(Query((1u << (int)PokerQueryType.CALL) | (1u << (int)PokerQueryType.RAISE) | (1u << (int)PokerQueryType.FOLD), 10, 50, 1000));
+        RunUntil(() => _actionPanel.Model != null && _actionPanel.Model.ActionPanelState.Value == GameActionPanelState.PREFLOP);
+
+        // The minimum raise (50) is no multiple of the big blind (20); the slider is dragged up and back to its lowest.
+        Click(_actionPanel, "_raiseButton");
+        Slider slider = Lobby.Field<Slider>(_actionPanel, "_raiseSlider");
+        slider.GetComponent<EventTrigger>().OnBeginDrag(new PointerEventData(null));
+        slider.value = 200;
+        slider.value = slider.minValue;
+        Assert.Equal("50", Lobby.Field<Text>(_actionPanel, "_raiseSliderTooltip").text);
+        Click(_actionPanel, "_raiseButton");
+        Assert.Equal(50L, ReceiveQuery(server).MoneyCount);
     }
 
     [Fact]
