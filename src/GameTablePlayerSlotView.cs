@@ -710,7 +710,7 @@ public class GameTablePlayerSlotView : PlayerSlotView<GameTablePlayerSlotModel, 
         // Model.MaxTimeToMove is scaled by 1000 two lines below, so lastTime is handled in
         // milliseconds from here on.
         int lastTime = (int)Model.TimeSlots;
-        lastTime += (int)(UTCTime - Model.LastMoveStartTime);
+        lastTime += (int)(UTCTime - Model.LastMoveStartTime) * 1000;
         // This turns elapsed time into remaining time. Example: MaxTimeToMove 15 with 4000 already
         // used gives 15000 - 4000 = 11000.
         lastTime = Model.MaxTimeToMove * 1000 - lastTime;

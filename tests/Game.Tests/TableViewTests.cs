@@ -220,6 +220,30 @@ public class TableViewTests : IDisposable
     }
 
     [Fact]
+    public void ASeatShownAgainMidMoveTimesWhatIsLeftOfTheMove()
+    {
+        ScriptedTableServer server = OpenTable(5, HERO, SeatStatusType.PlayerActive);
+        StartHand(server);
+        server.Send(Status(3, 10, 20));
+        GameTableView table = Singleton<TableManager>.Instance.GetGameTableView("T5");
+        RunUntil(() => table.GetSlotView(3).CurrentState == SlotState.TIMER);
+        EngineLoop.Run(null, 2f);
+
+        // Two seconds into the bot's move the hero moves to seat 1: the bot's seat is shown one place round.
+        server.Send(ScriptedTableServer.Message(MessageType.IGM_TABLE_SERVER, w =>
+        {
+            w.Write(2);
+            Seat(w, 1, HERO, SeatStatusType.PlayerActive, 990, 0, GameActionType.NONE, false);
+            Seat(w, 3, BOT, SeatStatusType.PlayerActive, 1480, 20, GameActionType.POST_BB, true);
+            w.Write(0);
+            w.Write(0u);
+        }));
+        GameTablePlayerSlotView botSlot = table.GetSlotView(2);
+        RunUntil(() => botSlot.Model != null && botSlot.Model.PlayerID == BOT && botSlot.CurrentState == SlotState.TIMER);
+        Assert.InRange(Lobby.Field<Image>(botSlot, "_timer").fillAmount, 0f, 0.95f);
+    }
+
+    [Fact]
     public void SwitchingTheCurrentTableBetweenTwoOpenTables()
     {
         OpenTable(5, HERO, SeatStatusType.PlayerActive);
