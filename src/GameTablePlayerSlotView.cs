@@ -163,6 +163,14 @@ public class GameTablePlayerSlotView : PlayerSlotView<GameTablePlayerSlotModel, 
         Model.FoldCards.RemoveAllListeners(this);
         Model.OddsVisible.RemoveAllListeners(this);
         Model.DealCards.RemoveAllListeners(this);
+
+        // Bind adds the click listener and the pointer triggers again, so they go here. The
+        // triggers were added as anonymous listeners, so all run-time trigger listeners go.
+        _sitButton.onClick.RemoveListener(SitButtonClick);
+        foreach (EventTrigger.Entry entry in _sitButton.GetComponent<EventTrigger>().triggers)
+            {
+            entry.callback.RemoveAllListeners();
+            }
         }
 
     protected override void UpdateWinView()

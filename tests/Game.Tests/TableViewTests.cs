@@ -174,6 +174,10 @@ public class TableViewTests : IDisposable
         Assert.Equal(SlotState.SIT_DOWN, freeSeat.CurrentState);
         Assert.True(_actionPanel.Model.ActiveLeaveTableButton.Value);
         Click(freeSeat, "_sitButton");
+        // The seat's view was bound again when the hero stood up; the click still asks once.
+        RunUntil(() => server.HasReceived(MessageType.IGM_BUTTON_CLICKED));
+        EngineLoop.Run(null, 0.5f);
+        Assert.Single(server.Received, message => message.Type == MessageType.IGM_BUTTON_CLICKED);
         (TablePlayerActionType action, int seat) = ReceiveButton(server);
         Assert.Equal(TablePlayerActionType.SIT_DOWN, action);
         Assert.Equal(0, seat);
