@@ -8,7 +8,8 @@ public class GUIController : Singleton<GUIController>
 {
     public MiniTableList MiniTableList;
 
-    private readonly List<GameObject> _panels = new List<GameObject>();
+    [SerializeField]
+    private List<GameObject> _panels = new List<GameObject>();
 
     public void DisableAllExcept(GameObject panel)
     {
