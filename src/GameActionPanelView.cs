@@ -328,6 +328,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 		{
 			Controller.OnRaiseClick(_betMoneyCount);
 			_raiseSliderGroup.SetActive(false);
+			_raiseButtonIcon.sprite = _raiseSliderOpenIcon;
 			DisableRaiseButtonGlow();
 		}
 		else
