@@ -80,8 +80,8 @@ public class MiniGameTableView : View<MiniGameTableModel, MiniGameTableControlle
 	protected override void Start()
 	{
 		base.Start();
-		UpdateTimerPanelState();
 		_timer.gameObject.SetActive(false);
+		UpdateTimerPanelState();
 		_winGlow.gameObject.SetActive(false);
 	}
 
@@ -135,7 +135,7 @@ public class MiniGameTableView : View<MiniGameTableModel, MiniGameTableControlle
 		_winGlow.gameObject.SetActive(true);
 		// Total time is fade-in d, then 2d per loop, then fade-out d; with defaults 0.25 and 2
 		// loops that is 0.25 + 1.0 + 0.25 = 1.5 s.
-		Sequence s = DOTween.Sequence();
+		Sequence s = DOTween.Sequence().SetTarget(_winGlow);
 		s.Append(ShowGlow());
 		s.Append(Glow(_animationLoops));
 		s.Append(HideGlow());

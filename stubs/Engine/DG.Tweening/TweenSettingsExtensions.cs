@@ -1,4 +1,4 @@
-// Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions: the chained settings of a tween (delay, loops,
+// Stand-in for DOTween's DG.Tweening.TweenSettingsExtensions: the chained settings of a tween (delay, target, loops,
 // ease, speed-based, callbacks) and the building of sequences (Append, Join, AppendInterval, AppendCallback).
 namespace DG.Tweening
 {
@@ -9,6 +9,16 @@ namespace DG.Tweening
 			if (t != null && t.active)
 			{
 				t.delay = delay < 0f ? 0f : delay;
+			}
+			return t;
+		}
+
+		/// <summary>Sets the target that DOKill and DOTween.Kill find the tween by.</summary>
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			if (t != null && t.active)
+			{
+				t.target = target;
 			}
 			return t;
 		}
