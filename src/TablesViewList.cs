@@ -122,6 +122,8 @@ public class TablesViewList : UIList<GameTableModel, GameTableView, EmptyControl
     protected void OnDestroy()
     {
         _scrollDetector.OnSwipe -= OnSwipe;
+        _scrollDetector.OnScroll -= OnScroll;
+        _scrollDetector.OnScrollEnd -= OnScrollEnd;
         if (Singleton<ViewsManager>.Instance != null)
         {
             Singleton<ViewsManager>.Instance.OnDashboardScrollSnapActive -= OnScrollSnapActive;
