@@ -163,6 +163,14 @@ public class GameTablePlayerSlotView : PlayerSlotView<GameTablePlayerSlotModel, 
         Model.FoldCards.RemoveAllListeners(this);
         Model.OddsVisible.RemoveAllListeners(this);
         Model.DealCards.RemoveAllListeners(this);
+
+        // Bind adds the click listener and the pointer triggers again, so they go here. The
+        // triggers were added as anonymous listeners, so all run-time trigger listeners go.
+        _sitButton.onClick.RemoveListener(SitButtonClick);
+        foreach (EventTrigger.Entry entry in _sitButton.GetComponent<EventTrigger>().triggers)
+            {
+            entry.callback.RemoveAllListeners();
+            }
         }
 
     protected override void UpdateWinView()
@@ -710,7 +718,7 @@ public class GameTablePlayerSlotView : PlayerSlotView<GameTablePlayerSlotModel, 
         // Model.MaxTimeToMove is scaled by 1000 two lines below, so lastTime is handled in
         // milliseconds from here on.
         int lastTime = (int)Model.TimeSlots;
-        lastTime += (int)(UTCTime - Model.LastMoveStartTime);
+        lastTime += (int)(UTCTime - Model.LastMoveStartTime) * 1000;
         // This turns elapsed time into remaining time. Example: MaxTimeToMove 15 with 4000 already
         // used gives 15000 - 4000 = 11000.
         lastTime = Model.MaxTimeToMove * 1000 - lastTime;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -89,6 +90,25 @@ public class TableViewTests : IDisposable
     }
 
     [Fact]
+    public void TheRaiseSliderDraggedToItsLowestStaysAtTheMinimumRaise()
+    {
+        ScriptedTableServer server = OpenTable(5, HERO, SeatStatusType.PlayerActive);
+        StartHand(server);
+        server.Send(Query((1u << (int)PokerQueryType.CALL) | (1u << (int)PokerQueryType.RAISE) | (1u << (int)PokerQueryType.FOLD), 10, 50, 1000));
+        RunUntil(() => _actionPanel.Model != null && _actionPanel.Model.ActionPanelState.Value == GameActionPanelState.PREFLOP);
+
+        // The minimum raise (50) is no multiple of the big blind (20); the slider is dragged up and back to its lowest.
+        Click(_actionPanel, "_raiseButton");
+        Slider slider = Lobby.Field<Slider>(_actionPanel, "_raiseSlider");
+        slider.GetComponent<EventTrigger>().OnBeginDrag(new PointerEventData(null));
+        slider.value = 200;
+        slider.value = slider.minValue;
+        Assert.Equal("50", Lobby.Field<Text>(_actionPanel, "_raiseSliderTooltip").text);
+        Click(_actionPanel, "_raiseButton");
+        Assert.Equal(50L, ReceiveQuery(server).MoneyCount);
+    }
+
+    [Fact]
     public void FoldingWhenCheckingIsFreeAsksFirst()
     {
         ScriptedTableServer server = OpenTable(5, HERO, SeatStatusType.PlayerActive);
@@ -154,6 +174,10 @@ public class TableViewTests : IDisposable
         Assert.Equal(SlotState.SIT_DOWN, freeSeat.CurrentState);
         Assert.True(_actionPanel.Model.ActiveLeaveTableButton.Value);
         Click(freeSeat, "_sitButton");
+        // The seat's view was bound again when the hero stood up; the click still asks once.
+        RunUntil(() => server.HasReceived(MessageType.IGM_BUTTON_CLICKED));
+        EngineLoop.Run(null, 0.5f);
+        Assert.Single(server.Received, message => message.Type == MessageType.IGM_BUTTON_CLICKED);
         (TablePlayerActionType action, int seat) = ReceiveButton(server);
         Assert.Equal(TablePlayerActionType.SIT_DOWN, action);
         Assert.Equal(0, seat);
@@ -197,6 +221,30 @@ public class TableViewTests : IDisposable
         Assert.Equal(SlotState.POST_BB, botSlot.CurrentState);
         Assert.Equal(2, botSlot.Model.ShowCards.Value.Count);
         Assert.Equal(Card.RankType.X, botSlot.Model.ShowCards.Value[0].Rank);
+    }
+
+    [Fact]
+    public void ASeatShownAgainMidMoveTimesWhatIsLeftOfTheMove()
+    {
+        ScriptedTableServer server = OpenTable(5, HERO, SeatStatusType.PlayerActive);
+        StartHand(server);
+        server.Send(Status(3, 10, 20));
+        GameTableView table = Singleton<TableManager>.Instance.GetGameTableView("T5");
+        RunUntil(() => table.GetSlotView(3).CurrentState == SlotState.TIMER);
+        EngineLoop.Run(null, 2f);
+
+        // Two seconds into the bot's move the hero moves to seat 1: the bot's seat is shown one place round.
+        server.Send(ScriptedTableServer.Message(MessageType.IGM_TABLE_SERVER, w =>
+        {
+            w.Write(2);
+            Seat(w, 1, HERO, SeatStatusType.PlayerActive, 990, 0, GameActionType.NONE, false);
+            Seat(w, 3, BOT, SeatStatusType.PlayerActive, 1480, 20, GameActionType.POST_BB, true);
+            w.Write(0);
+            w.Write(0u);
+        }));
+        GameTablePlayerSlotView botSlot = table.GetSlotView(2);
+        RunUntil(() => botSlot.Model != null && botSlot.Model.PlayerID == BOT && botSlot.CurrentState == SlotState.TIMER);
+        Assert.InRange(Lobby.Field<Image>(botSlot, "_timer").fillAmount, 0f, 0.95f);
     }
 
     [Fact]
