@@ -19,6 +19,7 @@ public class PlayView : View<PlayModel, PlayController>
     protected override void Awake()
     {
         base.Awake();
+        _tabelStats.gameObject.SetActive(false); 
 
         if (Model == null)
         {
@@ -29,7 +30,6 @@ public class PlayView : View<PlayModel, PlayController>
 	int gameNumber = MobileAppParams.Instance.GetStartParams().GameNumber;
 	_playLiveProGroup.SetActive(gameNumber == 3000);
 	_playOmahaGroup.SetActive(gameNumber != 3000);
-        _tabelStats.gameObject.SetActive(false); 
     }
 
     protected override void Bind()
@@ -37,7 +37,7 @@ public class PlayView : View<PlayModel, PlayController>
         _quickPlay.onClick.AddListener(Controller.QuickPlay);
         _playHoldem.onClick.AddListener(Controller.PlayPrimary);
         _playOmaha.onClick.AddListener(Controller.PlaySecondary);
-        _playOmahaWide.onClick.AddListener(Controller.PlayPrimary);
+        _playOmahaWide.onClick.AddListener(Controller.PlaySecondary);
         _playArena.onClick.AddListener(PlayArena);
 
         ABTestManager.Instance.OnABTestUpdate += UpdateABTest;
@@ -50,6 +50,10 @@ public class PlayView : View<PlayModel, PlayController>
             _playOmaha.interactable = false;
             _playHoldem.interactable = false;
             _playOmahaWide.interactable = false;
+        }
+        else
+        {
+            UpdatePlayButtons();
         }
 
         UpdateABTest();
@@ -74,7 +78,7 @@ public class PlayView : View<PlayModel, PlayController>
         _quickPlay.onClick.RemoveListener(Controller.QuickPlay);
         _playHoldem.onClick.RemoveListener(Controller.PlayPrimary);
         _playOmaha.onClick.RemoveListener(Controller.PlaySecondary);
-        _playOmahaWide.onClick.RemoveListener(Controller.PlayPrimary);
+        _playOmahaWide.onClick.RemoveListener(Controller.PlaySecondary);
         _playArena.onClick.RemoveListener(PlayArena);
 
         // A disabled Omaha button means UpdatePlayButtons never ran, so the config handler is

@@ -85,6 +85,10 @@ public class DashboardTests
         Assert.Equal(4, chooser.StakesConfigs.Count);
         Assert.Equal(1, chooser.Stakes);
         Assert.False(chooser.AutoStakes);
+        // The wide Omaha button opens Omaha's stakes too.
+        Lobby.Click(play, "_playOmahaWide");
+        Assert.Equal(GameType.POKER_OMAHA, chooser.GameType);
+        Lobby.Click(play, "_playHoldem");
 
         // The chooser's table: the default stake of its game, on the tables screen.
         Lobby.AddTablesScreen();

@@ -46,6 +46,11 @@ public class LobbyStateTests : IDisposable
         // A saved stake the balance can't buy into: the highest one it can.
         ClientSettingsService.Instance.StakesHoldem.Value = 3;
         Assert.StartsWith("<color=#FACF5CFF>50/100</color>", stats.text);
+
+        // A play screen made once the stakes are there shows the stake at once.
+        Text later = Lobby.Field<Text>(Lobby.AddUnder<PlayView>(null, null), "_tabelStats");
+        Assert.True(later.gameObject.activeSelf);
+        Assert.StartsWith("<color=#FACF5CFF>50/100</color>", later.text);
     }
 
     [Theory]
