@@ -115,8 +115,8 @@ class PlayerContentListView : View<PlayerContentListModel, EmptyController<Playe
 
         if (model != null)
         {
-            // Selected.Value can be null here, which would throw before the compare.
-            if (Selected.Value.PlayerID == buddy.ID)
+            // Nothing may be selected yet, e.g. when the list started empty.
+            if (Selected.Value != null && Selected.Value.PlayerID == buddy.ID)
                 Selected.Value = null;
 
             _buddyList.RemoveItem(model);

@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Lobby state as the lobby's messages fill it (fed to a lobby connection, as the server sends
 /// them), read through src's own views and rules: the default stake, the arenas the player can
-/// drop to, the missions, the contextual offer.
+/// drop to, the missions, the contextual offer, the friends list.
 /// </summary>
 [Collection("Server")]
 public class LobbyStateTests : IDisposable
@@ -51,6 +51,22 @@ public class LobbyStateTests : IDisposable
         Text later = Lobby.Field<Text>(Lobby.AddUnder<PlayView>(null, null), "_tabelStats");
         Assert.True(later.gameObject.activeSelf);
         Assert.StartsWith("<color=#FACF5CFF>50/100</color>", later.text);
+    }
+
+    [Fact]
+    public void FriendsListedAfterTheBuddiesPageWasBuiltAreRemovedFromIt()
+    {
+        PlayersPanel panel = Lobby.AddUnder<PlayersPanel>(null, null);
+        panel.Model = new PlayersPanelModel { BuddiesList = Singleton<BuddiesManager>.Instance.BuddiesList };
+        PlayerList list = Lobby.Find<PlayerList>(panel, "_buddyList");
+        foreach (int id in new[] { 7, 8 })
+        {
+            _lobby.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_ONLINE_FRIEND, w => { w.Write(id); w.WriteUTFString("Friend" + id); w.Write(true); w.Write(0); }));
+        }
+
+        _lobby.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(7)));
+        Assert.Null(list.GetItem(7));
+        Assert.Same(list.GetItem(8), list.Selected);
     }
 
     [Theory]
