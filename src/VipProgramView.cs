@@ -189,8 +189,8 @@ public class VipProgramView : View<VipProgramModel, EmptyController<VipProgramMo
         }
 
         // Coroutines cannot start on an inactive object, so scrolling is skipped while the panel
-        // is hidden.
-        if (gameObject.activeSelf)
+        // is hidden, and until the levels are built.
+        if (gameObject.activeSelf && _levels != null && _levels.Count > 0)
         {
             StartCoroutine(ScrollToIndex(level));
         }

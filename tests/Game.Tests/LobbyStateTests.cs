@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Lobby state as the lobby's messages fill it (fed to a lobby connection, as the server sends
 /// them), read through src's own views and rules: the default stake, the arenas the player can
-/// drop to, the missions, the contextual offer, the friends list.
+/// drop to, the missions, the contextual offer, the friends list, the VIP levels.
 /// </summary>
 [Collection("Server")]
 public class LobbyStateTests : IDisposable
@@ -51,6 +51,17 @@ public class LobbyStateTests : IDisposable
         Text later = Lobby.Field<Text>(Lobby.AddUnder<PlayView>(null, null), "_tabelStats");
         Assert.True(later.gameObject.activeSelf);
         Assert.StartsWith("<color=#FACF5CFF>50/100</color>", later.text);
+    }
+
+    [Fact]
+    public void VipPageShownBeforeTheLevelsArriveShowsThemWhenTheyCome()
+    {
+        VipProgramView vip = Lobby.AddUnder<VipProgramView>(null, null);
+        Assert.DoesNotContain("[Exception]", Lobby.Console(() => EngineLoop.RunFrame()));
+
+        _lobby.HandleMessage(GameLogic("vip_program_config", "[{\"level_bonus\":500,\"free_arena\":\"bronze\"},{\"level_bonus\":1000,\"free_arena\":\"bronze\"}]"));
+        Assert.Equal(2, Lobby.Field<List<VipProgramLevel>>(vip, "_levels").Count);
+        Assert.DoesNotContain("[Exception]", Lobby.Console(() => EngineLoop.RunFrame()));
     }
 
     [Fact]
