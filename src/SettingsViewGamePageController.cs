@@ -46,8 +46,8 @@ public class SettingsViewGamePageController : Controller<SettingsViewGamePageMod
 				buttonType					= TablePlayerActionType.SIT_OUT_NEXT_HAND;
 			}
 
-			// Sends 1 when turned on and 0 when turned off.
-			Singleton<ConnectionManager>.Instance.GetTableConnection(Model.TableGID).SendButtonClickedMessage(TablePlayerActionSourceType.GAME, buttonType, active ? 1 : 0);
+			// Sends 1 when turned on and 0 when turned off, when the table is still connected.
+			Singleton<ConnectionManager>.Instance.GetTableConnection(Model.TableGID)?.SendButtonClickedMessage(TablePlayerActionSourceType.GAME, buttonType, active ? 1 : 0);
 
 			// The model flag is flipped instead of set from active, so it stays correct only while
 			// it matches the button state.

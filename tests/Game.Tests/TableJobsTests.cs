@@ -330,6 +330,19 @@ public class TableJobsTests
     }
 
     [Fact]
+    public void StandUpNextHandOnTheSettingsGamePageOnceTheTablesConnectionIsClosed()
+    {
+        LogIn();
+        GameTableLogic table = SitDown();
+        SettingsViewGamePage page = Lobby.OpenGamePage();
+        ConnectionManager.Instance.GetTableConnection(table.TableGID).Close();
+        Assert.True(Lobby.Run(() => ConnectionManager.Instance.GetTableConnection(table.TableGID) == null), "still connected");
+
+        Lobby.Setting(page, "_anchor5").onClick.Invoke();
+        Assert.True(page.Model.Data.LeaveTableNextHandToggledOn);
+    }
+
+    [Fact]
     public void TheHandStrengthMeterTurnedOnAndOffFromTheSettingsGamePage()
     {
         LogIn();
