@@ -11,6 +11,8 @@ public class AvatarUploader : MonoBehaviour {
     [SerializeField] private Button _avatarButton;
     [SerializeField] private Image _avatar;
 
+    private Sprite _pickedAvatar;
+
     private void Awake() {
         _avatarButton.onClick.AddListener(LoadAvatar);
     }
@@ -46,8 +48,15 @@ public class AvatarUploader : MonoBehaviour {
 
         // The texture is capped to 1024 px on its longest side before it is shown and encoded.
         Texture2D scaledTexture = DuplicateTexture(texture);
+        Destroy(texture);
 
-        _avatar.sprite = Sprite.Create(scaledTexture, new Rect(0, 0, scaledTexture.width, scaledTexture.height), new Vector2(0.5f, 0.5f));
+        // The avatar picked before, with its texture, is replaced by this one.
+        if (_pickedAvatar != null) {
+            Destroy(_pickedAvatar.texture);
+            Destroy(_pickedAvatar);
+        }
+        _pickedAvatar = Sprite.Create(scaledTexture, new Rect(0, 0, scaledTexture.width, scaledTexture.height), new Vector2(0.5f, 0.5f));
+        _avatar.sprite = _pickedAvatar;
 
         // Encoded as JPEG at quality 85 and sent as base64, under the original file name with a
         // .jpg extension.

@@ -218,6 +218,7 @@ public class SocialTests
         AvatarUploader uploader = new GameObject("AvatarUploader").AddComponent<AvatarUploader>();
         EngineLoop.RunFrame();
         // A second upload replaces the first at once: a new profile and a new image.
+        var earlier = new System.Collections.Generic.List<UnityEngine.Object>();
         foreach (int width in new[] { 1280, 640 })
         {
             string file = Path.Combine(Path.GetTempPath(), "avatar" + Guid.NewGuid().ToString("N") + ".png");
@@ -239,6 +240,10 @@ public class SocialTests
                 BasicPlayerInfo info = null;
                 PlayerManager.Instance.RequestBasicPlayerInfoAsync(playerId, i => info = i);
                 Assert.True(StartTests.RunUntil(() => info != null), "no profile");
+                // The avatar shown before, and its texture, are released.
+                Assert.All(earlier, shown => Assert.True(shown == null, "an earlier avatar is kept"));
+                earlier.Add(scaled);
+                earlier.Add(scaled.texture);
                 Assert.Contains("/avatars/" + playerId + ".jpg", info.AvatarURL);
                 Assert.NotEqual(oldUrl, info.AvatarURL);
                 GameObject avatar = new GameObject("Avatar");
