@@ -115,6 +115,8 @@ public class PrizeItem : MonoBehaviour
                 return TournamentPrizeType.ETP_POKER_TICKET_SILVER_ARENA;
             case "golden_ticket":
                 return TournamentPrizeType.ETP_POKER_TICKET_GOLDEN_ARENA;
+            case "vip_points":
+                return TournamentPrizeType.ETP_VIP_POINTS;
             default:
                 return TournamentPrizeType.ETP_NONE;
         }

@@ -14,16 +14,15 @@ public class SettingsModel : Model
 
     public void SelectPage(int selection, bool animate)
     {
-        // Only a real change notifies listeners, but the selection is stored either way.
+        // Only a real change notifies listeners, after the selection is stored, since they read it.
         if (selection != SelectedPage)
         {
+            SelectedPage = selection;
             if (OnPageSelect != null) 
             {
                 OnPageSelect(selection, animate);
             }
         }
-
-        SelectedPage = selection;
     }
 
     public void UpdateLeaveTableData(string tableGID, bool canLeaveTableNextHand, bool leaveTableNextHandSuspended, LeaveTableActionType actionType)
