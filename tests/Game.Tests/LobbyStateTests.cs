@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Lobby state as the lobby's messages fill it (fed to a lobby connection, as the server sends
 /// them), read through src's own views and rules: the default stake, the arenas the player can
-/// drop to, the missions, the contextual offer.
+/// drop to, the missions, the contextual offer, the friends list, the VIP levels.
 /// </summary>
 [Collection("Server")]
 public class LobbyStateTests : IDisposable
@@ -46,6 +46,38 @@ public class LobbyStateTests : IDisposable
         // A saved stake the balance can't buy into: the highest one it can.
         ClientSettingsService.Instance.StakesHoldem.Value = 3;
         Assert.StartsWith("<color=#FACF5CFF>50/100</color>", stats.text);
+
+        // A play screen made once the stakes are there shows the stake at once.
+        Text later = Lobby.Field<Text>(Lobby.AddUnder<PlayView>(null, null), "_tabelStats");
+        Assert.True(later.gameObject.activeSelf);
+        Assert.StartsWith("<color=#FACF5CFF>50/100</color>", later.text);
+    }
+
+    [Fact]
+    public void VipPageShownBeforeTheLevelsArriveShowsThemWhenTheyCome()
+    {
+        VipProgramView vip = Lobby.AddUnder<VipProgramView>(null, null);
+        Assert.DoesNotContain("[Exception]", Lobby.Console(() => EngineLoop.RunFrame()));
+
+        _lobby.HandleMessage(GameLogic("vip_program_config", "[{\"level_bonus\":500,\"free_arena\":\"bronze\"},{\"level_bonus\":1000,\"free_arena\":\"bronze\"}]"));
+        Assert.Equal(2, Lobby.Field<List<VipProgramLevel>>(vip, "_levels").Count);
+        Assert.DoesNotContain("[Exception]", Lobby.Console(() => EngineLoop.RunFrame()));
+    }
+
+    [Fact]
+    public void FriendsListedAfterTheBuddiesPageWasBuiltAreRemovedFromIt()
+    {
+        PlayersPanel panel = Lobby.AddUnder<PlayersPanel>(null, null);
+        panel.Model = new PlayersPanelModel { BuddiesList = Singleton<BuddiesManager>.Instance.BuddiesList };
+        PlayerList list = Lobby.Find<PlayerList>(panel, "_buddyList");
+        foreach (int id in new[] { 7, 8 })
+        {
+            _lobby.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_ONLINE_FRIEND, w => { w.Write(id); w.WriteUTFString("Friend" + id); w.Write(true); w.Write(0); }));
+        }
+
+        _lobby.HandleMessage(ScriptedTableServer.Message(MessageType.IGM_ONLINE_FRIEND_REMOVE, w => w.Write(7)));
+        Assert.Null(list.GetItem(7));
+        Assert.Same(list.GetItem(8), list.Selected);
     }
 
     [Theory]
