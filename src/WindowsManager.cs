@@ -154,6 +154,7 @@ public class WindowsManager : Singleton<WindowsManager>
 
             if (!_windowIsAnimate)
             {
+                _windowIsAnimate = true;
                 ShowCurrentWindow();
             }
         }
@@ -162,7 +163,13 @@ public class WindowsManager : Singleton<WindowsManager>
     public void SetLocalWindowsActive(bool value)
     {
         _localWindowActive = value;
-        ShowCurrentWindow();
+
+        // As in AddWindowToContent, a running transition picks the change up when it ends.
+        if (!_windowIsAnimate)
+        {
+            _windowIsAnimate = true;
+            ShowCurrentWindow();
+        }
     }
 
     private void AddWindowToList(IWindow window)

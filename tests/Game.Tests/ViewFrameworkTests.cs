@@ -143,6 +143,25 @@ public class ViewFrameworkTests : IDisposable
         Assert.True(tableWindow == null);
     }
 
+    [Fact]
+    public void ClosingAGlobalWindowWhileTableWindowsComeBackDestroysItAndShowsTheTableWindow()
+    {
+        WindowsManager manager = WindowsManager.Instance;
+        MessageWindowView tableWindow = Window(WindowPriority.NORMAL);
+        MessageWindowView global = Window(WindowPriority.LOW);
+        manager.SwitchContext("T5");
+        manager.ShowWindow(tableWindow, "T5");
+        manager.ShowWindow(global);
+        RunUntil(() => Shown(global));
+        manager.SetLocalWindowsActive(false);
+
+        global.CloseWindow();
+        manager.SetLocalWindowsActive(true);
+        RunUntil(() => Shown(tableWindow));
+
+        Assert.True(global == null);
+    }
+
     private static GameTableModel Table(long smallBlind, long bigBlind)
     {
         var table = new GameTableModel();
