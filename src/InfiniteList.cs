@@ -103,14 +103,14 @@ public class InfiniteList<TItemModel, TItemView, TItemController> : MonoBehaviou
             {
                 float offset = 0;
 
-                // The sum includes the item's own height, so the item ends up just above the
-                // viewport top instead of aligned to it.
-                for (int i = 0; i <= index; i++)
+                // The rows above the item, as a share of the scrollable range, put its top at the
+                // viewport's top.
+                for (int i = 0; i < index; i++)
                 {
                     offset += _heights[Items[i]];
                 }
 
-                _scroll.value = 1f - offset / GetHeightSum();
+                _scroll.value = 1f - offset / (GetHeightSum() - _viewport.rect.height);
             }
             else
             {
@@ -264,8 +264,8 @@ public class InfiniteList<TItemModel, TItemView, TItemController> : MonoBehaviou
 
     private float GetScrollAutoMoveValue()
     {
-        // BOTTOM_RIGHT anchors at value 1, which is the top under the forced direction.
-        return _anchorType == ScrollAnchorType.BOTTOM_RIGHT ? 1f : 0;
+        // TOP anchors at value 1, which is the top under the forced direction; the others at 0.
+        return _anchorType == ScrollAnchorType.TOP ? 1f : 0;
     }
 
     private void FixScrollValue(float previousHeight, float currentHeight)

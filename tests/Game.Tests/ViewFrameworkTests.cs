@@ -162,6 +162,27 @@ public class ViewFrameworkTests : IDisposable
         Assert.True(global == null);
     }
 
+    [Fact]
+    public void FriendsListAnchorsNewFriendsAtTheBottomAndScrollsAFriendToTheTop()
+    {
+        // Rows 50 high in the placeholder's 100-high viewport.
+        PlayerList list = Lobby.AddUnder<PlayerList>(null, l =>
+        {
+            Lobby.Field<BuddyView>(l, "_itemPrefab").MinHeight = 50;
+            Lobby.SetField(l, "_anchorType", ScrollAnchorType.BOTTOM_RIGHT);
+        });
+        for (int i = 0; i < 5; i++)
+        {
+            list.AddItem(new BuddyModel { PlayerID = i });
+        }
+
+        Assert.Equal(0f, list.GetScrollValue());
+
+        // The third row's top (100 of 250) meets the viewport's top: 100 of the 150 that scroll.
+        list.MoveViewToItem(2);
+        Assert.Equal(1f - 100f / 150f, list.GetScrollValue(), 3);
+    }
+
     private static GameTableModel Table(long smallBlind, long bigBlind)
     {
         var table = new GameTableModel();
