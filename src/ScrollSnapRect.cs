@@ -44,6 +44,17 @@ public class ScrollSnapRect : ScrollRect
 				   viewport.rect.height * MOVE_THRESHOLD_PERCENT / SWIPE_THRESHOLD_PERCENT);
 	}
 
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+
+		if (_cycleRoutine != null && Singleton<GlobalCoroutineRunner>.Instance != null)
+		{
+			Singleton<GlobalCoroutineRunner>.Instance.StopCoroutine(_cycleRoutine);
+			_cycleRoutine = null;
+		}
+	}
+
 	public int GetCurrentView()
 	{
 		return _currentView;

@@ -183,6 +183,30 @@ public class ViewFrameworkTests : IDisposable
         Assert.Equal(1f - 100f / 150f, list.GetScrollValue(), 3);
     }
 
+    [Fact]
+    public void NewsStopsCyclingWhenItsScrollViewIsDestroyed()
+    {
+        ScrollSnapRect news = Lobby.AddUnder<ScrollSnapRect>(null, null);
+        int changes = 0;
+        news.OnViewChanged += () => changes++;
+        news.AddItem(new GameObject("News0").transform);
+        news.AddItem(new GameObject("News1").transform);
+        EngineLoop.Skip(4.5f);
+        EngineLoop.RunFrame();
+        Assert.Equal(1, changes);
+
+        UnityEngine.Object.Destroy(news.gameObject);
+        EngineLoop.RunFrame();
+        string log = Lobby.Console(() =>
+        {
+            EngineLoop.Skip(4.5f);
+            EngineLoop.RunFrame();
+        });
+
+        Assert.Equal(1, changes);
+        Assert.DoesNotContain("[Exception]", log);
+    }
+
     private static GameTableModel Table(long smallBlind, long bigBlind)
     {
         var table = new GameTableModel();
