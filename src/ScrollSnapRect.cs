@@ -158,6 +158,11 @@ public class ScrollSnapRect : ScrollRect
 	{
 		base.OnEndDrag(eventData);
 
+		if (_items.Count == 0)
+		{
+			return;
+		}
+
 		CalculateContentValues();
 
 		Vector2 targetValues = GetSwipeTargetValue();
