@@ -27,7 +27,7 @@ public class LocalizableText : MonoBehaviour
             if (_upperCase != value)
             {
                 _upperCase = value;
-                IDS = _ids;
+                Translate();
             }
         }
     }
@@ -95,8 +95,8 @@ public class LocalizableText : MonoBehaviour
     }
 
     /// <summary>
-    /// GetPrefix and GetSufix remove the braces from _ids itself, so a second call finds none. The
-    /// affixes therefore apply only on the first translation.
+    /// GetPrefix and GetSufix remove the braces from _ids itself, so the key is put back after its
+    /// translation and the affixes apply on every translation.
     /// </summary>
     public void Translate()
     {
@@ -108,10 +108,12 @@ public class LocalizableText : MonoBehaviour
                 _text.text = string.Empty;
             }
 
+            string ids = _ids;
             string prefix = GetPrefix();
             string sufix = GetSufix();
 
             string translation = LocalizationManager.GetText(_ids);
+            _ids = ids;
             if (_parameters == null || _parameters.Count == 0)
             {
                 _text.text = translation;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -205,6 +206,18 @@ public class ViewFrameworkTests : IDisposable
 
         Assert.Equal(1, changes);
         Assert.DoesNotContain("[Exception]", log);
+    }
+
+    [Fact]
+    public void LocalizableTextKeepsItsKeysAffixAndFollowsItsCase()
+    {
+        LocalizableText text = new GameObject("Label").AddComponent<Text>().gameObject.AddComponent<LocalizableText>();
+        text.IDS = "{+}IDS_POKER_HAND_FOUR_OF_A_KIND";
+        text.SetParameters(new List<string> { "Kings" });
+        Assert.Equal("+Four of a kind, Kings", text.GetComponent<Text>().text);
+
+        text.UpperCase = true;
+        Assert.Equal("+FOUR OF A KIND, KINGS", text.GetComponent<Text>().text);
     }
 
     private static GameTableModel Table(long smallBlind, long bigBlind)
