@@ -62,6 +62,8 @@ public class DefaultToggle : MonoBehaviour {
         _toggle.isOn = _isOn;
 
         _toggle.onValueChanged.AddListener((value) => {
+            _isOn = value;
+
             if (onChange != null) {
                 onChange.Invoke(value);
             }
