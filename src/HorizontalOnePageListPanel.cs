@@ -73,6 +73,11 @@ public class HorizontalOnePageListPanel : MonoBehaviour
     private void OnDestroy()
     {
         _childrenListChangedListener.TransformChildrenChanged -= OnTransformChildrenChanged;
+
+        if (_switchTween != null)
+        {
+            _switchTween.Kill();
+        }
     }
 
     /// <summary>
