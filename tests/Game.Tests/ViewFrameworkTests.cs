@@ -260,6 +260,82 @@ public class ViewFrameworkTests : IDisposable
         }
     }
 
+    [Fact]
+    public void ClosingAGlobalWindowWhileTableWindowsComeBackDestroysItAndShowsTheTableWindow()
+    {
+        WindowsManager manager = WindowsManager.Instance;
+        MessageWindowView tableWindow = Window(WindowPriority.NORMAL);
+        MessageWindowView global = Window(WindowPriority.LOW);
+        manager.SwitchContext("T5");
+        manager.ShowWindow(tableWindow, "T5");
+        manager.ShowWindow(global);
+        RunUntil(() => Shown(global));
+        manager.SetLocalWindowsActive(false);
+
+        global.CloseWindow();
+        manager.SetLocalWindowsActive(true);
+        RunUntil(() => Shown(tableWindow));
+
+        Assert.True(global == null);
+    }
+
+    [Fact]
+    public void FriendsListAnchorsNewFriendsAtTheBottomAndScrollsAFriendToTheTop()
+    {
+        // Rows 50 high in the placeholder's 100-high viewport.
+        PlayerList list = Lobby.AddUnder<PlayerList>(null, l =>
+        {
+            Lobby.Field<BuddyView>(l, "_itemPrefab").MinHeight = 50;
+            Lobby.SetField(l, "_anchorType", ScrollAnchorType.BOTTOM_RIGHT);
+        });
+        for (int i = 0; i < 5; i++)
+        {
+            list.AddItem(new BuddyModel { PlayerID = i });
+        }
+
+        Assert.Equal(0f, list.GetScrollValue());
+
+        // The third row's top (100 of 250) meets the viewport's top: 100 of the 150 that scroll.
+        list.MoveViewToItem(2);
+        Assert.Equal(1f - 100f / 150f, list.GetScrollValue(), 3);
+    }
+
+    [Fact]
+    public void NewsStopsCyclingWhenItsScrollViewIsDestroyed()
+    {
+        ScrollSnapRect news = Lobby.AddUnder<ScrollSnapRect>(null, null);
+        int changes = 0;
+        news.OnViewChanged += () => changes++;
+        news.AddItem(new GameObject("News0").transform);
+        news.AddItem(new GameObject("News1").transform);
+        EngineLoop.Skip(4.5f);
+        EngineLoop.RunFrame();
+        Assert.Equal(1, changes);
+
+        UnityEngine.Object.Destroy(news.gameObject);
+        EngineLoop.RunFrame();
+        string log = Lobby.Console(() =>
+        {
+            EngineLoop.Skip(4.5f);
+            EngineLoop.RunFrame();
+        });
+
+        Assert.Equal(1, changes);
+        Assert.DoesNotContain("[Exception]", log);
+    }
+
+    [Fact]
+    public void LocalizableTextKeepsItsKeysAffixAndFollowsItsCase()
+    {
+        LocalizableText text = new GameObject("Label").AddComponent<Text>().gameObject.AddComponent<LocalizableText>();
+        text.IDS = "{+}IDS_POKER_HAND_FOUR_OF_A_KIND";
+        text.SetParameters(new List<string> { "Kings" });
+        Assert.Equal("+Four of a kind, Kings", text.GetComponent<Text>().text);
+
+        text.UpperCase = true;
+        Assert.Equal("+FOUR OF A KIND, KINGS", text.GetComponent<Text>().text);
+    }
+
     private static GameTableModel Table(long smallBlind, long bigBlind)
     {
         var table = new GameTableModel();
