@@ -49,8 +49,8 @@ public class RebuyWindowView : BaseWindowView<RebuyWindowModel, RebuyWindowContr
 
         // Bit 9 decides the bankrupt path here and the decline-on-back path in OnBackAction.
         var isBankrupt = Model.TableActionButtons[9];
-        // The double price appears only on the double rebuy label; the add-on labels show the
-        // single rebuy price.
+        // The double price appears on the double rebuy and rebuy-plus-add-on labels; the rebuy
+        // and add-on labels show the single rebuy price.
         var doubleRebuy = Utilities.FormatMoneyShort(Model.Rebuy * 2, String.Empty, String.Empty);
         var rebuy = Utilities.FormatMoneyShort(Model.Rebuy, String.Empty, String.Empty);
         var rebuyLabel = _rebuyButton.GetComponentInChildren<LocalizableText>();
@@ -60,7 +60,7 @@ public class RebuyWindowView : BaseWindowView<RebuyWindowModel, RebuyWindowContr
         var addonLabel = _addonButton.GetComponentInChildren<LocalizableText>();
         addonLabel.SetParameters(new System.Collections.Generic.List<string> { "(" + rebuy + ")" });
         var rebuyAddonLabel = _rebuyAddonButton.GetComponentInChildren<LocalizableText>();
-        rebuyAddonLabel.SetParameters(new System.Collections.Generic.List<string> { "(" + rebuy + ")" });
+        rebuyAddonLabel.SetParameters(new System.Collections.Generic.List<string> { "(" + doubleRebuy + ")" });
         Model.OurMoney.AddListener(UpdateButtons, true);
 
         // The window deadline is server time plus a delay; only the first two branches start a

@@ -185,6 +185,8 @@ public class TournamentTests
         EngineLoop.RunFrame();
         Assert.True(Lobby.Find<Transform>(rebuy, "_addonButton").gameObject.activeSelf);
         Assert.True(Lobby.Find<Transform>(rebuy, "_rebuyAddonButton").gameObject.activeSelf);
+        // Rebuy and add-on together cost twice the rebuy.
+        Assert.Equal("(200)", Lobby.Find<Transform>(rebuy, "_rebuyAddonButton").GetComponentInChildren<LocalizableText>().GetParameter(0));
         Assert.False(Lobby.Find<Transform>(rebuy, "_doubleRebuyButton").gameObject.activeSelf);
         Lobby.Click(rebuy, "_rebuyButton");
         Assert.True(Lobby.Run(() => Chips == chips - 100), "the rebuy was not paid");
