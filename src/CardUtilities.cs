@@ -11,8 +11,6 @@ public static class CardUtilities
     /// </summary>
     public static string GetHandRankCardMessage(CardSet cards)
     {
-		// The rank letters are read from the unsorted input, not from handRank.HandRankCards, so
-		// they name the ranked cards only if the input is already ordered the same way.
 		HandRank handRank = CalculateWinCards(cards);
         string cardMessage = string.Empty;
 
@@ -22,31 +20,31 @@ public static class CardUtilities
                 cardMessage = LocalizationManager.GetText("IDS_POKER_HAND_ROYAL_FLUSH");
                 break;
             case HandRankType.STRAIGHT_FLUSH:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_STRAIGHT_FLUSH", cards, 1, 0);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_STRAIGHT_FLUSH", handRank.HandRankCards, 1, 0);
                 break;
             case HandRankType.FOUR_OF_A_KIND:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_FOUR_OF_A_KIND", cards, 4, 0);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_FOUR_OF_A_KIND", handRank.HandRankCards, 4, 0);
                 break;
             case HandRankType.FULL_HOUSE:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_FULL_HOUSE", cards, 3, 2);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_FULL_HOUSE", handRank.HandRankCards, 3, 2);
                 break;
             case HandRankType.FLUSH:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_FLUSH", cards, 1, 0);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_FLUSH", handRank.HandRankCards, 1, 0);
                 break;
             case HandRankType.STRAIGHT:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_STRAIGHT", cards, 1, 0);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_STRAIGHT", handRank.HandRankCards, 1, 0);
                 break;
             case HandRankType.THREE_OF_A_KIND:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_THREE_OF_A_KIND", cards, 3, 0);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_THREE_OF_A_KIND", handRank.HandRankCards, 3, 0);
                 break;
             case HandRankType.TWO_PAIRS:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_TWO_PAIRS", cards, 2, 2);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_TWO_PAIRS", handRank.HandRankCards, 2, 2);
                 break;
             case HandRankType.ONE_PAIR:
-                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_ONE_PAIR", cards, 2, 0);
+                cardMessage = CreateHandRankMessage("IDS_POKER_HAND_ONE_PAIR", handRank.HandRankCards, 2, 0);
                 break;
 			default:
-				cardMessage = CreateHandRankMessage("IDS_POKER_HAND_HIGH_CARD", cards, 1, 0);
+				cardMessage = CreateHandRankMessage("IDS_POKER_HAND_HIGH_CARD", handRank.HandRankCards, 1, 0);
 				break;
         }
         return cardMessage;
@@ -247,7 +245,7 @@ public static class CardUtilities
 	/// firstRankCount and secondRankCount say how many times each rank letter repeats. For example,
 	/// a full house of K,K,K,9,9 gives "KKK" and "99".
 	/// </summary>
-	private static string CreateHandRankMessage(string ids, CardSet cards, int firstRankCount, int secondRankCount)
+	private static string CreateHandRankMessage(string ids, List<Card> cards, int firstRankCount, int secondRankCount)
 	{
         // cards[firstRankCount] must exist for the second name, so there must be more cards than
         // firstRankCount.

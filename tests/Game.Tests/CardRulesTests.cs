@@ -30,6 +30,13 @@ public class CardRulesTests
     }
 
     [Fact]
+    public void HandMessageNamesTheRanksOfAnUnorderedHand()
+    {
+        Assert.Equal("Full house, KKK full of 99", CardUtilities.GetHandRankCardMessage(new CardSet("9s9dKcKdKh")));
+        Assert.Equal("Four of a kind, 9999", CardUtilities.GetHandRankCardMessage(new CardSet("Kd9c9d9h9s")));
+    }
+
+    [Fact]
     public void CardIdsAndNamesMapToRankAndSuit()
     {
         Assert.Equal("2c", new Card(1).GetShortName());
