@@ -130,6 +130,11 @@ public class Card
 		return Rank == card.Rank && Suit == card.Suit;
 	}
 
+	public override int GetHashCode()
+	{
+		return (int)Rank * 5 + (int)Suit;
+	}
+
 	public override string ToString()
 	{
 		return string.Format("({0} {1})", Rank, Suit);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -44,6 +45,7 @@ public class CardRulesTests
         Assert.Equal("As", new Card(52).GetShortName());
         Assert.Equal(Card.RankType.X, new Card(0).Rank);
         Assert.Equal(new Card(Card.RankType.QUEEN, Card.SuitType.HEARTS), new Card("Qh"));
+        Assert.True(new HashSet<Card> { new Card(Card.RankType.QUEEN, Card.SuitType.HEARTS) }.Contains(new Card("Qh")));
         Assert.Empty(new CardSet("AhK"));
     }
 
