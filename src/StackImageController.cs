@@ -47,8 +47,8 @@ public class StackImageController : MonoBehaviour
 
     public void CreateStacks(Dictionary<string, int> imagesCount)
     {
-        // An empty dictionary leaves the container untouched.
-        if (imagesCount.Count == 0)
+        // No image to show leaves the container untouched.
+        if (!imagesCount.Values.Any(x => x > 0))
             return;
 
         //наполнить заранее
