@@ -386,7 +386,7 @@ public class SolmeLixTableInfo
     }
 
     /// <summary>
-    /// Setting TotalRake to -1 keeps hand-ended blocked until a new rake value is set.
+    /// Setting TotalRake and HSMRake to -1 keeps hand-ended blocked until new rake values are set.
     /// </summary>
     public void Reset()
     {
@@ -394,7 +394,7 @@ public class SolmeLixTableInfo
         GameConfigReady = false;
         GameStatusReady = false;
         TotalRake = -1;
-        TotalRake = -1;
+        HSMRake = -1;
         Winnings = 0;
         Pot = 0;
         LastRaiseInputMethod = String.Empty;
