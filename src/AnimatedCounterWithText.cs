@@ -53,7 +53,9 @@ internal class AnimatedCounterWithText : MonoBehaviour {
 
             // If a step makes the value 0 or less, the setter deactivates the object, which halts
             // this coroutine before it reaches the final value.
-            CurrentValue += iterDiff;
+            if (iterDiff != 0) {
+                CurrentValue += iterDiff;
+            }
         }
 
         CurrentValue = value;
