@@ -77,7 +77,7 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
 
                 Controller.SendBuyInMessage(rebuyAmount, Model.TableGID);
 
-                int tournamentId = gameTableLogic.IsTournamentTable ? 0 : gameTableLogic.TournamentID;
+                int tournamentId = gameTableLogic.IsTournamentTable ? gameTableLogic.TournamentID : 0;
                 Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLix>.Instance.CreateRebuyEvent("window", Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), rebuyAmount, gameTableLogic.SmallBlind, tournamentId, rebuyAmount));
             }
             else
@@ -284,7 +284,7 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
 
         // Maps the stake into 0 to 1 across the range, then picks a sprite bucket. Index 1.0 would
         // overflow, so it is clamped to the last sprite.
-        float index = (float) (_currentValue - Model.MinValue.Value) / (Model.MaxValue.Value - Model.MinValue.Value);
+        float index = (float) (_currentValue - Model.MoneyOnTable.Value - Model.MinValue.Value) / (Model.MaxValue.Value - Model.MinValue.Value);
         return _gamechipsSprites[Mathf.Min(Mathf.FloorToInt(_gamechipsSprites.Length * index), _gamechipsSprites.Length - 1)];
     }
 
