@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -30,6 +31,13 @@ public class CardRulesTests
     }
 
     [Fact]
+    public void HandMessageNamesTheRanksOfAnUnorderedHand()
+    {
+        Assert.Equal("Full house, KKK full of 99", CardUtilities.GetHandRankCardMessage(new CardSet("9s9dKcKdKh")));
+        Assert.Equal("Four of a kind, 9999", CardUtilities.GetHandRankCardMessage(new CardSet("Kd9c9d9h9s")));
+    }
+
+    [Fact]
     public void CardIdsAndNamesMapToRankAndSuit()
     {
         Assert.Equal("2c", new Card(1).GetShortName());
@@ -37,6 +45,7 @@ public class CardRulesTests
         Assert.Equal("As", new Card(52).GetShortName());
         Assert.Equal(Card.RankType.X, new Card(0).Rank);
         Assert.Equal(new Card(Card.RankType.QUEEN, Card.SuitType.HEARTS), new Card("Qh"));
+        Assert.True(new HashSet<Card> { new Card(Card.RankType.QUEEN, Card.SuitType.HEARTS) }.Contains(new Card("Qh")));
         Assert.Empty(new CardSet("AhK"));
     }
 
