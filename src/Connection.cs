@@ -189,8 +189,7 @@ public class Connection
     {
         foreach (ushort port in _ports)
         {
-            // A refused connect would throw on the socket's callback thread, so only a port that
-            // answers a probe is handed to the stream.
+            // Only a port that answers a probe is handed to the stream.
             Task<bool> probe = ProbeAsync(_hostName, port);
             while (!probe.IsCompleted)
             {

@@ -245,23 +245,30 @@ public class SocketDataStream : DataStream
     }
 
     /// <summary>
-    /// Runs on a thread-pool thread; EndConnect throws here if the connect failed, and _isConnected
-    /// then stays false.
+    /// Runs on a thread-pool thread; if the connect failed, EndConnect throws, the error is recorded
+    /// and _isConnected stays false.
     /// </summary>
     private void ConnectCallback(IAsyncResult ar)
     {
-       _socket = (Socket) ar.AsyncState;
+       try
+       {
+           _socket = (Socket) ar.AsyncState;
 
-       _socket.LingerState = new LingerOption(true, LINGER_STATE_TIMEOUT);
+           _socket.LingerState = new LingerOption(true, LINGER_STATE_TIMEOUT);
 
-       _socket.EndConnect(ar); 
+           _socket.EndConnect(ar); 
 
-       _isConnected = true;
+           _isConnected = true;
+       }
+       catch (Exception e)
+       {
+           OnException(e);
+       }
     }
 
     /// <summary>
-    /// Reposts a receive each time the previous receive chain reports zero bytes, and stops once
-    /// the socket is gone or closing.
+    /// Posts a receive and waits until its chain reports zero bytes, then closes the stream; stops
+    /// once the socket is gone or closing.
     /// </summary>
     private IEnumerator Poll()
     {
@@ -296,7 +303,7 @@ public class SocketDataStream : DataStream
             // Set by a zero-byte read: the peer closed, and a new receive would read nothing again.
             if (_socket != null && !_pendingClosing)
             {
-                OnClose?.Invoke();
+                Close();
                 break;
             }
         }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -78,6 +80,35 @@ public class ConnectionTests
         Assert.False(connected);
         Assert.Equal("Wrong login or password.", rejected);
         Assert.True(closed);
+    }
+
+    [Fact]
+    public void RefusedConnectEndsWithItsErrorAtOnce()
+    {
+        // Nothing listens on port 1: the stream reports the refusal, not a timeout at the end.
+        var stream = new SocketDataStream(new Uri(HOST).Host, 1);
+        GlobalCoroutineRunner.Instance.StartCoroutine(stream.Connect(5f));
+        Assert.True(EngineLoop.Run(() => !string.IsNullOrEmpty(stream.Error), 3f), "no error");
+        Assert.DoesNotContain("Timeout", stream.Error);
+    }
+
+    [Fact]
+    public void ServerClosingItsSideIsReportedAndTheStreamClosesToo()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var stream = new SocketDataStream(new Uri(HOST).Host, (ushort)((IPEndPoint)listener.LocalEndpoint).Port);
+        bool closed = false;
+        stream.OnClose = () => closed = true;
+        GlobalCoroutineRunner.Instance.StartCoroutine(stream.Connect(5f));
+        using (Socket server = listener.AcceptSocket())
+        {
+            server.Shutdown(SocketShutdown.Send);
+            Assert.True(EngineLoop.Run(() => closed, 3f), "the close was not reported");
+            server.ReceiveTimeout = 3000;
+            Assert.Equal(0, server.Receive(new byte[1]));
+        }
+        listener.Stop();
     }
 
     [Fact]
