@@ -10,7 +10,7 @@ public class CompressedMessageHandler : MessageHandler
     }
 
     /// <summary>
-    /// The header holds three ints; a batch whose compressed and uncompressed lengths differ is
+    /// The header holds three ints; a batch whose original and uncompressed lengths differ is
     /// dropped.
     /// </summary>
     protected override void HandleInternal(BinaryReader reader)
@@ -21,7 +21,7 @@ public class CompressedMessageHandler : MessageHandler
         var compressedLength = reader.ReadInt32();
         var uncompressedLength = reader.ReadInt32();
 
-        if (uncompressedLength != compressedLength)
+        if (uncompressedLength != originalLength)
         {
             return;
         }

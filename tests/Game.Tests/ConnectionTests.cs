@@ -141,7 +141,7 @@ public class ConnectionTests
         batch.Write((int)MessageType.IGM_COMPRESSED);
         batch.Write(plain.Length);
         batch.Write(zipped.Length);
-        batch.Write(zipped.Length);
+        batch.Write(plain.Length);
         batch.Write(zipped);
         batch.Flush();
 
