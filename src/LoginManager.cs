@@ -247,7 +247,7 @@ public class LoginManager : Singleton<LoginManager>
 		if (data.LoginType == LoginType.GarvoTia)
 		{
 			Singleton<LocalClientSettingsService>.Instance.GarvotiaLogin = data.Login;
-			Singleton<LocalClientSettingsService>.Instance.GarvotiaPass = data.Password;
+			Singleton<LocalClientSettingsService>.Instance.GarvotiaPass = Crypto.GetMD5String(data.Password);
 			LogIn(data.Login, data.Password, false);
 		}
 		else
@@ -258,6 +258,7 @@ public class LoginManager : Singleton<LoginManager>
 
 	private void GuestTransferFailed(int errorCode, string errorMessage)
 	{
+		_socialProvider = null;
 		onError(Stage.Transfer, errorCode, errorMessage);
 	}
 }
