@@ -24,19 +24,30 @@ public class LoginProposalFeed : GDAPIDataFeed
         Singleton<DataFeedDownloader>.Instance.RequestFeedDataAsync(url, (result) =>
         {
             Parse(result, onSuccess, onError);
-        });
+        }, () =>
+        {
+            onError("LoginProposalFeed error");
+        }, 0);
     }
 
     void Parse(string payload, Action<string> onSuccess, Action<string> onError)
     {
-        JToken feedToken = JToken.Parse(payload);
+        JToken feedToken;
+        try
+        {
+            feedToken = JToken.Parse(payload);
+        }
+        catch (Exception)
+        {
+            onError("LoginProposalFeed error");
+            return;
+        }
 
         switch (feedToken.Type)
         {
-            case JTokenType.Array:
+            case JTokenType.Array when feedToken.HasValues:
                 {
-                    // Only the first suggestion is passed on. An empty array leaves First null, so
-                    // ToString throws here.
+                    // Only the first suggestion is passed on; an empty array is an error.
                     onSuccess(feedToken.First.ToString());
 
                     break;

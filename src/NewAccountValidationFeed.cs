@@ -27,18 +27,29 @@ public class NewAccountValidationFeed : GDAPIDataFeed
         Singleton<DataFeedDownloader>.Instance.RequestFeedDataAsync(url, (result) =>
         {
             Parse(result, onSuccess, onError, email);
-        });
+        }, () =>
+        {
+            onError("Unknown Error. Try again.");
+        }, 0);
     }
 
     void Parse(string payload, Action<string> onSuccess, Action<string> onError, string email)
     {
-        JObject outcomes = JObject.Parse(payload);
+        JObject outcomes;
+        try
+        {
+            outcomes = JObject.Parse(payload);
+        }
+        catch (Exception)
+        {
+            onError("Unknown Error. Try again.");
+            return;
+        }
 
         JToken proceeded = outcomes.GetValue("errors");
 
-        // Unlike the registration feed, this reads Type directly, so a reply without errors throws
-        // here instead of failing the is check.
-        if (proceeded.Type == JTokenType.Array)
+        // A reply without errors is read as an empty error object.
+        if (proceeded != null && proceeded.Type == JTokenType.Array)
         {
             JArray array = proceeded as JArray;
 
@@ -63,7 +74,7 @@ public class NewAccountValidationFeed : GDAPIDataFeed
         }
         else
         {
-            if (!proceeded.HasValues)
+            if (proceeded == null || !proceeded.HasValues)
             {
                 onError("Unknown Error. Try again.");
             }

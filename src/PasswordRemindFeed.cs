@@ -26,22 +26,35 @@ public class PasswordRemindFeed : GDAPIDataFeed
         Singleton<DataFeedDownloader>.Instance.RequestFeedDataAsync(url, (result) =>
         {
             Parse(result, onSuccess, onError);
-        });
+        }, () =>
+        {
+            onError(-1, "Unknown error");
+        }, 0);
     }
 
     void Parse(string payload, Action<string> onSuccess, Action<int, string> onError)
     {
-        JObject outcomes = JObject.Parse(payload);
+        JObject outcomes;
+        try
+        {
+            outcomes = JObject.Parse(payload);
+        }
+        catch (Exception)
+        {
+            onError(-1, "Unknown error");
+            return;
+        }
         JToken proceeded = outcomes.GetValue("errors");
 
-        if (proceeded.Type == JTokenType.Array)
+        if (proceeded != null && proceeded.Type == JTokenType.Array)
         {
             JArray array = proceeded as JArray;
 
             if (array.Count == 0)
             {
-                // The local codes -1 and -2 tell apart an empty error array and an empty error
-                // object; server codes are taken as the reply gives them.
+                // The local codes -1 and -2 tell apart an empty error array (or no readable
+                // reply) and an empty or missing error object; server codes are taken as the
+                // reply gives them.
                 onError(-1, "Unknown error");
             }
             else
@@ -61,7 +74,7 @@ public class PasswordRemindFeed : GDAPIDataFeed
         }
         else
         {
-            if (!proceeded.HasValues)
+            if (proceeded == null || !proceeded.HasValues)
             {
                 onError(-2, "Unknown error");
             }

@@ -67,6 +67,9 @@ public class PortalFeedTests
 
         data.Login = login + "x";
         Assert.StartsWith("error", Wait<string>(cb => new GDRegistrationFeed(HOST, GAME_NUMBER).RequestAsync(l => cb("ok " + l), e => cb("error " + e), data)));
+
+        // An unreachable portal: the check answers with an error.
+        Assert.StartsWith("error", Wait<string>(cb => new NewAccountValidationFeed(HOST + ":1", GAME_NUMBER).RequestAsync(e => cb("ok " + e), e => cb("error " + e), email, "secret1")));
     }
 
     [Fact]
@@ -78,6 +81,7 @@ public class PortalFeedTests
 
         Assert.StartsWith("ok", Wait<string>(cb => new PasswordRemindFeed(HOST, GAME_NUMBER).RequestAsync(s => cb("ok " + s), (c, e) => cb("error " + c), email)));
         Assert.StartsWith("error", Wait<string>(cb => new PasswordRemindFeed(HOST, GAME_NUMBER).RequestAsync(s => cb("ok " + s), (c, e) => cb("error " + c), "nobody-" + email)));
+        Assert.StartsWith("error", Wait<string>(cb => new PasswordRemindFeed(HOST + ":1", GAME_NUMBER).RequestAsync(s => cb("ok " + s), (c, e) => cb("error " + c), email)));
     }
 
     [Fact]
