@@ -64,7 +64,7 @@ public class MobileAuthenticationViewsManager : Singleton<MobileAuthenticationVi
     /// </summary>
     private void MoveToNextView()
     {
-        // Only the alpha changes, so the button can still receive clicks while hidden.
+        // Only the alpha changes; BackButtonClick ignores a click while it is hidden.
         _backButtonCanvasGroup.alpha =
             _loginScrollSnap.GetCurrentView().GetComponent<MobileAuthenticationView>().ShowBackButton ? 1 : 0;
     }
@@ -80,10 +80,15 @@ public class MobileAuthenticationViewsManager : Singleton<MobileAuthenticationVi
     }
 
     /// <summary>
-    /// Back always returns to the choose-login view and clears its message.
+    /// Back returns to the choose-login view and clears its message; while hidden it does nothing.
     /// </summary>
     private void BackButtonClick()
     {
+        if (_backButtonCanvasGroup.alpha == 0)
+        {
+            return;
+        }
+
         ShowChooseLoginView(string.Empty, false);
     }
 

@@ -149,6 +149,11 @@ public class StartTests
             Click(view, "_refresh");
             Assert.True(RunUntil(() => Find<Button>(view, "_refresh").interactable), "the retry did not come back");
             Assert.NotNull(Shown<ConnectionErrorView>());
+
+            // The hidden back button leads nowhere: the retry stays the only way on.
+            MobileAuthenticationViewsManager manager = Shown<MobileAuthenticationViewsManager>();
+            manager.GetComponentsInChildren<Button>(true).Single(b => b.name == "_backButton" && b.transform.parent == manager.transform).onClick.Invoke();
+            Assert.False(EngineLoop.Run(() => Shown<ChooseLoginMethodView>() != null, 2f), "back left the maintenance view");
         }
         finally
         {
