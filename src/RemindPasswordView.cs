@@ -26,8 +26,8 @@ public class RemindPasswordView : MobileAuthenticationView
     #region Events
     
     /// <summary>
-    /// Unlike Start, this also hides the OK button, shows the remind button again and clears the
-    /// typed name or e-mail.
+    /// Unlike Start, this also shows the remind and register buttons again and clears the typed
+    /// name or e-mail.
     /// </summary>
     public void ResetPanel()
     {
@@ -35,6 +35,7 @@ public class RemindPasswordView : MobileAuthenticationView
         _errorPanel.SetActive(false);
         _okButton.gameObject.SetActive(false);
         _remindButton.gameObject.SetActive(true);
+        _registerButton.gameObject.SetActive(true);
         UpdateFade(false);
         _nickOrEmail.text = string.Empty;
     }

@@ -60,8 +60,11 @@ public class SocialLoginFeed : GDAPIDataFeed
 		{
 			if (onError != null)
 			{
-				int errorCode = -1;
-				int.TryParse(errorText, out errorCode);
+				int errorCode;
+				if (!int.TryParse(errorText, out errorCode))
+				{
+					errorCode = -1;
+				}
 				onError(errorCode, message);
 			}
 			return;
