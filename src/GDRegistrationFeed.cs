@@ -31,7 +31,10 @@ public class GDRegistrationFeed : GDAPIDataFeed
         Singleton<DataFeedDownloader>.Instance.RequestFeedDataAsync(url, (result) =>
         {
             Parse(result, onSuccess, onError);
-        });
+        }, () =>
+        {
+            onError("Unknown Error. Try again.");
+        }, 0);
     }
 
     /// <summary>
@@ -40,7 +43,16 @@ public class GDRegistrationFeed : GDAPIDataFeed
     /// </summary>
     void Parse(string payload, Action<string> onSuccess, Action<string> onError)
     {
-        JObject outcomes = JObject.Parse(payload);
+        JObject outcomes;
+        try
+        {
+            outcomes = JObject.Parse(payload);
+        }
+        catch (Exception)
+        {
+            onError("Unknown Error. Try again.");
+            return;
+        }
         JToken proceeded = outcomes.GetValue("errors");
 
         if (proceeded is JArray)
@@ -69,7 +81,8 @@ public class GDRegistrationFeed : GDAPIDataFeed
         }
         else
         {
-            if (!proceeded.HasValues)
+            // A reply without errors is read as an empty error object.
+            if (proceeded == null || !proceeded.HasValues)
             {
                 onError("Unknown Error. Try again.");
             }

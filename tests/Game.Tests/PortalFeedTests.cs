@@ -68,8 +68,9 @@ public class PortalFeedTests
         data.Login = login + "x";
         Assert.StartsWith("error", Wait<string>(cb => new GDRegistrationFeed(HOST, GAME_NUMBER).RequestAsync(l => cb("ok " + l), e => cb("error " + e), data)));
 
-        // An unreachable portal: the check answers with an error.
+        // An unreachable portal: the check and the registration answer with an error.
         Assert.StartsWith("error", Wait<string>(cb => new NewAccountValidationFeed(HOST + ":1", GAME_NUMBER).RequestAsync(e => cb("ok " + e), e => cb("error " + e), email, "secret1")));
+        Assert.StartsWith("error", Wait<string>(cb => new GDRegistrationFeed(HOST + ":1", GAME_NUMBER).RequestAsync(l => cb("ok " + l), e => cb("error " + e), data)));
     }
 
     [Fact]
