@@ -51,8 +51,8 @@ public class MissionService : Singleton<MissionService>
 		// Throws a null reference if no mission sits in the given slot, before anything is sent.
 		var missionModel = GetMissionID(slotID);
 		// Progress is sent as a whole percent; integer division truncates, so counter 3 of target
-		// 8 reports 37. A zero target throws here.
-		var eventData = Singleton<EFBonus>.Instance.CreateMissionEvent("dismiss", missionModel.ID, missionModel.PrizeType, missionModel.PrizeValue, missionModel.Counter * 100 / missionModel.Target, missionModel.Target);
+		// 8 reports 37. A zero target reports 0.
+		var eventData = Singleton<EFBonus>.Instance.CreateMissionEvent("dismiss", missionModel.ID, missionModel.PrizeType, missionModel.PrizeValue, missionModel.Target > 0 ? missionModel.Counter * 100 / missionModel.Target : 0, missionModel.Target);
 		Singleton<AnalyticsManager>.Instance.Send(eventData);
 
 		var strData = JsonConvert.SerializeObject(
@@ -199,7 +199,7 @@ public class MissionService : Singleton<MissionService>
 				missionModel = new MissionModel();
 				missionModel.Slot = mission.slot;
 			}
-			else if (mission.counter >= mission.target && missionModel.Counter < missionModel.Target)
+			else if (mission.target > 0 && mission.counter >= mission.target && missionModel.Counter < missionModel.Target)
 			{
 				var eventData = Singleton<EFBonus>.Instance.CreateMissionEvent("complete", mission.id, mission.prize_type, mission.prize_value, mission.counter * 100 / mission.target, mission.target);
 				Singleton<AnalyticsManager>.Instance.Send(eventData);

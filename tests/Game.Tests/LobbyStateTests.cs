@@ -140,6 +140,10 @@ public class LobbyStateTests : IDisposable
         Assert.False(updated.Abortable);
         Assert.Contains("Win", updated.Description);
         Assert.Equal(1, Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionsReadyToClaim);
+
+        // A slot sent with neither target nor counter is updated too.
+        _lobby.HandleMessage(GameLogic("missions", Missions(5, now + 3600, 0)));
+        Assert.Equal(0, missions.Find(m => m.Slot == 1).Target);
     }
 
     [Fact]
@@ -219,11 +223,11 @@ public class LobbyStateTests : IDisposable
             ",\"Prizes\":[" + buyin * 10 + "]}";
     }
 
-    private static string Missions(int counter, long abortBlock)
+    private static string Missions(int counter, long abortBlock, int tablesTarget = 3)
     {
         return "{\"abort_block_timestamp\":" + abortBlock + ",\"missions\":[" +
             "{\"id\":\"win_hands\",\"slot\":0,\"counter\":" + counter + ",\"target\":5,\"group\":\"active\",\"prize_type\":\"gc\",\"prize_value\":1000,\"deadline_timestamp\":0,\"vip_points\":1,\"abortable\":0}," +
-            "{\"id\":\"play_tables\",\"slot\":1,\"counter\":0,\"target\":3,\"group\":\"active\",\"prize_type\":\"gc\",\"prize_value\":500,\"deadline_timestamp\":0,\"vip_points\":1,\"abortable\":0}]}";
+            "{\"id\":\"play_tables\",\"slot\":1,\"counter\":0,\"target\":" + tablesTarget + ",\"group\":\"active\",\"prize_type\":\"gc\",\"prize_value\":500,\"deadline_timestamp\":0,\"vip_points\":1,\"abortable\":0}]}";
     }
 
     private static string Bundles(List<IAPItemDetails> items, string currency)
