@@ -15,8 +15,8 @@ public class CollectionView : MonoBehaviour {
 	private const string COLOR_POSTFIX = "</color>";
 
 	/// <summary>
-	/// The initial fill only runs when the manager and its grind data exist, but the event
-	/// subscriptions below read the Instance without that check.
+	/// The initial fill only runs when the manager and its grind data exist, and the event
+	/// subscriptions below only when the manager exists.
 	/// </summary>
 	private void Start () {
 		
@@ -26,8 +26,10 @@ public class CollectionView : MonoBehaviour {
 		if (Singleton<GrindManager>.Instance != null && Singleton<GrindManager>.Instance.JackpotArenaGrind != null) {
 			UpdateJackpotArenaGrindCollection();
 		}
-		Singleton<GrindManager>.Instance.OnCashGrindChanged += UpdateCashGrindCollection;
-		Singleton<GrindManager>.Instance.OnJackpotArenaGrindChanged += UpdateJackpotArenaGrindCollection;
+		if (Singleton<GrindManager>.Instance != null) {
+			Singleton<GrindManager>.Instance.OnCashGrindChanged += UpdateCashGrindCollection;
+			Singleton<GrindManager>.Instance.OnJackpotArenaGrindChanged += UpdateJackpotArenaGrindCollection;
+		}
 	}
 
 	private void OnDestroy () {
