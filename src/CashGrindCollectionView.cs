@@ -125,6 +125,14 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
 	private void UpdateView(int value)
 	{
 		_currentMilestone = value;
+		// A ring claimed in the row shown before left the grind events; the new row takes them again,
+		// once each.
+		Singleton<GrindManager>.Instance.OnCashGrindChanged -= UpdateMilestoneData;
+		Singleton<GrindManager>.Instance.OnCashGrindChanged += UpdateMilestoneData;
+		Singleton<GrindManager>.Instance.OnCashGrindPointsAdded -= OnCashGrindPointsAdded;
+		Singleton<GrindManager>.Instance.OnCashGrindPointsAdded += OnCashGrindPointsAdded;
+		Singleton<GrindManager>.Instance.OnCashGrindMilestoneClaimChanged -= OnMilestoneClaimed;
+		Singleton<GrindManager>.Instance.OnCashGrindMilestoneClaimChanged += OnMilestoneClaimed;
 		// The level also indexes the collection sprites, asset arrays and milestone list, so each
 		// must cover it.
 		_cardsCount = Singleton<GrindManager>.Instance.CashGrind.collection[_currentMilestone].levels_count;
@@ -213,7 +221,8 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
 	{
 		if (Singleton<GrindManager>.Instance)
 		{
-			// Once the ring is claimed, grind updates no longer reach this row.
+			// Once the ring is claimed, grind updates no longer reach this row, until it shows
+			// another collection.
 			Singleton<GrindManager>.Instance.OnCashGrindMilestoneClaimChanged -= OnMilestoneClaimed;
 			Singleton<GrindManager>.Instance.OnCashGrindChanged -= UpdateMilestoneData;
 			Singleton<GrindManager>.Instance.OnCashGrindPointsAdded -= OnCashGrindPointsAdded;

@@ -92,6 +92,12 @@ public class LobbyJobsTests : IDisposable
         Assert.True(Run(() => Find<Button>(ring, "_claimButton").gameObject.activeSelf), "ring not ready");
         Find<Button>(ring, "_claimButton").onClick.Invoke();
         Assert.True(Run(() => grind.CashGrind.collection[0].claimed && Chips() == chips + 2500), "ring not paid");
+        // The next ring's row: its first card fills with the next hands.
+        Singleton<ViewsManager>.Instance.ShowCashGrindCollectionView(grind.CashGrind.GetCurrentMilestone());
+        EngineLoop.RunFrame();
+        Progress(login, "hands=4");
+        CashGrindCard next = Lobby.Field<ScrollRect>(cash, "_scrollRect").content.GetComponentsInChildren<CashGrindCard>().Single(c => c.ItemNumber == 0);
+        Assert.True(Run(() => Find<Button>(next, "_claimButton").gameObject.activeSelf), "the next ring's first card not ready");
 
         // The arena collection's first cup: 50 of 50 points.
         ArenaGrindCollectionView arena = Prefab<ArenaGrindCollectionView>(Views().ArenaGrindCollectionView, view =>
