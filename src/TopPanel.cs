@@ -94,8 +94,8 @@ public class TopPanel : MonoBehaviour
         _shopBigButton.onClick.AddListener(OpenGamechipsShop);
         _settingsButton.onClick.AddListener(OnSettingsClick);
 
-        // Disabled until the mission list reports an add or remove. Updates alone never re-enable
-        // it.
+        // Disabled until the mission list is read below or reports an add or remove. Updates alone
+        // never re-enable it.
         _missionsButton.interactable = false;
         _specialOfferActive.gameObject.SetActive(false);
 
@@ -125,8 +125,11 @@ public class TopPanel : MonoBehaviour
         Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.ItemAdded += OnMissionAdded;
         Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.ItemUpdated += OnMissionUpdated;
         Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.ItemRemoved += OnMissionRemoved;
+        UpdateMissions();
+        ActiveMissionButton();
         
         Singleton<SpecialOfferManager>.Instance.OnFirstTimeSubOfferReady += FirstTimeSubOfferDataChange;
+        FirstTimeSubOfferDataChange();
 
         Singleton<ShopService>.Instance.OnShopReady += OnShopReady;
         // The shop buttons stay non-interactive until the shop reports it can be shown.

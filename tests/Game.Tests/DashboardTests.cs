@@ -37,8 +37,10 @@ public class DashboardTests
         Assert.Equal(new[] { "play", "tournaments", "career", "news" }, menu.Select(item => item.RootView.ViewName));
         Assert.Equal(BottomMenuButton.ButtonColor.RED, menu[3].MenuButtonColor);
 
-        // The top panel, as the game scene holds it: the player's chips, gold and level.
+        // The top panel, as the game scene holds it: the player's chips, gold and level, and the missions button.
+        Assert.True(Lobby.Run(() => DashboardModelsContainer.Instance.MissionsModel.MissionList.Count > 0), "no missions");
         TopPanel top = new GameObject("TopPanel").AddComponent<TopPanel>();
+        Assert.True(Lobby.Find<Button>(top, "_missionsButton").interactable);
         PlayerInfoMoney money = PlayerManager.Instance.OurPlayerInfoMoney;
         Text chips = Lobby.Find<Text>(top, "_gamechipsAnimatedCounter");
         Assert.True(Lobby.Run(() => chips.text == Utilities.FormatMoneyDelimiter(money.Gamechips.Value)), "chips shown: " + chips.text);
