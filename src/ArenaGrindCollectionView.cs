@@ -177,8 +177,8 @@ public class ArenaGrindCollectionView : View<ArenaGrindCollectionModel, ArenaGri
 		else
 		{
 			int milestonePercent = grind.GetCurrentMilestonePercent();
-			// Claim appears only at exactly 100 percent; Play more is shown otherwise.
-			bool milestoneIsCompleted = milestonePercent == 100;
+			// Claim appears from 100 percent on; Play more is shown otherwise.
+			bool milestoneIsCompleted = milestonePercent >= 100;
 
 			_progressPanel.SetActive(true);
 			_prizesPanel.SetActive(true);

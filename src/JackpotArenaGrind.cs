@@ -18,8 +18,8 @@ public class JackpotArenaGrind
     public bool IsCurrentMilestoneCompleted()
     {
         // Because of the int truncation, 99.9% still counts as not completed. Points above the
-        // requirement give more than 100, which also fails this exact check.
-        return GetCurrentMilestonePercent() == 100;
+        // requirement give more than 100, which counts as completed too.
+        return GetCurrentMilestonePercent() >= 100;
     }
 
     public int GetCurrentMilestonePercent()

@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Lobby state as the lobby's messages fill it (fed to a lobby connection, as the server sends
 /// them), read through src's own views and rules: the default stake, the arenas the player can
-/// drop to, the missions, the contextual offer.
+/// drop to, the missions, the arena cups, the contextual offer.
 /// </summary>
 [Collection("Server")]
 public class LobbyStateTests : IDisposable
@@ -144,6 +144,23 @@ public class LobbyStateTests : IDisposable
         // A slot sent with neither target nor counter is updated too.
         _lobby.HandleMessage(GameLogic("missions", Missions(5, now + 3600, 0)));
         Assert.Equal(0, missions.Find(m => m.Slot == 1).Target);
+    }
+
+    [Fact]
+    public void ArenaPointsPastTheCupsRequirementCompleteItAndOfferItsClaim()
+    {
+        _lobby.HandleMessage(GameLogic("cash_grind",
+            "{\"collection\":[{\"item\":\"ring_1\",\"claimed\":false,\"levels_count\":1,\"prizes\":[]}]," +
+            "\"milestone\":[{\"item\":\"card_1\",\"claimed\":false,\"points_required\":100,\"points\":0,\"prizes\":[]}]," +
+            "\"arena_collection\":[{\"item\":\"cup_1\",\"claimed\":false,\"prizes\":[]}],\"arena_milestone\":{\"points\":60,\"points_required\":50}}"));
+
+        Assert.True(Singleton<GrindManager>.Instance.JackpotArenaGrind.IsCurrentMilestoneCompleted());
+        ArenaGrindCollectionView view = Lobby.AddUnder<ArenaGrindCollectionView>(null, v =>
+        {
+            Lobby.SetField(v, "_arenaGrindIds", new[] { "IDS_CUP_1" });
+            Lobby.SetField(v, "_arenaGrindIcons", new Sprite[1]);
+        });
+        Assert.True(Lobby.Find<Button>(view, "_claim").gameObject.activeSelf);
     }
 
     [Fact]
