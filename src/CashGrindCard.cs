@@ -151,7 +151,7 @@ public class CashGrindCard : CashGrindItem
 
 	protected override void UpdateCard()
 	{
-		_cardImage.color = _claimed ? Color.clear : _inactiveColor;
+		_cardImage.color = _locked ? _inactiveColor : Color.white;
 		_line.SetActive(_active);
 		_prizePanel.SetActive(_active);
 		_vipPoints.gameObject.SetActive(_active);

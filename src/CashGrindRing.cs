@@ -69,7 +69,7 @@ public class CashGrindRing : CashGrindItem
 
 	protected override void UpdateCard()
 	{
-		_ringImage.color = _claimed ? Color.clear : _inactiveColor;
+		_ringImage.color = _locked ? _inactiveColor : Color.white;
 
 		_padlock.gameObject.SetActive(_locked);
 		_claimButton.gameObject.SetActive(_active);

@@ -75,6 +75,8 @@ public class LobbyJobsTests : IDisposable
         {
             Lobby.SetField(view, "_collectionAssets", Enumerable.Range(0, 4).Select(i => new CashCollectionMilestoneAssets { CardSprites = new Sprite[5] }).ToArray());
             Lobby.SetField(view, "_collectionSprites", new System.Collections.Generic.List<Sprite>(new Sprite[4]));
+            Lobby.SetField(Lobby.Field<CashGrindCard>(view, "_cashGrindCardPrefab"), "_inactiveColor", Color.gray);
+            Lobby.SetField(Lobby.Field<CashGrindRing>(view, "_cashGrindRingPrefab"), "_inactiveColor", Color.gray);
         });
         Singleton<ViewsManager>.Instance.ShowCashGrindCollectionView(grind.CashGrind.GetCurrentMilestone());
         EngineLoop.RunFrame();
@@ -88,16 +90,22 @@ public class LobbyJobsTests : IDisposable
             Assert.True(Run(() => grind.CashGrind.milestone[card.ItemNumber].claimed), "level " + card.ItemNumber + " not claimed");
         }
         Assert.True(Run(() => Chips() == chips + 100 + 200 + 300 + 400 + 500), "levels not paid");
+        // Claimed cards keep their art, untinted.
+        Assert.True(Run(() => cards.All(card => Lobby.Field<Image>(card, "_cardImage").color == Color.white)), "a claimed card's art is gone");
         CashGrindRing ring = Lobby.Field<ScrollRect>(cash, "_scrollRect").content.GetComponentInChildren<CashGrindRing>();
         Assert.True(Run(() => Find<Button>(ring, "_claimButton").gameObject.activeSelf), "ring not ready");
         Find<Button>(ring, "_claimButton").onClick.Invoke();
         Assert.True(Run(() => grind.CashGrind.collection[0].claimed && Chips() == chips + 2500), "ring not paid");
+        Assert.True(Run(() => Lobby.Field<Image>(ring, "_ringImage").color == Color.white), "the claimed ring's art is gone");
         // The next ring's row: its first card fills with the next hands.
         Singleton<ViewsManager>.Instance.ShowCashGrindCollectionView(grind.CashGrind.GetCurrentMilestone());
         EngineLoop.RunFrame();
         Progress(login, "hands=4");
         CashGrindCard next = Lobby.Field<ScrollRect>(cash, "_scrollRect").content.GetComponentsInChildren<CashGrindCard>().Single(c => c.ItemNumber == 0);
         Assert.True(Run(() => Find<Button>(next, "_claimButton").gameObject.activeSelf), "the next ring's first card not ready");
+        // The active card untinted, the locked ones tinted.
+        Assert.Equal(Color.white, Lobby.Field<Image>(next, "_cardImage").color);
+        Assert.Equal(Color.gray, Lobby.Field<Image>(next.transform.parent.GetComponentsInChildren<CashGrindCard>().Single(c => c.ItemNumber == 4), "_cardImage").color);
 
         // The arena collection's first cup: 50 of 50 points.
         ArenaGrindCollectionView arena = Prefab<ArenaGrindCollectionView>(Views().ArenaGrindCollectionView, view =>
