@@ -150,9 +150,9 @@ public class ChoosePreliminaryButtonView : View<ChooseArenaButtonModel, EmptyCon
             _signedPlayers.text = "1/" + Model.PlayersMax.ToString();
 
             long serverTime = TimeUtils.GetCurrentServerTime();
-            // The ticket flag is true once server time reaches FreeEntryTimestamp. Free entry is
-            // always passed as false here. This dereferences _arenaModel without a null check.
-            OnClick(_arenaName, serverTime >= _arenaModel.FreeEntryTimestamp, false);
+            // The ticket flag is true once server time reaches FreeEntryTimestamp, and false with no
+            // arena model. Free entry is always passed as false here.
+            OnClick(_arenaName, _arenaModel != null && serverTime >= _arenaModel.FreeEntryTimestamp, false);
         }
     }
 

@@ -98,12 +98,13 @@ public class JackpotArenaPrizeWindowView : BaseWindowView<JackpotArenaPrizeWindo
 
     private void PreparationToAnimation()
     {
-        // Shares the model's list, so the Sort in SetupPrizesItems also reorders Model.PrizesList.
+        // Shares the model's list, so the Sort here and in SetupPrizesItems also reorders
+        // Model.PrizesList.
         _prizeList = Model.PrizesList;
         _maxPrizeText.text = Utilities.FormatMoneyDelimiter(Model.MaxPrize());
-        // The lists must be built before SetupPrizesItems sorts _prizeList.
-        // CreateRandomMultiplierList reads _prizeList by index, so with the shared list the
-        // multiplier counts follow the order the model supplies.
+        // CreateRandomMultiplierList reads _prizeList by index, so it is sorted first: the
+        // multiplier counts follow the prizes' rank, not the order the model supplies.
+        _prizeList.Sort();
         CreateRandomMultiplierList();
         ShuffleRandomMultiplierList();
     }
