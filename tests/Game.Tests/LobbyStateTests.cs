@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Lobby state as the lobby's messages fill it (fed to a lobby connection, as the server sends
 /// them), read through src's own views and rules: the default stake, the arenas the player can
-/// drop to, the missions, the contextual offer, the friends list, the VIP levels.
+/// drop to, the missions, the arena cups, the contextual offer, the friends list, the VIP levels.
 /// </summary>
 [Collection("Server")]
 public class LobbyStateTests : IDisposable
@@ -172,6 +172,27 @@ public class LobbyStateTests : IDisposable
         Assert.False(updated.Abortable);
         Assert.Contains("Win", updated.Description);
         Assert.Equal(1, Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionsReadyToClaim);
+
+        // A slot sent with neither target nor counter is updated too.
+        _lobby.HandleMessage(GameLogic("missions", Missions(5, now + 3600, 0)));
+        Assert.Equal(0, missions.Find(m => m.Slot == 1).Target);
+    }
+
+    [Fact]
+    public void ArenaPointsPastTheCupsRequirementCompleteItAndOfferItsClaim()
+    {
+        _lobby.HandleMessage(GameLogic("cash_grind",
+            "{\"collection\":[{\"item\":\"ring_1\",\"claimed\":false,\"levels_count\":1,\"prizes\":[]}]," +
+            "\"milestone\":[{\"item\":\"card_1\",\"claimed\":false,\"points_required\":100,\"points\":0,\"prizes\":[]}]," +
+            "\"arena_collection\":[{\"item\":\"cup_1\",\"claimed\":false,\"prizes\":[]}],\"arena_milestone\":{\"points\":60,\"points_required\":50}}"));
+
+        Assert.True(Singleton<GrindManager>.Instance.JackpotArenaGrind.IsCurrentMilestoneCompleted());
+        ArenaGrindCollectionView view = Lobby.AddUnder<ArenaGrindCollectionView>(null, v =>
+        {
+            Lobby.SetField(v, "_arenaGrindIds", new[] { "IDS_CUP_1" });
+            Lobby.SetField(v, "_arenaGrindIcons", new Sprite[1]);
+        });
+        Assert.True(Lobby.Find<Button>(view, "_claim").gameObject.activeSelf);
     }
 
     [Fact]
@@ -251,11 +272,11 @@ public class LobbyStateTests : IDisposable
             ",\"Prizes\":[" + buyin * 10 + "]}";
     }
 
-    private static string Missions(int counter, long abortBlock)
+    private static string Missions(int counter, long abortBlock, int tablesTarget = 3)
     {
         return "{\"abort_block_timestamp\":" + abortBlock + ",\"missions\":[" +
             "{\"id\":\"win_hands\",\"slot\":0,\"counter\":" + counter + ",\"target\":5,\"group\":\"active\",\"prize_type\":\"gc\",\"prize_value\":1000,\"deadline_timestamp\":0,\"vip_points\":1,\"abortable\":0}," +
-            "{\"id\":\"play_tables\",\"slot\":1,\"counter\":0,\"target\":3,\"group\":\"active\",\"prize_type\":\"gc\",\"prize_value\":500,\"deadline_timestamp\":0,\"vip_points\":1,\"abortable\":0}]}";
+            "{\"id\":\"play_tables\",\"slot\":1,\"counter\":0,\"target\":" + tablesTarget + ",\"group\":\"active\",\"prize_type\":\"gc\",\"prize_value\":500,\"deadline_timestamp\":0,\"vip_points\":1,\"abortable\":0}]}";
     }
 
     private static string Bundles(List<IAPItemDetails> items, string currency)
