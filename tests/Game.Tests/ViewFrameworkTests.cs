@@ -149,10 +149,10 @@ public class ViewFrameworkTests : IDisposable
     [Fact]
     public void TheConnectionLoaderShownAgainWithinItsHidesDelayStaysOpen()
     {
-        // The loader's count is static: a show and its hide first leave it closed.
-        ConnectionLoaderService.ShowConnectionLoader();
-        ConnectionLoaderService.HideConnectionLoader();
-        EngineLoop.Run(null, 1.5f);
+        // The loader's count and state are static, and an earlier test may have left them set: they
+        // start closed here, as on a new start.
+        typeof(ConnectionLoaderService).GetField("_viewCounter", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        typeof(ConnectionLoaderService).GetField("_connectionLoaderVisible", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 
         ConnectionLoaderService.ShowConnectionLoader();
         ConnectionLoaderView loader = UnityEngine.Object.FindObjectOfType<ConnectionLoaderView>();
