@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// A feed of the portal's games API (games_api.php on xmlHost), chosen by its "action" parameter.
@@ -17,5 +18,20 @@ public class GDAPIDataFeed : DataFeedBase
 	{
 		Uri uri = new Uri(_xmlHost);
 		return uri.AbsoluteUri + "games_api.php?";
+	}
+
+	/// <summary>
+	/// The reply as JSON, or null when it is not JSON.
+	/// </summary>
+	protected static JToken TryParse(string payload)
+	{
+		try
+		{
+			return JToken.Parse(payload);
+		}
+		catch (Exception)
+		{
+			return null;
+		}
 	}
 }

@@ -43,12 +43,8 @@ public class GDRegistrationFeed : GDAPIDataFeed
     /// </summary>
     void Parse(string payload, Action<string> onSuccess, Action<string> onError)
     {
-        JObject outcomes;
-        try
-        {
-            outcomes = JObject.Parse(payload);
-        }
-        catch (Exception)
+        JObject outcomes = TryParse(payload) as JObject;
+        if (outcomes == null)
         {
             onError("Unknown Error. Try again.");
             return;

@@ -32,18 +32,10 @@ public class LoginProposalFeed : GDAPIDataFeed
 
     void Parse(string payload, Action<string> onSuccess, Action<string> onError)
     {
-        JToken feedToken;
-        try
-        {
-            feedToken = JToken.Parse(payload);
-        }
-        catch (Exception)
-        {
-            onError("LoginProposalFeed error");
-            return;
-        }
+        JToken feedToken = TryParse(payload);
 
-        switch (feedToken.Type)
+        // A reply that is not JSON goes to the default case.
+        switch (feedToken?.Type)
         {
             case JTokenType.Array when feedToken.HasValues:
                 {

@@ -35,12 +35,8 @@ public class NewAccountValidationFeed : GDAPIDataFeed
 
     void Parse(string payload, Action<string> onSuccess, Action<string> onError, string email)
     {
-        JObject outcomes;
-        try
-        {
-            outcomes = JObject.Parse(payload);
-        }
-        catch (Exception)
+        JObject outcomes = TryParse(payload) as JObject;
+        if (outcomes == null)
         {
             onError("Unknown Error. Try again.");
             return;

@@ -34,12 +34,8 @@ public class PasswordRemindFeed : GDAPIDataFeed
 
     void Parse(string payload, Action<string> onSuccess, Action<int, string> onError)
     {
-        JObject outcomes;
-        try
-        {
-            outcomes = JObject.Parse(payload);
-        }
-        catch (Exception)
+        JObject outcomes = TryParse(payload) as JObject;
+        if (outcomes == null)
         {
             onError(-1, "Unknown error");
             return;
