@@ -50,10 +50,8 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
 	protected override void Bind()
 	{
 		base.Bind();
-		Singleton<GrindManager>.Instance.OnCashGrindChanged += UpdateMilestoneData;
-		Singleton<GrindManager>.Instance.OnCashGrindPointsAdded += OnCashGrindPointsAdded;
-		Singleton<GrindManager>.Instance.OnCashGrindMilestoneClaimChanged += OnMilestoneClaimed;
-		// The second argument passes the current Level at once, which builds the first collection.
+		// The second argument passes the current Level at once, which builds the first collection
+		// and takes the grind events.
 		Model.Level.AddListener(UpdateView, true);
 	}
 
@@ -125,8 +123,8 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
 	private void UpdateView(int value)
 	{
 		_currentMilestone = value;
-		// A ring claimed in the row shown before left the grind events; the new row takes them again,
-		// once each.
+		// Each collection shown takes the grind events, once each, also after a ring claimed in the
+		// row shown before left them.
 		Singleton<GrindManager>.Instance.OnCashGrindChanged -= UpdateMilestoneData;
 		Singleton<GrindManager>.Instance.OnCashGrindChanged += UpdateMilestoneData;
 		Singleton<GrindManager>.Instance.OnCashGrindPointsAdded -= OnCashGrindPointsAdded;
