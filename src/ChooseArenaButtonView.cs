@@ -204,7 +204,6 @@ public class ChooseArenaButtonView : View<ChooseArenaButtonModel, EmptyControlle
     {
         if (OnClick != null)
         {
-            long serverTime = TimeUtils.GetCurrentServerTime();
             _button.onClick.AddListener(OnClickButton);
         }
 
@@ -259,7 +258,6 @@ public class ChooseArenaButtonView : View<ChooseArenaButtonModel, EmptyControlle
     {
         if (OnClick != null)
         {
-            long serverTime = TimeUtils.GetCurrentServerTime();
             // The bronze count below goes up locally right after the click is reported, before the
             // server stats catch up. This feeds the Mathf.Max in UpdateLockPanel.
             OnClick(_arenaName, _ticketEntry, _freeEntry);

@@ -55,7 +55,6 @@ public class ChoosePreliminaryButtonView : View<ChooseArenaButtonModel, EmptyCon
     {
         if (OnClick != null)
         {
-            long serverTime = TimeUtils.GetCurrentServerTime();
             _button.onClick.AddListener(OnClickButton);
         }
 
