@@ -48,7 +48,7 @@ public class RebuyWindowView : BaseWindowView<RebuyWindowModel, RebuyWindowContr
         base.Bind();
 
         // Bit 9 decides the bankrupt path here and the decline-on-back path in OnBackAction.
-        var isBankrupt = Model.TableActionButtons[9];
+        var isBankrupt = Model.TableActionButtons[(int)TablePlayerActionType.REBUY_DOUBLE];
         // The double price appears on the double rebuy and rebuy-plus-add-on labels; the rebuy
         // and add-on labels show the single rebuy price.
         var doubleRebuy = Utilities.FormatMoneyShort(Model.Rebuy * 2, String.Empty, String.Empty);
@@ -118,7 +118,7 @@ public class RebuyWindowView : BaseWindowView<RebuyWindowModel, RebuyWindowContr
     public override void OnBackAction()
     {
         // When bit 9 is set, going back sends an explicit decline before the window closes.
-        if (Model.TableActionButtons[9])
+        if (Model.TableActionButtons[(int)TablePlayerActionType.REBUY_DOUBLE])
         {
             Controller.SendRebuyRequest(Model, UserCommandType.EUCMD_TOURNAMENT_DONT_REBUY, _showWindowSource);
         }
@@ -128,12 +128,12 @@ public class RebuyWindowView : BaseWindowView<RebuyWindowModel, RebuyWindowContr
 
     private void UpdateButtons(long ourMoney)
     {
-        _rebuyButton.gameObject.SetActive(Model.TableActionButtons[8] && !(ourMoney < Model.Rebuy));
+        _rebuyButton.gameObject.SetActive(Model.TableActionButtons[(int)TablePlayerActionType.REBUY] && !(ourMoney < Model.Rebuy));
         // Options that cost twice the rebuy need OurMoney of at least Rebuy * 2; for example Rebuy
         // 100 needs 200.
-        _doubleRebuyButton.gameObject.SetActive(Model.TableActionButtons[9] && !(ourMoney < Model.Rebuy * 2));
-        _addonButton.gameObject.SetActive(Model.TableActionButtons[10] && !(ourMoney < Model.Rebuy));
-        _rebuyAddonButton.gameObject.SetActive(Model.TableActionButtons[11] && !(ourMoney < Model.Rebuy * 2));
+        _doubleRebuyButton.gameObject.SetActive(Model.TableActionButtons[(int)TablePlayerActionType.REBUY_DOUBLE] && !(ourMoney < Model.Rebuy * 2));
+        _addonButton.gameObject.SetActive(Model.TableActionButtons[(int)TablePlayerActionType.ADDON] && !(ourMoney < Model.Rebuy));
+        _rebuyAddonButton.gameObject.SetActive(Model.TableActionButtons[(int)TablePlayerActionType.REBUY_PLUS_ADDON] && !(ourMoney < Model.Rebuy * 2));
         // The chip shop button shows only when no purchase option is visible.
         _buyGamechipsButton.gameObject.SetActive(!_rebuyButton.gameObject.activeSelf && !_doubleRebuyButton.gameObject.activeSelf && !_addonButton.gameObject.activeSelf && !_rebuyAddonButton.gameObject.activeSelf);
     }
