@@ -40,7 +40,7 @@ public class RebuyWindowController<TModel> : Controller<TModel> where TModel : M
         string actionName = (request == UserCommandType.EUCMD_TOURNAMENT_ADDON || request == UserCommandType.EUCMD_TOURNAMENT_REBUY_PLUS_ADDON) ?
             "addon" : "rebuy";
         // Add-on and rebuy-plus-add-on report StackAddon; every other command reports StackRebuy.
-        int pieStackShare = (actionName == "rebuy") ? model.StackRebuy : model.StackAddon;
-        AnalyticsManager.Instance.Send(SolmeLix.Instance.CreateRebuyAddonEvent(model.TournamentID, actionName, model.Rebuy, pieStackShare, source));
+        int stack = (actionName == "rebuy") ? model.StackRebuy : model.StackAddon;
+        AnalyticsManager.Instance.Send(SolmeLix.Instance.CreateRebuyAddonEvent(model.TournamentID, actionName, model.Rebuy, stack, source));
     }
 }
