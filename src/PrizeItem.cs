@@ -29,41 +29,41 @@ public class PrizeItem : MonoBehaviour
     /// </summary>
     public void SetPrize(TournamentPrizeType prizeType, long prizeValue)
     {
-        Sprite m_sprite = null;
+        Sprite sprite = null;
 
         switch (prizeType)
         {
             case TournamentPrizeType.ETP_GAME_CHIPS:
-                m_sprite = _gamechipsSprite;
+                sprite = _gamechipsSprite;
                 break;
             case TournamentPrizeType.ETP_GIFT_POINTS:
-                m_sprite = _goldSprite;
+                sprite = _goldSprite;
                 break;
             case TournamentPrizeType.ETP_POKER_TICKET_BRONZE_ARENA:
-                m_sprite = _bronzeTicketSprite;
+                sprite = _bronzeTicketSprite;
                 break;
             case TournamentPrizeType.ETP_POKER_TICKET_SILVER_ARENA:
-                m_sprite = _silverTicketSprite;
+                sprite = _silverTicketSprite;
                 break;
             case TournamentPrizeType.ETP_POKER_TICKET_GOLDEN_ARENA:
-                m_sprite = _goldenTicketSprite;
+                sprite = _goldenTicketSprite;
                 break;
             case TournamentPrizeType.ETP_VIP_POINTS:
-                m_sprite = _vipSprite;
+                sprite = _vipSprite;
                 break;
             case TournamentPrizeType.ETP_BUYIN:
-                m_sprite = _buyinSprite;
+                sprite = _buyinSprite;
                 break;
         }
 
-        if (m_sprite == null)
+        if (sprite == null)
         {
             _image.color = Color.clear;
         }
         else
         {
             _image.color = Color.white;
-            _image.sprite = m_sprite;
+            _image.sprite = sprite;
             // The image is resized to the new sprite because the prize sprites can differ in size.
             _image.SetNativeSize();
         }
