@@ -82,7 +82,7 @@ public class FacebookProvider : ISocialProvider
             {
                 // Code 1000 is used both for a failed init and for a login error other than a
                 // cancel.
-                _onError.Invoke(1000, "Failed to Initialize the Facebook SDK");
+                _onError.Invoke((int)ErrorCode.INTERNAL_ERROR, "Failed to Initialize the Facebook SDK");
             }
         }
     }
@@ -106,11 +106,11 @@ public class FacebookProvider : ISocialProvider
                 {
                     // Cancellation gets its own code, 1003, so callers can tell it apart from a
                     // real failure.
-                    _onError.Invoke(1003, "User cancelled login");
+                    _onError.Invoke((int)ErrorCode.USER_CANCELED, "User cancelled login");
                 }
                 else
                 {
-                    _onError.Invoke(1000, string.IsNullOrEmpty(result.Error) ? "Unknown error" : result.Error);
+                    _onError.Invoke((int)ErrorCode.INTERNAL_ERROR, string.IsNullOrEmpty(result.Error) ? "Unknown error" : result.Error);
                 }
             }
         }

@@ -41,7 +41,7 @@ public class NewGuestAccountFeed : GDAPIDataFeed
         catch (Exception)
         {
             // Errors are reported as the Token stage, and 1002 is also used for missing fields.
-            onError?.Invoke(LoginManager.Stage.Token, 1002, $"Exception during parsing");
+            onError?.Invoke(LoginManager.Stage.Token, (int)ErrorCode.INVALID_DATA, $"Exception during parsing");
             return;
         }
 
@@ -54,7 +54,7 @@ public class NewGuestAccountFeed : GDAPIDataFeed
 
         if (string.IsNullOrEmpty(result.login) || string.IsNullOrEmpty(result.password))
         {
-            onError?.Invoke(LoginManager.Stage.Token, 1002, $"Required parameters not found: login, password");
+            onError?.Invoke(LoginManager.Stage.Token, (int)ErrorCode.INVALID_DATA, $"Required parameters not found: login, password");
         }
         else
         {

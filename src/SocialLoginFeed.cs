@@ -32,7 +32,7 @@ public class SocialLoginFeed : GDAPIDataFeed
 		{
 			if (onError != null)
 			{
-				onError(1001, "Connection failed");
+				onError((int)ErrorCode.CONNECTION_FAILED, "Connection failed");
 			}
 		}, 1);
 	}
@@ -50,7 +50,7 @@ public class SocialLoginFeed : GDAPIDataFeed
 		{
 			if (onError != null)
 			{
-				onError(1002, "Exception during parsing");
+				onError((int)ErrorCode.INVALID_DATA, "Exception during parsing");
 			}
 			return;
 		}
@@ -83,7 +83,7 @@ public class SocialLoginFeed : GDAPIDataFeed
 		}
 		else if (onError != null)
 		{
-			onError(1002, "Required parameters not found: playerId, login, sid");
+			onError((int)ErrorCode.INVALID_DATA, "Required parameters not found: playerId, login, sid");
 		}
 	}
 }
