@@ -230,7 +230,7 @@ public class LoginManager : Singleton<LoginManager>
 	{
 		while (true)
 		{
-			yield return new WaitForSeconds(600f);
+			yield return new WaitForSeconds(KEEP_ALIVE_INTERVAL);
 			KeepAliveSessionFeed keepAliveFeed = new KeepAliveSessionFeed(_xmlHost, _gameNumber);
 			keepAliveFeed.RequestAsync(_playerId, _sid);
 		}

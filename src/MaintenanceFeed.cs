@@ -20,7 +20,7 @@ public class MaintenanceFeed : GDAPIDataFeed
 		{
 			MaintenanceInfo maintenanceInfo = new MaintenanceInfo();
 			maintenanceInfo.InProgress = true;
-			maintenanceInfo.End = TimeUtils.GetTimestampNow() + 3600;
+			maintenanceInfo.End = TimeUtils.GetTimestampNow() + TimeUtils.SECOND_PER_HOUR;
 			onComplete(maintenanceInfo);
 		}, 1);
 	}

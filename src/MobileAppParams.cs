@@ -22,7 +22,7 @@ public class MobileAppParams : Singleton<MobileAppParams>
     public bool IsTexas
     {
         // Game number 3000 is Texas; every other value, including 3001, is not.
-        get { return _gameNumber == 3000; }
+        get { return _gameNumber == Constants.GAME_TYPE_TEXAS_HOLDEM; }
     }
 
     /// <summary>
@@ -80,7 +80,7 @@ public class MobileAppParams : Singleton<MobileAppParams>
     /// </summary>
     public void SetAffiliate()
     {
-        bool isTexas = _gameNumber == 3000;
+        bool isTexas = _gameNumber == Constants.GAME_TYPE_TEXAS_HOLDEM;
         // This reads _gameNumber, so it gives the right result only after Awake has set it.
         _affiliateId = isTexas ? 400385 : 400386;
     }
@@ -89,6 +89,6 @@ public class MobileAppParams : Singleton<MobileAppParams>
     {
         // An application identifier that contains "omaha" selects 3001; everything else falls back
         // to 3000.
-        _gameNumber = Application.identifier.Contains("omaha") ? 3001 : 3000;
+        _gameNumber = Application.identifier.Contains("omaha") ? Constants.GAME_TYPE_OMAHA : Constants.GAME_TYPE_TEXAS_HOLDEM;
     }
 }
