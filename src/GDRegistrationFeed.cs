@@ -43,17 +43,17 @@ public class GDRegistrationFeed : GDAPIDataFeed
     /// </summary>
     void Parse(string payload, Action<string> onSuccess, Action<string> onError)
     {
-        JObject outcomes = TryParse(payload) as JObject;
-        if (outcomes == null)
+        JObject feedData = TryParse(payload) as JObject;
+        if (feedData == null)
         {
             onError("Unknown Error. Try again.");
             return;
         }
-        JToken proceeded = outcomes.GetValue("errors");
+        JToken errors = feedData.GetValue("errors");
 
-        if (proceeded is JArray)
+        if (errors is JArray)
         {
-            JArray array = proceeded as JArray;
+            JArray array = errors as JArray;
 
             // An empty error list is treated as failure, since it carries no login to return.
             if (array.Count == 0)
@@ -78,17 +78,17 @@ public class GDRegistrationFeed : GDAPIDataFeed
         else
         {
             // A reply without errors is read as an empty error object.
-            if (proceeded == null || !proceeded.HasValues)
+            if (errors == null || !errors.HasValues)
             {
                 onError("Unknown Error. Try again.");
             }
-            else if(proceeded.Value<int>("error") == 0)
+            else if(errors.Value<int>("error") == 0)
             {
-                onSuccess(proceeded.Value<string>("login"));
+                onSuccess(errors.Value<string>("login"));
             }
             else
             {
-                onError(proceeded.Value<string>("msg"));
+                onError(errors.Value<string>("msg"));
             }
         }
     }

@@ -35,19 +35,19 @@ public class NewAccountValidationFeed : GDAPIDataFeed
 
     void Parse(string payload, Action<string> onSuccess, Action<string> onError, string email)
     {
-        JObject outcomes = TryParse(payload) as JObject;
-        if (outcomes == null)
+        JObject feedData = TryParse(payload) as JObject;
+        if (feedData == null)
         {
             onError("Unknown Error. Try again.");
             return;
         }
 
-        JToken proceeded = outcomes.GetValue("errors");
+        JToken errors = feedData.GetValue("errors");
 
         // A reply without errors is read as an empty error object.
-        if (proceeded != null && proceeded.Type == JTokenType.Array)
+        if (errors != null && errors.Type == JTokenType.Array)
         {
-            JArray array = proceeded as JArray;
+            JArray array = errors as JArray;
 
             // An empty array means the reply cannot be read, not that the check passed.
             if (array.Count == 0)
@@ -70,19 +70,19 @@ public class NewAccountValidationFeed : GDAPIDataFeed
         }
         else
         {
-            if (proceeded == null || !proceeded.HasValues)
+            if (errors == null || !errors.HasValues)
             {
                 onError("Unknown Error. Try again.");
             }
             else
             {
-                if (proceeded.Value<int>("error") == 0)
+                if (errors.Value<int>("error") == 0)
                 {
                     onSuccess(email);
                 }
                 else
                 {
-                    onError(proceeded.Value<string>("msg"));
+                    onError(errors.Value<string>("msg"));
                 }
             }
         }

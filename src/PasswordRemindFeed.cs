@@ -34,17 +34,17 @@ public class PasswordRemindFeed : GDAPIDataFeed
 
     void Parse(string payload, Action<string> onSuccess, Action<int, string> onError)
     {
-        JObject outcomes = TryParse(payload) as JObject;
-        if (outcomes == null)
+        JObject feedData = TryParse(payload) as JObject;
+        if (feedData == null)
         {
             onError(-1, "Unknown error");
             return;
         }
-        JToken proceeded = outcomes.GetValue("errors");
+        JToken errors = feedData.GetValue("errors");
 
-        if (proceeded != null && proceeded.Type == JTokenType.Array)
+        if (errors != null && errors.Type == JTokenType.Array)
         {
-            JArray array = proceeded as JArray;
+            JArray array = errors as JArray;
 
             if (array.Count == 0)
             {
@@ -70,17 +70,17 @@ public class PasswordRemindFeed : GDAPIDataFeed
         }
         else
         {
-            if (proceeded == null || !proceeded.HasValues)
+            if (errors == null || !errors.HasValues)
             {
                 onError(-2, "Unknown error");
             }
-            else if (proceeded.Value<int>("error") == 0)
+            else if (errors.Value<int>("error") == 0)
             {
                 onSuccess("Remind action finished successfully");
             }
             else
             {
-                onError(proceeded.Value<int>("error"), proceeded.Value<string>("msg"));
+                onError(errors.Value<int>("error"), errors.Value<string>("msg"));
             }
         }
     }
