@@ -50,8 +50,8 @@ public class RemindPasswordView : MobileAuthenticationView
         _remindButton.onClick.AddListener(() =>
         {
             UpdateFade(true);
-            var remindStartMenu = Singleton<MobileAppParams>.Instance.GetStartParams();
-            var passwordRemindFeed = new PasswordRemindFeed(remindStartMenu.XmlHost, remindStartMenu.GameNumber);
+            var startParams = Singleton<MobileAppParams>.Instance.GetStartParams();
+            var passwordRemindFeed = new PasswordRemindFeed(startParams.XmlHost, startParams.GameNumber);
             passwordRemindFeed.RequestAsync(OnSuccess, OnError, _nickOrEmail.text);
         });
 
