@@ -27,8 +27,7 @@ public class Glower : MonoBehaviour
     {
         KillTweens();
 
-        var tmpColor = new Color(_glowImage.color.r, _glowImage.color.g, _glowImage.color.b, 0);
-        _glowImage.color = tmpColor;
+        _glowImage.color = new Color(_glowImage.color.r, _glowImage.color.g, _glowImage.color.b, 0);
 
         _glowImage.transform.localScale = _startScale;
         gameObject.SetActive(true);

@@ -76,8 +76,7 @@ public class TimeUtils
     public static DateTime ConvertTimestampToLocalDateTime(long timestamp)
     {
          System.DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-         TimeSpan timeSpan = TimeSpan.FromSeconds(timestamp);
-         dtDateTime = dtDateTime.Add(timeSpan);
+         dtDateTime = dtDateTime.Add(TimeSpan.FromSeconds(timestamp));
          return dtDateTime.ToLocalTime();
     }
     

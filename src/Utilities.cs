@@ -264,8 +264,7 @@ public static class Utilities
         }
         
         double ready = Math.Pow(2, level);
-        double result = (ready - lvlMin) / (lvlMax - lvlMin);
-        return result;
+        return (ready - lvlMin) / (lvlMax - lvlMin);
     }
 
     public static string GetPath(Transform tr)

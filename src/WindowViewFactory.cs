@@ -43,8 +43,7 @@ public class WindowViewFactory : Singleton<WindowViewFactory>
 
     public TableCountLimitExceededWindowView CreateTableCountLimitExceededWindow()
     {
-        var window = _tableCountLimitExceededWindowView.Instantiate() as TableCountLimitExceededWindowView;
-        return window;
+        return _tableCountLimitExceededWindowView.Instantiate() as TableCountLimitExceededWindowView;
     }
 
     /// <summary>
@@ -217,8 +216,7 @@ public class WindowViewFactory : Singleton<WindowViewFactory>
 
     public IWindow CreateConnectionLoader()
     {
-        ConnectionLoaderView window = _connectionLoaderView.Instantiate() as ConnectionLoaderView;
-        return window;
+        return _connectionLoaderView.Instantiate() as ConnectionLoaderView;
     }
 
     public IWindow CreateTournamentResultWindow(List<TournamentResults> resultsList, string tableGID)
@@ -398,7 +396,6 @@ public class WindowViewFactory : Singleton<WindowViewFactory>
     }
     public MessageWindowView CreateCollectoinTutorialWindow()
     {
-        MessageWindowView window = _collectionTutorialView.Instantiate() as MessageWindowView;
-        return window;
+        return _collectionTutorialView.Instantiate() as MessageWindowView;
     }
 }
