@@ -107,7 +107,7 @@ public class TimeUtils
         long minutes = (timestamp / 60) % 60;
         string str_min = ((minutes < 10 ? "0" : String.Empty) + minutes);
         
-        long hours = timestamp / 3600;
+        long hours = timestamp / SECOND_PER_HOUR;
         string str_hours = ((hours < 10 ? "0" : String.Empty) + hours);
         
         return str_hours + ":" + str_min + ":" + str_sec;
@@ -118,7 +118,7 @@ public class TimeUtils
         long minutes = (timestamp / 60) % 60;
         string str_min = ((minutes < 10 ? "0" : String.Empty) + minutes);
         
-        long hours = timestamp / 3600;
+        long hours = timestamp / SECOND_PER_HOUR;
         string str_hours = ((hours < 10 ? "0" : String.Empty) + hours);
         
         return str_hours + ":" + str_min;
@@ -132,8 +132,8 @@ public class TimeUtils
     {
         long seconds = timestamp % 60;
         long minutes = (timestamp / 60) % 60;
-        long hours = (timestamp / 3600) % 24;
-        long days = (timestamp / 86400);
+        long hours = (timestamp / SECOND_PER_HOUR) % 24;
+        long days = (timestamp / SECONDS_PER_DAY);
 
         if (days == 0 && hours == 0 && minutes == 0)
         {
