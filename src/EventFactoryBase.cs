@@ -27,7 +27,7 @@ public class EventFactoryBase<T> : Singleton<T>
         _newUserInfo = newUserInfo;
         // A game number of 3001 selects the Omaha game ID; any other number falls back to the
         // other ID.
-        _gameID = gameNumber == 3001 ? "POKER_OMAHA_V2" : "POKER_LIVE_PRO";
+        _gameID = gameNumber == Constants.GAME_TYPE_OMAHA ? "POKER_OMAHA_V2" : "POKER_LIVE_PRO";
         _advertisingID = string.Empty;
         // The advertising ID arrives asynchronously, so events created before the callback runs
         // carry an empty Advertisement_ID.

@@ -31,7 +31,7 @@ public class FirstTimeOfferShopTile : MonoBehaviour
 		_bonusDescription.SetParameter (1, firstTimeOfferModel.FirstTimeOfferData.installment_count.ToString());
 		// installment_frequency is in seconds, and the division drops any part of an hour: 9,000
 		// becomes 2.
-		int hours = (int)(firstTimeOfferModel.FirstTimeOfferData.installment_frequency / 3600);
+		int hours = (int)(firstTimeOfferModel.FirstTimeOfferData.installment_frequency / TimeUtils.SECOND_PER_HOUR);
 		_bonusDescription.SetParameter (2, hours.ToString());
 
 		_vipPoint.text = "+" + firstTimeOfferModel.VipBundle.vip_points.ToString();

@@ -38,7 +38,7 @@ public class FirstTimeOfferView : NewsItemView<FirstTimeOfferModel, FirstTimeOff
 		_bonusDescription.SetParameter(1, Model.FirstTimeOfferData.installment_count.ToString());
 		// Frequency is divided by 3600 and truncated to whole hours, e.g. 86400 gives 24 and 5400
 		// gives 1.
-		_bonusDescription.SetParameter(2, ((int)(Model.FirstTimeOfferData.installment_frequency / 3600)).ToString());
+		_bonusDescription.SetParameter(2, ((int)(Model.FirstTimeOfferData.installment_frequency / TimeUtils.SECOND_PER_HOUR)).ToString());
 		_vipPoints.text = "+" + Model.VipBundle.vip_points;
 
 		_buyButton.onClick.AddListener(BuyButtonClick);
