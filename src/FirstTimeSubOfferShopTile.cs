@@ -115,7 +115,7 @@ public class FirstTimeSubOfferShopTile : MonoBehaviour
 
 	private void CreateIcon(int i)
 	{
-		GameObject obj = Instantiate (_claimPrefab.gameObject) as GameObject;
+		GameObject obj = Instantiate (_claimPrefab.gameObject);
 		obj.transform.SetParent (_claimPanel, false);
 		Utilities.ResetTransform (obj.transform);
 		_icons.Add (obj.GetComponent<ClaimIcon>());
