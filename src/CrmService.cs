@@ -28,9 +28,7 @@ public class CrmService : Singleton<CrmService>
 
 	public void RequestPromotionStatus()
 	{
-		var json = JsonConvert.SerializeObject(_defaultPayload);
-
-		ConnectionManager.Instance.VirtualLobbyConnection.SendGameLogicMessage("crm_promotion_info_request", json);
+		ConnectionManager.Instance.VirtualLobbyConnection.SendGameLogicMessage("crm_promotion_info_request", JsonConvert.SerializeObject(_defaultPayload));
 	}
 
 	public void Parse(string promotionInfoJson)

@@ -56,8 +56,7 @@ public class FirstTimeOfferShopTile : MonoBehaviour
 	{
 		if (OnClick != null) 
 		{
-			string id = Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.ShopItemDetails.ID;
-			OnClick (id);
+			OnClick (Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.ShopItemDetails.ID);
 			// Offer views are removed only when a click handler is attached.
 			Singleton<SpecialOfferManager>.Instance.RemoveFirstTimeOfferViews ();
 		}

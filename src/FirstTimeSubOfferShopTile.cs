@@ -38,8 +38,7 @@ public class FirstTimeSubOfferShopTile : MonoBehaviour
 		_chipsValue.text = Utilities.FormatMoneyDelimiter (Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.FirstTimeOfferData.installment_amount);
 		long currentServerTime = TimeUtils.GetCurrentServerTime ();
 		long timeRemaining = Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.FirstTimeOfferData.next_installment_timestamp - currentServerTime;
-		string durationText = TimeUtils.ConvertTimestampToSignificantParts (timeRemaining);
-		_timer.text = durationText;
+		_timer.text = TimeUtils.ConvertTimestampToSignificantParts (timeRemaining);
 		// Shows claimed instalments over total, as "2/5".
 		_claimDescription.text = Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.FirstTimeOfferData.installment_claimed.FindAll (x => x).Count.ToString () + "/";
 		_claimDescription.text += Singleton<DashboardModelsContainer>.Instance.FirstTimeOfferModel.FirstTimeOfferData.installment_count.ToString ();

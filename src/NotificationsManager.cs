@@ -59,9 +59,7 @@ public class NotificationsManager : Singleton<NotificationsManager>
 		// deduplicated data.
 		List<BaseNotification> notifications = new List<BaseNotification>();
 
-		List<NotificationData> data = GetAllNotificationsData();
-        
-		foreach (NotificationData notificationData in data)
+		foreach (NotificationData notificationData in GetAllNotificationsData())
 		{
 			notifications.Add(notificationData.Notification);
         }

@@ -119,8 +119,7 @@ public class ShopService : Singleton<ShopService>
 		if (values == null || values.Length <= 0)
 			values = new long[] { 1000 };
 
-		var strData = JsonConvert.SerializeObject(new { request_type = "bundles", currency, values });
-		Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendGameLogicMessage("vip_program_request", strData);
+		Singleton<ConnectionManager>.Instance.VirtualLobbyConnection.SendGameLogicMessage("vip_program_request", JsonConvert.SerializeObject(new { request_type = "bundles", currency, values }));
 	}
 
 	public void GetGrindCase()

@@ -236,9 +236,7 @@ public class ShopView : View<ShopModel, EmptyController<ShopModel>>
         // Converts a tile index to a normalized position; e.g. index 3, column 200, spacing 20,
         // content 2000, view 900 gives 3 × 220 / 1100 = 0.6. Values above 1 are clamped by
         // ScrollRect.
-        float newValue = index * ((columnWidth + spacing) / (contentWidth - viewWidth));
-
-        _scrollRect.horizontalNormalizedPosition = newValue;
+        _scrollRect.horizontalNormalizedPosition = index * ((columnWidth + spacing) / (contentWidth - viewWidth));
     }
 
     /// <summary>
