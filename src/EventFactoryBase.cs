@@ -87,7 +87,7 @@ public class EventFactoryBase<T> : Singleton<T>
                 return "Desktop";
             case DeviceType.Handheld:
                 // A handheld with a diagonal above 6.5 inches counts as a tablet.
-                return GetDPI() > 6.5f ? "Tablet" : "Phone";
+                return GetScreenDiagonalInches() > 6.5f ? "Tablet" : "Phone";
             default:
                 return "Unknown";
         }
@@ -124,7 +124,7 @@ public class EventFactoryBase<T> : Singleton<T>
     /// Returns the screen diagonal in inches. For example, 1080x1920 at 400 dpi gives
     /// sqrt(1080²+1920²) ≈ 2203 px, which is about 5.5 inches.
     /// </summary>
-    private float GetDPI() {
+    private float GetScreenDiagonalInches() {
         float dpi = Screen.dpi;
 
         // Screen.dpi can be 0 or implausible on some devices; readings outside 25 to 1000 are
