@@ -64,24 +64,24 @@ public class ShopCategoryIndicators : MonoBehaviour
     /// </summary>
     private void SortOrder(RectTransform parent, bool ascending)
     {
-        List<ShopCategoryIndicator> olElementPosition = new List<ShopCategoryIndicator>();
+        List<ShopCategoryIndicator> childIndicators = new List<ShopCategoryIndicator>();
         for (int i = 0; i < parent.childCount; i++)
         {
-            olElementPosition.Add(parent.GetChild(i).GetComponent<ShopCategoryIndicator>());
+            childIndicators.Add(parent.GetChild(i).GetComponent<ShopCategoryIndicator>());
         }
 
         if (ascending)
         {
-            olElementPosition = olElementPosition.OrderBy(x => _indicators.IndexOf(x)).ToList();
+            childIndicators = childIndicators.OrderBy(x => _indicators.IndexOf(x)).ToList();
         }
         else
         {
-            olElementPosition = olElementPosition.OrderByDescending(x => _indicators.IndexOf(x)).ToList();
+            childIndicators = childIndicators.OrderByDescending(x => _indicators.IndexOf(x)).ToList();
         }
 
-        for (int i = 0; i < olElementPosition.Count; i++)
+        for (int i = 0; i < childIndicators.Count; i++)
         {
-            olElementPosition[i].transform.SetSiblingIndex(i);
+            childIndicators[i].transform.SetSiblingIndex(i);
         }
     }
 
