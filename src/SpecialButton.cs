@@ -173,12 +173,12 @@ public class SpecialButton : MonoBehaviour
 
     void OnTutorialClick()
     {
-        var _window = Singleton<WindowViewFactory>.Instance.CreateMessageWindow(LocalizationManager.GetText("IDS_MOBILE_JACKPOT_ARENA_TUTORIAL_HEADER"), LocalizationManager.GetText("IDS_MOBILE_JACKPOT_ARENA_TUTORIAL_DESCRIPTION"));
-        _window.AddButton(LocalizationManager.GetText("IDS_MOBILE_GOT_IT"), MessageWindowView.ButtonColor.BLUE, () =>
+        var window = Singleton<WindowViewFactory>.Instance.CreateMessageWindow(LocalizationManager.GetText("IDS_MOBILE_JACKPOT_ARENA_TUTORIAL_HEADER"), LocalizationManager.GetText("IDS_MOBILE_JACKPOT_ARENA_TUTORIAL_DESCRIPTION"));
+        window.AddButton(LocalizationManager.GetText("IDS_MOBILE_GOT_IT"), MessageWindowView.ButtonColor.BLUE, () =>
         {
             return;
         });
-        Singleton<WindowsManager>.Instance.ShowWindow(_window);
+        Singleton<WindowsManager>.Instance.ShowWindow(window);
     }
     void OnConnectClick()
     {
