@@ -86,7 +86,7 @@ public class CollectionButton : MonoBehaviour {
 		switch (_buttonType) {
 			case CollectionButtonType.CASH_GRIND:
 				Singleton<ViewsManager>.Instance.ShowCashGrindCollectionView(_buttonId);
-				CreateCashGrindCollectionWindow();
+				CreateCashGrindAnalyticEvent();
 				break;
 			case CollectionButtonType.JACKPOT_ARENA_GRIND:
 				Singleton<ViewsManager>.Instance.ShowArenaGrindCollectionView(_buttonId);
@@ -103,7 +103,7 @@ public class CollectionButton : MonoBehaviour {
 		Singleton<AnalyticsManager>.Instance.Send(Singleton<EFView>.Instance.CreateOpenGrindCollectionEvent(ButtonId, percent, false));
 	}
 
-	public void CreateCashGrindCollectionWindow () {
+	public void CreateCashGrindAnalyticEvent () {
 		var cashGrind = Singleton<GrindManager>.Instance.CashGrind;
 		var levelsCount = cashGrind.collection[ButtonId].levels_count;
 		// Past milestones count as fully claimed. Example: 3 of 8 levels claimed on the current
