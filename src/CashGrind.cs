@@ -33,8 +33,8 @@ public class CashGrind
     public int GetFirstNotClaimedLevelIndex(int milestoneLevel)
     {
         if (IsCollectionCompleted()) return -1;
-        int milestone = GetCurrentMilestone();
-        if (milestone != milestoneLevel) return -1;
+        int currentMilestone = GetCurrentMilestone();
+        if (currentMilestone != milestoneLevel) return -1;
         return this.milestone != null ? this.milestone.FindIndex(x => !x.claimed) : 0;
     }
 

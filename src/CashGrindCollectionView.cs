@@ -181,7 +181,7 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
 
 	private void UpdateMilestoneData(CashGrind cashGrind)
 	{
-		bool milestoneIsClaimed = false;
+		bool ringLocked = false;
 		List<CashGrindMilestoneItem> milestones = cashGrind.milestone;
 		int level = cashGrind.GetCurrentLevel();
 		foreach (CashGrindCard card in _cards)
@@ -197,9 +197,8 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
 			card.UpdateCradState(isClaimed, locked, points, pointsRequired, cashGrind != null);
 			if (!claimed && !_isClaimedCollection)
 			{
-				// Any unclaimed card keeps the ring locked; despite its name, this flag is passed
-				// as the ring's lock state.
-				milestoneIsClaimed = true;
+				// Any unclaimed card keeps the ring locked.
+				ringLocked = true;
 			}
 
 			if (cashGrind != null)
@@ -212,7 +211,7 @@ public class CashGrindCollectionView : View<CashGrindCollectionModel, CashGrindC
 			}
 		}
 
-		_ring.UpdateCardState(_isClaimedCollection, milestoneIsClaimed, cashGrind != null);
+		_ring.UpdateCardState(_isClaimedCollection, ringLocked, cashGrind != null);
 	}
 
 	private void OnMilestoneClaimed(int milestone)

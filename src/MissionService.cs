@@ -49,7 +49,7 @@ public class MissionService : Singleton<MissionService>
 	public void AbortMission(int slotID)
 	{
 		// Throws a null reference if no mission sits in the given slot, before anything is sent.
-		var missionModel = GetMissionID(slotID);
+		var missionModel = GetMissionInSlot(slotID);
 		// Progress is sent as a whole percent; integer division truncates, so counter 3 of target
 		// 8 reports 37. A zero target reports 0.
 		var eventData = Singleton<EFBonus>.Instance.CreateMissionEvent("dismiss", missionModel.ID, missionModel.PrizeType, missionModel.PrizeValue, missionModel.Target > 0 ? missionModel.Counter * 100 / missionModel.Target : 0, missionModel.Target);
@@ -67,7 +67,7 @@ public class MissionService : Singleton<MissionService>
 
 	public void ClaimMissionPrize(int slotID)
 	{
-		var missionModel = GetMissionID(slotID);
+		var missionModel = GetMissionInSlot(slotID);
 		// The reward reminder is removed before the claim goes out, so it is cleared even if the
 		// claim later fails.
 		Singleton<MobileNotificationsManager>.Instance.RemoveLocalNotification("mission_reward_reminder");
@@ -247,7 +247,7 @@ public class MissionService : Singleton<MissionService>
 		_configs = null;
 	}
 
-	private MissionModel GetMissionID(int slotID)
+	private MissionModel GetMissionInSlot(int slotID)
 	{
 		return Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.Find(x => x.Slot == slotID);
 	}
@@ -261,14 +261,14 @@ public class MissionService : Singleton<MissionService>
 	{
 		// Keeps at most one model per slot: existing slots are replaced in place, new ones
 		// appended.
-		var modId = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.FindIndex(x => x.Slot == model.Slot);
-		if (modId < 0)
+		var modelIndex = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.FindIndex(x => x.Slot == model.Slot);
+		if (modelIndex < 0)
 		{
 			Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.Add(model);
 		}
 		else
 		{
-			Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.Update(modId, model);
+			Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.Update(modelIndex, model);
 		}
 	}
 
