@@ -38,9 +38,9 @@ public class SettingsViewGamePage : SettingViewPageBase<SettingsViewGamePageMode
 
 		protected override void InitializeContent()
 		{
-			SettingButton button1	= Instantiate(_settingButtonPrefab, _anchor2);
+			SettingButton leaveTableButton	= Instantiate(_settingButtonPrefab, _anchor2);
 			// Leave and rebuy are one-shot actions, so they are not toggles and always start ON.
-			button1.Initialize(false, Controller.LeaveTable, _leaveTableIcon, SettingButtonState.ON, "IDS_MOBILE_SETTINGS_GAME_LEAVE_TABLE");
+			leaveTableButton.Initialize(false, Controller.LeaveTable, _leaveTableIcon, SettingButtonState.ON, "IDS_MOBILE_SETTINGS_GAME_LEAVE_TABLE");
 
 			RebuyButton				= Instantiate(_settingButtonPrefab, _anchor3);
 			RebuyButton.Initialize(false, Controller.Rebuy, _rebuyIcon, SettingButtonState.ON, "IDS_MOBILE_SETTINGS_GAME_REBUY");

@@ -21,22 +21,22 @@ public class SettingsViewNotificationsPage : SettingViewPageBase<Model, Settings
 		
 		protected override void InitializeContent()
 		{
-			SettingButton button1 = Instantiate(_settingButtonPrefab, _anchor1);
-			button1.Initialize(true, Controller.OnBonusClick, _bonusIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationBonus.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_BONUS");
+			SettingButton button = Instantiate(_settingButtonPrefab, _anchor1);
+			button.Initialize(true, Controller.OnBonusClick, _bonusIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationBonus.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_BONUS");
 
-			button1 = Instantiate(_settingButtonPrefab, _anchor2);
-			button1.Initialize(true, Controller.OnJackpotArenaClick, _jackpotArenaIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationJackpotArena.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_JACKPOT_ARENA");
+			button = Instantiate(_settingButtonPrefab, _anchor2);
+			button.Initialize(true, Controller.OnJackpotArenaClick, _jackpotArenaIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationJackpotArena.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_JACKPOT_ARENA");
 
-			button1 = Instantiate(_settingButtonPrefab, _anchor3);
-			button1.Initialize(true, Controller.OnMissionClick, _missionIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationMission.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_MISSION");
+			button = Instantiate(_settingButtonPrefab, _anchor3);
+			button.Initialize(true, Controller.OnMissionClick, _missionIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationMission.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_MISSION");
 
-			button1 = Instantiate(_settingButtonPrefab, _anchor4);
-			button1.Initialize(true, Controller.OnTournamentClick, _tournamentIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationTournament.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_TOURNAMENT");
+			button = Instantiate(_settingButtonPrefab, _anchor4);
+			button.Initialize(true, Controller.OnTournamentClick, _tournamentIcon, Singleton<ClientSettingsService>.Instance.LocalNotificationTournament.Value ? SettingButtonState.ON : SettingButtonState.OFF, "IDS_MOBILE_SETTINGS_NOTIFICATIONS_TOURNAMENT");
 
-			button1 = Instantiate(_settingButtonPrefab, _anchor5);
-			button1.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
+			button = Instantiate(_settingButtonPrefab, _anchor5);
+			button.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
 
-			button1 = Instantiate(_settingButtonPrefab, _anchor6);
-			button1.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
+			button = Instantiate(_settingButtonPrefab, _anchor6);
+			button.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
 		}
 	}

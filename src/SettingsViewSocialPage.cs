@@ -22,17 +22,17 @@ public class SettingsViewSocialPage : SettingViewPageBase<Model, SettingsViewSoc
 		
 		protected override void InitializeContent()
 		{
-			SettingButton button1 = Instantiate(_settingButtonPrefab, _anchor1);
-			button1.Initialize(false, Controller.OnRateUsClick, _rateUsIcon, SettingButtonState.ON, "IDS_MOBILE_SETTINGS_SOCIAL_RATE_US");
-			button1 = Instantiate(_settingButtonPrefab, _anchor2);
-			button1.Initialize(false, Controller.OnSupportClick, _contactIcon, SettingButtonState.ON, "IDS_MOBILE_SETTINGS_SOCIAL_CONTACT");
-			button1 = Instantiate(_settingButtonPrefab, _anchor3);
-			button1.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
-			button1 = Instantiate(_settingButtonPrefab, _anchor4);
-			button1.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
-			button1 = Instantiate(_settingButtonPrefab, _anchor5);
-			button1.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
-			button1 = Instantiate(_settingButtonPrefab, _anchor6);
-			button1.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
+			SettingButton button = Instantiate(_settingButtonPrefab, _anchor1);
+			button.Initialize(false, Controller.OnRateUsClick, _rateUsIcon, SettingButtonState.ON, "IDS_MOBILE_SETTINGS_SOCIAL_RATE_US");
+			button = Instantiate(_settingButtonPrefab, _anchor2);
+			button.Initialize(false, Controller.OnSupportClick, _contactIcon, SettingButtonState.ON, "IDS_MOBILE_SETTINGS_SOCIAL_CONTACT");
+			button = Instantiate(_settingButtonPrefab, _anchor3);
+			button.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
+			button = Instantiate(_settingButtonPrefab, _anchor4);
+			button.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
+			button = Instantiate(_settingButtonPrefab, _anchor5);
+			button.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
+			button = Instantiate(_settingButtonPrefab, _anchor6);
+			button.Initialize(false, null, null, SettingButtonState.DISABLED, string.Empty);
 		}
 	}

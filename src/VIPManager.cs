@@ -71,8 +71,8 @@ public class VIPManager : Singleton<VIPManager>
         VIPProgramRequest("claim");
         
         int gcPrize = VipStatus.Prizes.FindAll(x => x.Type == "gc").Sum(x => x.Value);
-        int gickPrize = VipStatus.Prizes.FindAll(x => x.Type == "gift_points").Sum(x => x.Value);
-        AnalyticsEvent analyticsEvent = Singleton<EFBonus>.Instance.CreateVIPClaimEvent(VipStatus.CurrentLevel + 1, gcPrize, gickPrize);
+        int goldPrize = VipStatus.Prizes.FindAll(x => x.Type == "gift_points").Sum(x => x.Value);
+        AnalyticsEvent analyticsEvent = Singleton<EFBonus>.Instance.CreateVIPClaimEvent(VipStatus.CurrentLevel + 1, gcPrize, goldPrize);
         Singleton<AnalyticsManager>.Instance.Send(analyticsEvent);
     }
     

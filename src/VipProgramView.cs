@@ -173,13 +173,13 @@ public class VipProgramView : View<VipProgramModel, EmptyController<VipProgramMo
                     _levels[i].Selected = true;
                     // LevelsInfo and _levels share indices because both are built from the same
                     // list.
-                    var d = Model.LevelsInfo[i];
-                    _freeArena.text = LocalizationManager.GetText(Utilities.GetVipBonusTicketIDS(d.FreeArenaName));
-                    _levelBonus.text = Utilities.FormatMoneyDelimiter(d.LevelBonus, "undefined");
-                    _happyHours.text = "+" + (d.HappyHoursPercent - 100) + "%";
-                    _dailyBonus.text = Utilities.FormatVipBonusFactor(d.DailyBonusFactor);
-                    _missions.text = Utilities.FormatVipBonusFactor(d.MissionsFactor);
-                    _grindCase.text = Utilities.FormatVipBonusFactor(d.GrindCaseFactor);
+                    var levelInfo = Model.LevelsInfo[i];
+                    _freeArena.text = LocalizationManager.GetText(Utilities.GetVipBonusTicketIDS(levelInfo.FreeArenaName));
+                    _levelBonus.text = Utilities.FormatMoneyDelimiter(levelInfo.LevelBonus, "undefined");
+                    _happyHours.text = "+" + (levelInfo.HappyHoursPercent - 100) + "%";
+                    _dailyBonus.text = Utilities.FormatVipBonusFactor(levelInfo.DailyBonusFactor);
+                    _missions.text = Utilities.FormatVipBonusFactor(levelInfo.MissionsFactor);
+                    _grindCase.text = Utilities.FormatVipBonusFactor(levelInfo.GrindCaseFactor);
                 }
                 else
                 {
