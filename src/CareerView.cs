@@ -83,12 +83,12 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 
 		_collectionsButton.onValueChanged.AddListener(delegate (bool value)
 		{
-			UpdatePage(value, 1);
+			UpdatePage(value, ProfileViewTab.COLLECTIONS);
 		});
 
 		_vipProgramButton.onValueChanged.AddListener(delegate (bool value)
 		{
-			UpdatePage(value, 2);
+			UpdatePage(value, ProfileViewTab.VIP_BENEFITS);
 		});
 
 		_buddiesButton.onValueChanged.AddListener(delegate (bool value)
@@ -153,8 +153,8 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 		// Setting isOn fires the toggle listeners, but UpdatePage returns early when the page has
 		// not changed.
 		_profileButton.isOn = select == 0;
-		_collectionsButton.isOn = select == 1;
-		_vipProgramButton.isOn = select == 2;
+		_collectionsButton.isOn = select == ProfileViewTab.COLLECTIONS;
+		_vipProgramButton.isOn = select == ProfileViewTab.VIP_BENEFITS;
 		_buddiesButton.isOn = select == 3;
 
 		SelectPage(select, animate);
@@ -168,7 +168,7 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 			case 0:
 				_scrollSnap.GoToView(_profilePage, false, false, !animate);
 				break;
-			case 1:
+			case ProfileViewTab.COLLECTIONS:
 				_scrollSnap.GoToView(_collectionsPage, false, false, !animate);
 
 				// The tutorial shows each time this page is opened until "got it" is pressed,
@@ -184,7 +184,7 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 					Singleton<WindowsManager>.Instance.ShowWindow(messageWindow);
 				}
 				break;
-			case 2:
+			case ProfileViewTab.VIP_BENEFITS:
 				_scrollSnap.GoToView(_vipProgramPage, false, false, !animate);
 
 				if (!Singleton<ClientSettingsService>.Instance.OpenedVIPTutorial.Value)
@@ -211,8 +211,8 @@ public class CareerView : View<CareerModel, EmptyController<CareerModel>>
 	private void UpdateButtons(int select)
 	{
 		UpdateColors(_profileButton, select == 0);
-		UpdateColors(_collectionsButton, select == 1);
-		UpdateColors(_vipProgramButton, select == 2);
+		UpdateColors(_collectionsButton, select == ProfileViewTab.COLLECTIONS);
+		UpdateColors(_vipProgramButton, select == ProfileViewTab.VIP_BENEFITS);
 		UpdateColors(_buddiesButton, select == 3);
 	}
 

@@ -284,7 +284,7 @@ public class MissionService : Singleton<MissionService>
 				// this mission's deadline.
 				if (!scheduledTimestamp.HasValue || newMissionConfig.deadline_timestamp < scheduledTimestamp)
 				{
-					Singleton<MobileNotificationsManager>.Instance.ScheduleLocalNotification("mission_reward_reminder", GetBonusTranslation(false), TimeUtils.GetTimestampNow() + 3600, LocalNotificationType.MISSION);
+					Singleton<MobileNotificationsManager>.Instance.ScheduleLocalNotification("mission_reward_reminder", GetBonusTranslation(false), TimeUtils.GetTimestampNow() + MobileNotificationsManager.MISSION_REWARD_REMINDER_1H, LocalNotificationType.MISSION);
 				}
 			}
 

@@ -28,8 +28,8 @@ public class PlayView : View<PlayModel, PlayController>
 
 	// Game number 3000 shows the Live Pro group in place of the Omaha group.
 	int gameNumber = MobileAppParams.Instance.GetStartParams().GameNumber;
-	_playLiveProGroup.SetActive(gameNumber == 3000);
-	_playOmahaGroup.SetActive(gameNumber != 3000);
+	_playLiveProGroup.SetActive(gameNumber == Constants.GAME_TYPE_TEXAS_HOLDEM);
+	_playOmahaGroup.SetActive(gameNumber != Constants.GAME_TYPE_TEXAS_HOLDEM);
     }
 
     protected override void Bind()

@@ -87,7 +87,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 			_mainSettingsButton.onValueChanged.AddListener(delegate(bool value) { UpdatePage(value, 0); });
 			_notificationsSettingsButton.onValueChanged.AddListener(delegate(bool value) { UpdatePage(value, 1); });
 			_socialSettingsButton.onValueChanged.AddListener(delegate(bool value) { UpdatePage(value, 2); });
-			_gameSettingsButton.onValueChanged.AddListener(delegate(bool value) { UpdatePage(value, 3); });
+			_gameSettingsButton.onValueChanged.AddListener(delegate(bool value) { UpdatePage(value, SettingsModel.GAME_SETTINGS_INDEX); });
 
 			// Initialize is called last, after every page is added and linked.
 			_scrollSnap.Initialize();
@@ -161,7 +161,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 			_mainSettingsButton.isOn			= (select == 0);
 			_notificationsSettingsButton.isOn	= (select == 1);
 			_socialSettingsButton.isOn			= (select == 2);
-			_gameSettingsButton.isOn			= (select == 3);
+			_gameSettingsButton.isOn			= (select == SettingsModel.GAME_SETTINGS_INDEX);
 
 			SelectPage(select, animate);
 			UpdateButtons(select);
@@ -183,7 +183,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 				case 2:
 					_scrollSnap.GoToView(_socialSettingsPage, false, false, !animate);
 					break;
-				case 3:
+				case SettingsModel.GAME_SETTINGS_INDEX:
 					// The game page gets a new model each time it is shown, built from the current
 					// table, so its buttons reflect that table's state at that moment.
 					SettingsViewGamePageModel model = new SettingsViewGamePageModel();
@@ -208,7 +208,7 @@ public class SettingsView : View<SettingsModel, SettingsController>
 			UpdateColors(_mainSettingsButton, select == 0, false);
 			UpdateColors(_notificationsSettingsButton, select == 1, false);
 			UpdateColors(_socialSettingsButton, select == 2, false);
-			UpdateColors(_gameSettingsButton, select == 3, Singleton<ViewsManager>.Instance.CurrentViewType != ViewsManager.ViewType.TABLES);
+			UpdateColors(_gameSettingsButton, select == SettingsModel.GAME_SETTINGS_INDEX, Singleton<ViewsManager>.Instance.CurrentViewType != ViewsManager.ViewType.TABLES);
 		}
 
 		/// <summary>

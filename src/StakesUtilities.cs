@@ -67,7 +67,7 @@ public static class StakesUtilities
         int gameNumber = ConnectionManager.Instance.GameNumber;
         // Game number 3001 is Omaha; every other number, unknown ones included, falls back to
         // Texas.
-        return gameNumber != 3001 ? GameType.POKER_TEXAS : GameType.POKER_OMAHA;
+        return gameNumber != Constants.GAME_TYPE_OMAHA ? GameType.POKER_TEXAS : GameType.POKER_OMAHA;
     }
 
     /// <summary>

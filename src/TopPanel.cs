@@ -392,7 +392,7 @@ public class TopPanel : MonoBehaviour
         switch(GetGrindType())
         {
             case GrindType.VIP:
-                Singleton<ViewsManager>.Instance.ShowProfileView(2);
+                Singleton<ViewsManager>.Instance.ShowProfileView(ProfileViewTab.VIP_BENEFITS);
                 break;
             case GrindType.CASH:
                 // Assumes the grind object is set whenever the grind type is CASH or ARENA. Unlike
