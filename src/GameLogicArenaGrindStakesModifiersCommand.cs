@@ -7,9 +7,7 @@ public static class GameLogicArenaGrindStakesModifiersCommand
     /// </summary>
     public static void Execute(Connection connection, string command, string payload)
     {
-        ArenaModifiers value = JsonConvert.DeserializeObject<ArenaModifiers>(payload);
-
-        Singleton<GrindManager>.Instance.ArenaGrindModifiers.Value = value;
+        Singleton<GrindManager>.Instance.ArenaGrindModifiers.Value = JsonConvert.DeserializeObject<ArenaModifiers>(payload);
     }
 }
 

@@ -8,12 +8,8 @@ public static class GameLogicCashGrindCommand
     /// </summary>
     public static void Execute(Connection connection, string command, string payload)
     {
-        CashGrind info = JsonConvert.DeserializeObject<CashGrind>(payload);
-
-        Singleton<GrindManager>.Instance.UpdateCashGrind(info);
+        Singleton<GrindManager>.Instance.UpdateCashGrind(JsonConvert.DeserializeObject<CashGrind>(payload));
         
-        JackpotArenaGrind jackpotArenaGrind = JsonConvert.DeserializeObject<JackpotArenaGrind>(payload);
-        
-        Singleton<GrindManager>.Instance.UpdateJackpotArenaGrind(jackpotArenaGrind);
+        Singleton<GrindManager>.Instance.UpdateJackpotArenaGrind(JsonConvert.DeserializeObject<JackpotArenaGrind>(payload));
     }
 }

@@ -7,9 +7,7 @@ public static class GameLogicCashGrindStakesModifiersCommand
     public static void Execute(Connection connection, string command, string payload)
     {
         // The whole list is replaced, with null if the payload is "null".
-        List<StakeModifier> modifiers = JsonConvert.DeserializeObject<List<StakeModifier>>(payload);
-
-        Singleton<GrindManager>.Instance.GrindStakeModifiers = modifiers;
+        Singleton<GrindManager>.Instance.GrindStakeModifiers = JsonConvert.DeserializeObject<List<StakeModifier>>(payload);
     }
 }
 

@@ -125,8 +125,7 @@ public class MissionService : Singleton<MissionService>
 		// A single unknown mission ID is enough to fetch descriptions for the whole list.
 		foreach (var mission in _configs.missions)
 		{
-			var ms = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList;
-			var missionModel = ms.Find(x => x.ID == mission.id);
+			var missionModel = Singleton<DashboardModelsContainer>.Instance.MissionsModel.MissionList.Find(x => x.ID == mission.id);
 			if (missionModel == null)
 			{
 				needMissionDescriptionRequest = true;

@@ -77,7 +77,7 @@ public class MissionView : MonoBehaviour
 	{
 		if (!_missionList.ContainsKey(missionModel.Slot))
 		{
-			GameObject instance = Instantiate(_missionCardViewPrefab.gameObject) as GameObject;
+			GameObject instance = Instantiate(_missionCardViewPrefab.gameObject);
 			MissionCardView missionCardView = instance.GetComponent<MissionCardView>();
 
 			// The card gets its own copy of the model, so later changes to the source object show

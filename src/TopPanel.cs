@@ -232,8 +232,6 @@ public class TopPanel : MonoBehaviour
         try
         {
             GrindType grindType = GetGrindType();
-            GameTableLogic curTable = Singleton<TableManager>.Instance.GetGameTableLogic(Singleton<TableManager>.Instance.CurrentTableGID);
-            ViewsManager.ViewType currentViewType = Singleton<ViewsManager>.Instance.CurrentViewType;
 
             // Defaults shown when the matching status is still null: level "1", empty bar, no
             // prize badge.
