@@ -232,8 +232,6 @@ public class TopPanel : MonoBehaviour
         try
         {
             GrindType grindType = GetGrindType();
-            GameTableLogic curTable = Singleton<TableManager>.Instance.GetGameTableLogic(Singleton<TableManager>.Instance.CurrentTableGID);
-            ViewsManager.ViewType currentViewType = Singleton<ViewsManager>.Instance.CurrentViewType;
 
             // Defaults shown when the matching status is still null: level "1", empty bar, no
             // prize badge.
@@ -392,7 +390,7 @@ public class TopPanel : MonoBehaviour
         switch(GetGrindType())
         {
             case GrindType.VIP:
-                Singleton<ViewsManager>.Instance.ShowProfileView(2);
+                Singleton<ViewsManager>.Instance.ShowProfileView(ProfileViewTab.VIP_BENEFITS);
                 break;
             case GrindType.CASH:
                 // Assumes the grind object is set whenever the grind type is CASH or ARENA. Unlike
