@@ -68,7 +68,7 @@ public abstract class AppLifeCycle : MonoBehaviour
         // again once the real session data arrives.
         Singleton<SolmeLixPreparation>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
             newUserInfo, gameNumber);
-        Singleton<SolmeLix>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
+        Singleton<EFGame>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
             gameNumber);
         Singleton<SolmeLixStop>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
             newUserInfo, gameNumber);

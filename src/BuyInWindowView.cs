@@ -78,7 +78,7 @@ public class BuyInWindowView : BaseWindowView<BuyInWindowModel, BuyInWindowContr
                 Controller.SendBuyInMessage(rebuyAmount, Model.TableGID);
 
                 int tournamentId = gameTableLogic.IsTournamentTable ? gameTableLogic.TournamentID : 0;
-                Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLix>.Instance.CreateRebuyEvent("window", Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), rebuyAmount, gameTableLogic.SmallBlind, tournamentId, rebuyAmount));
+                Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateRebuyEvent("window", Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), rebuyAmount, gameTableLogic.SmallBlind, tournamentId, rebuyAmount));
             }
             else
             {

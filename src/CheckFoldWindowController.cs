@@ -10,7 +10,7 @@ public class CheckFoldWindowController<TModel> : Controller<TModel>
     /// </summary>
     public void OnActionButtonClick(PokerQueryType pokerQueryType, int step, PokerAnswerCategory pokerAnswerCategory, string tableGID, long moneyCount)
     {
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLix>.Instance.CreateHandActionEvent(Singleton<TableManager>.Instance.GetGameTableLogic(tableGID), pokerQueryType, moneyCount, false));
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateHandActionEvent(Singleton<TableManager>.Instance.GetGameTableLogic(tableGID), pokerQueryType, moneyCount, false));
         Singleton<ConnectionManager>.Instance.GetTableConnection(tableGID).SendPokerQueryMessage(new PokerQuery()
         {
             QueryType = pokerQueryType,

@@ -565,7 +565,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 	{
 		// Records that the preset path set the amount, then turns off drag rounding so the preset
 		// value is kept exactly.
-		Singleton<SolmeLix>.Instance.SetLastRaiseInputMethod(Singleton<TableManager>.Instance.GetGameTableLogic(Model.TableGID), "predefined");
+		Singleton<EFGame>.Instance.SetLastRaiseInputMethod(Singleton<TableManager>.Instance.GetGameTableLogic(Model.TableGID), "predefined");
 
 		_betUpdateFromSlider = false;
 		SetBetMoneyCount(betMoney);
@@ -683,7 +683,7 @@ public class GameActionPanelView : View<GameActionPanelModel, GameActionPanelCon
 		// The click can come before the model is bound, so nothing is recorded in that case.
 		if (Model != null)
 		{
-			Singleton<SolmeLix>.Instance.SetLastRaiseInputMethod(Singleton<TableManager>.Instance.GetGameTableLogic(Model.TableGID), "slider");
+			Singleton<EFGame>.Instance.SetLastRaiseInputMethod(Singleton<TableManager>.Instance.GetGameTableLogic(Model.TableGID), "slider");
 		}
 	}
 

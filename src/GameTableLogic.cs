@@ -228,8 +228,8 @@ public class GameTableLogic
 
         if (IsTournamentTable)
         {
-            Singleton<SolmeLix>.Instance.SetTournamentID(this, tournamentId);
-            Singleton<SolmeLix>.Instance.SetTournamentTemplateID(this, tournamentTemplateId);
+            Singleton<EFGame>.Instance.SetTournamentID(this, tournamentId);
+            Singleton<EFGame>.Instance.SetTournamentTemplateID(this, tournamentTemplateId);
         }
 
         Raise(Changed);
@@ -322,7 +322,7 @@ public class GameTableLogic
         Board.Value = new CardSet();
         ClearQuery();
 
-        Singleton<SolmeLix>.Instance.UpdateGameConfig(this, GameInterfaceConfig, HeroSlotIndex);
+        Singleton<EFGame>.Instance.UpdateGameConfig(this, GameInterfaceConfig, HeroSlotIndex);
         Raise(Changed);
     }
 
@@ -333,7 +333,7 @@ public class GameTableLogic
     {
         HandHistory = handHistory;
         HandRunning = true;
-        Singleton<SolmeLix>.Instance.StartNewHand(this, handHistory);
+        Singleton<EFGame>.Instance.StartNewHand(this, handHistory);
         SendHandStartedAnalytics();
 
         if (HandStarted != null)
@@ -351,7 +351,7 @@ public class GameTableLogic
         HandRunning = false;
         ActiveSlotID.Value = -1;
         ClearQuery();
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLix>.Instance.CreateHandEndedEvent(this));
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateHandEndedEvent(this));
         Raise(HandEnded);
     }
 
@@ -394,7 +394,7 @@ public class GameTableLogic
         }
 
         UpdateHeroStack();
-        Singleton<SolmeLix>.Instance.UpdateGameStatus(this);
+        Singleton<EFGame>.Instance.UpdateGameStatus(this);
         SendHandStartedAnalytics();
 
         foreach (PlayerSlotLogic seat in seats)
@@ -454,7 +454,7 @@ public class GameTableLogic
             return false;
         }
 
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLix>.Instance.CreateHandActionEvent(this, queryType, moneyCount, false));
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateHandActionEvent(this, queryType, moneyCount, false));
         connection.SendPokerQueryMessage(new PokerQuery()
         {
             QueryType = queryType,
@@ -532,14 +532,14 @@ public class GameTableLogic
     {
         if (moneyMove.Animation == MoneyMoveAnimationType.ANIMATION_INTO_POT)
         {
-            Singleton<SolmeLix>.Instance.AddPot(this, moneyMove.MoneyInPot);
+            Singleton<EFGame>.Instance.AddPot(this, moneyMove.MoneyInPot);
         }
         else if (moneyMove.Animation == MoneyMoveAnimationType.ANIMATION_FROM_POT)
         {
             int heroSlot = HeroSlotIndex;
             if (heroSlot >= 0 && heroSlot < moneyMove.PlayersMoney.Count && moneyMove.PlayersMoney[heroSlot] > 0)
             {
-                Singleton<SolmeLix>.Instance.AddWinnings(this, moneyMove.PlayersMoney[heroSlot]);
+                Singleton<EFGame>.Instance.AddWinnings(this, moneyMove.PlayersMoney[heroSlot]);
             }
         }
 
@@ -587,7 +587,7 @@ public class GameTableLogic
         if (hero != null)
         {
             BuyInWindowModel.MoneyOnTable.Value = hero.Money;
-            Singleton<SolmeLix>.Instance.UpdateStack(this, hero.Money, Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gamechips.Value);
+            Singleton<EFGame>.Instance.UpdateStack(this, hero.Money, Singleton<PlayerManager>.Instance.OurPlayerInfoMoney.Gamechips.Value);
         }
     }
 
@@ -602,7 +602,7 @@ public class GameTableLogic
 
     private void SendHandStartedAnalytics()
     {
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLix>.Instance.CreateHandStartedEvent(this));
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGame>.Instance.CreateHandStartedEvent(this));
     }
 
     private void RaiseSlotChanged(PlayerSlotLogic slot)

@@ -41,6 +41,6 @@ public class RebuyWindowController<TModel> : Controller<TModel> where TModel : M
             "addon" : "rebuy";
         // Add-on and rebuy-plus-add-on report StackAddon; every other command reports StackRebuy.
         int pieStackShare = (actionName == "rebuy") ? model.StackRebuy : model.StackAddon;
-        AnalyticsManager.Instance.Send(SolmeLix.Instance.CreateRebuyAddonEvent(model.TournamentID, actionName, model.Rebuy, pieStackShare, source));
+        AnalyticsManager.Instance.Send(EFGame.Instance.CreateRebuyAddonEvent(model.TournamentID, actionName, model.Rebuy, pieStackShare, source));
     }
 }

@@ -351,7 +351,7 @@ public class TableManager : Singleton<TableManager>
             }
         }
 
-        SolmeLix analytics = Singleton<SolmeLix>.Instance;
+        EFGame analytics = Singleton<EFGame>.Instance;
         if (analytics != null)
         {
             analytics.CloseTable(connection.GameTableLogic);

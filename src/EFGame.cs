@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Builds table-play events and keeps per-table hand state, so that each hand is reported as
 /// started once and then ended once.
 /// </summary>
-public class SolmeLix : EventFactoryBase<SolmeLix>
+public class EFGame : EventFactoryBase<EFGame>
 {
     /// <summary>
     /// Holds one state entry per open table. Entries are created on first use by CheckTable and
@@ -324,7 +324,7 @@ public class SolmeLix : EventFactoryBase<SolmeLix>
 }
 
 /// <summary>
-/// Per-table hand state read by SolmeLix. The flags and rake values decide when the hand events may
+/// Per-table hand state read by EFGame. The flags and rake values decide when the hand events may
 /// be built.
 /// </summary>
 public class SolmeLixTableInfo
