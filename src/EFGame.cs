@@ -11,7 +11,7 @@ public class EFGame : EventFactoryBase<EFGame>
     /// Holds one state entry per open table. Entries are created on first use by CheckTable and
     /// dropped by CloseTable.
     /// </summary>
-    private Dictionary<GameTableLogic, SolmeLixTableInfo> _tables = new Dictionary<GameTableLogic, SolmeLixTableInfo>();
+    private Dictionary<GameTableLogic, EFGameTableInfo> _tables = new Dictionary<GameTableLogic, EFGameTableInfo>();
 
     private long _freeBankroll
     {
@@ -42,7 +42,7 @@ public class EFGame : EventFactoryBase<EFGame>
     /// </summary>
     public AnalyticsEvent CreateHandStartedEvent(GameTableLogic gameTableLogic)
     {
-        SolmeLixTableInfo tableInfo;
+        EFGameTableInfo tableInfo;
         if (!_tables.TryGetValue(gameTableLogic, out tableInfo))
         {
             return null;
@@ -93,7 +93,7 @@ public class EFGame : EventFactoryBase<EFGame>
     /// </summary>
     public AnalyticsEvent CreateHandEndedEvent(GameTableLogic gameTableLogic)
     {
-        SolmeLixTableInfo tableInfo;
+        EFGameTableInfo tableInfo;
         if (!_tables.TryGetValue(gameTableLogic, out tableInfo))
         {
             return null;
@@ -162,7 +162,7 @@ public class EFGame : EventFactoryBase<EFGame>
 
     public AnalyticsEvent CreateHandActionEvent(GameTableLogic gameTableLogic, PokerQueryType type, long value, bool autoAction)
     {
-        SolmeLixTableInfo tableInfo;
+        EFGameTableInfo tableInfo;
         if (!_tables.TryGetValue(gameTableLogic, out tableInfo))
         {
             return null;
@@ -318,7 +318,7 @@ public class EFGame : EventFactoryBase<EFGame>
     {
         if (_tables.ContainsKey(gameTableLogic) == false)
         {
-            _tables.Add(gameTableLogic, new SolmeLixTableInfo());
+            _tables.Add(gameTableLogic, new EFGameTableInfo());
         }
     }
 }
@@ -327,7 +327,7 @@ public class EFGame : EventFactoryBase<EFGame>
 /// Per-table hand state read by EFGame. The flags and rake values decide when the hand events may
 /// be built.
 /// </summary>
-public class SolmeLixTableInfo
+public class EFGameTableInfo
 {
     public string handID;
     public string handIDSent;
