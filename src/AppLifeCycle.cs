@@ -66,7 +66,7 @@ public abstract class AppLifeCycle : MonoBehaviour
     {
         // All analytics event factories get the same player and session values; this is called
         // again once the real session data arrives.
-        Singleton<SolmeLixPreparation>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
+        Singleton<EFGamePreparation>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
             newUserInfo, gameNumber);
         Singleton<EFGame>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
             gameNumber);

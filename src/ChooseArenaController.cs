@@ -193,7 +193,7 @@ public class ChooseArenaController : Controller<ChooseArenaModel>
 
                 string source = (Singleton<ViewsManager>.Instance.CurrentViewType == ViewsManager.ViewType.DASHBOARD) ? "dashboard" : "table";
 
-                Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixPreparation>.Instance.CreateJackpotArenaEvent(config, arenaType == JackpotArenaUtilities.BRONZE && freeEntry, arenaType == JackpotArenaUtilities.BRONZE && ticketEntry, ticketEntry, source));
+                Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateJackpotArenaEvent(config, arenaType == JackpotArenaUtilities.BRONZE && freeEntry, arenaType == JackpotArenaUtilities.BRONZE && ticketEntry, ticketEntry, source));
             }
         }
     }

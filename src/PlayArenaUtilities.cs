@@ -49,7 +49,7 @@ public static class PlayArenaUtilities
             }
         }
 
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixPreparation>.Instance.CreateChooseArenaEvent(source));
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateChooseArenaEvent(source));
         Singleton<ViewsManager>.Instance.ShowChooseArenaSubView();
     }
 

@@ -12,7 +12,7 @@ public class PlayController : Controller<PlayModel>
     {
         StakesUtilities.OpenDefaultStakesTable(GameType.UNDEFINED);
         Singleton<ViewsManager>.Instance.CloseScrollSnapOnTable();
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixPreparation>.Instance.CreatePlayCashEvent(GameType.POKER_TEXAS, "quick_play"));
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreatePlayCashEvent(GameType.POKER_TEXAS, "quick_play"));
     }
 
     public void PlayPrimary()

@@ -31,7 +31,7 @@ public static class StakesUtilities
             chooseStakesModel.OnGameTypeChange.Invoke();                                                                                                                    
         }                                                                                                                                                                   
        
-        AnalyticsManager.Instance.Send(SolmeLixPreparation.Instance.CreatePlayCashEvent(gameType, gameType == GameType.POKER_OMAHA ? "omaha" : "texas"));
+        AnalyticsManager.Instance.Send(EFGamePreparation.Instance.CreatePlayCashEvent(gameType, gameType == GameType.POKER_OMAHA ? "omaha" : "texas"));
         ViewsManager.Instance.ShowChooseStakesSubView();                                   
     } 
 

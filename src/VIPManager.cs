@@ -56,7 +56,7 @@ public class VIPManager : Singleton<VIPManager>
         }
         
         VipStatus = status;
-        Singleton<SolmeLixPreparation>.Instance.BankrollEventData.VipReady = true;
+        Singleton<EFGamePreparation>.Instance.BankrollEventData.VipReady = true;
         if (OnVIPStatusUpdate != null)
         {
             OnVIPStatusUpdate(status);

@@ -82,7 +82,7 @@ public class ViewsManager : Singleton<ViewsManager>
         // view opens.
         _dashboardScrollSnap.GoToViewImmediately(_viewToShow != null ? _viewToShow : _configurator.PlayView);
         _viewToShow = null;
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixPreparation>.Instance.CreateMainLobbyScreenEvent());
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateMainLobbyScreenEvent());
     }
     public void ShowTables()
     {
@@ -275,7 +275,7 @@ public class ViewsManager : Singleton<ViewsManager>
 
         Singleton<NewsItemFactory>.Instance.NewsCount.AddListener(UpdateNews, true);
 
-        Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixPreparation>.Instance.CreateMainLobbyScreenEvent());
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateMainLobbyScreenEvent());
     }
 
     private void Update()
@@ -344,7 +344,7 @@ public class ViewsManager : Singleton<ViewsManager>
             {
                 Singleton<GUIController>.Instance.ShowTablesView();
                 _background.sprite = _tablesBackgroundSprite;
-                Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixPreparation>.Instance.CreateEnterTableEvent());
+                Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateEnterTableEvent());
             }
 
             if (_viewType == ViewType.DASHBOARD)

@@ -4,7 +4,7 @@ using System;
 /// Builds game-preparation events for lobby screens, stake and table choice, arenas, tournaments
 /// and the bankroll snapshot.
 /// </summary>
-public class SolmeLixPreparation : EventFactoryBase<SolmeLixPreparation>
+public class EFGamePreparation : EventFactoryBase<EFGamePreparation>
 {
     public BankrollEventState BankrollEventData = new BankrollEventState();
 
@@ -214,7 +214,7 @@ public class SolmeLixPreparation : EventFactoryBase<SolmeLixPreparation>
         {
             if (IsReady())
             {
-                Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixPreparation>.Instance.CreateBankrollEventEvent());
+                Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGamePreparation>.Instance.CreateBankrollEventEvent());
             }
         }
     }
