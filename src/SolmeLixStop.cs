@@ -12,7 +12,7 @@ public class SolmeLixStop : EventFactoryBase<SolmeLixStop>
     public const string GAME_STOP_STAND_UP_NEXT_HAND = "stand_up_next_hand";
     public const string GAME_STOP_STAND_UP_BUTTON = "stand_up_button";
 
-    private Dictionary<int, SolmeLixStopTableInfo> _tables = new Dictionary<int, SolmeLixStopTableInfo>();
+    private Dictionary<int, EFGameStopTableInfo> _tables = new Dictionary<int, EFGameStopTableInfo>();
 
     public AnalyticsEvent CreateCloseTableEvent(int tableId, string source, bool closeAll)
     {
@@ -29,7 +29,7 @@ public class SolmeLixStop : EventFactoryBase<SolmeLixStop>
 
     public AnalyticsEvent CreateSitOutEvent(int tableID)
     {
-        SolmeLixStopTableInfo tableInfo;
+        EFGameStopTableInfo tableInfo;
         // Untracked tables produce no event, so the source must be recorded for the table first.
         if (!_tables.TryGetValue(tableID, out tableInfo))
         {
@@ -45,7 +45,7 @@ public class SolmeLixStop : EventFactoryBase<SolmeLixStop>
 
     public AnalyticsEvent CreateStandUpEvent(int tableID)
     {
-        SolmeLixStopTableInfo tableInfo;
+        EFGameStopTableInfo tableInfo;
         if (!_tables.TryGetValue(tableID, out tableInfo))
         {
             return null;
@@ -104,7 +104,7 @@ public class SolmeLixStop : EventFactoryBase<SolmeLixStop>
     {
         CheckTable(tableID);
 
-        SolmeLixStopTableInfo tableInfo;
+        EFGameStopTableInfo tableInfo;
         if (!_tables.TryGetValue(tableID, out tableInfo))
         {
             return;
@@ -142,7 +142,7 @@ public class SolmeLixStop : EventFactoryBase<SolmeLixStop>
     {
         if (_tables.ContainsKey(tableID) == false)
         {
-            _tables.Add(tableID, new SolmeLixStopTableInfo());
+            _tables.Add(tableID, new EFGameStopTableInfo());
         }
     }
 }
@@ -150,7 +150,7 @@ public class SolmeLixStop : EventFactoryBase<SolmeLixStop>
 /// <summary>
 /// Stop sources for one table, which are reset to forced at each new hand.
 /// </summary>
-public class SolmeLixStopTableInfo
+public class EFGameStopTableInfo
 {
     public string StandUpSource;
     public string SitOutSource;
