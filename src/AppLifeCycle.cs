@@ -70,7 +70,7 @@ public abstract class AppLifeCycle : MonoBehaviour
             newUserInfo, gameNumber);
         Singleton<EFGame>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
             gameNumber);
-        Singleton<SolmeLixStop>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
+        Singleton<EFGameStop>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
             newUserInfo, gameNumber);
         Singleton<EFView>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
             gameNumber);

@@ -106,7 +106,7 @@ public class GameActionPanelController<TModel> : Controller<TModel> where TModel
     public void OnStandUpButtonClick()
     {
         SendButtonClicked(TablePlayerActionType.STAND_UP, 0);
-        Singleton<SolmeLixStop>.Instance.UpdateSourceData(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), TablePlayerActionType.STAND_UP);
+        Singleton<EFGameStop>.Instance.UpdateSourceData(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), TablePlayerActionType.STAND_UP);
     }
 
     /// <summary>
@@ -115,7 +115,7 @@ public class GameActionPanelController<TModel> : Controller<TModel> where TModel
     public void OnRestButtonClick()
     {
         SendButtonClicked(TablePlayerActionType.SIT_OUT, 0);
-        Singleton<SolmeLixStop>.Instance.UpdateSourceData(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), TablePlayerActionType.SIT_OUT);
+        Singleton<EFGameStop>.Instance.UpdateSourceData(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), TablePlayerActionType.SIT_OUT);
     }
 
     /// <summary>

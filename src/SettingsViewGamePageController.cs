@@ -53,7 +53,7 @@ public class SettingsViewGamePageController : Controller<SettingsViewGamePageMod
 			// it matches the button state.
 			Model.Data.LeaveTableNextHandToggledOn = !Model.Data.LeaveTableNextHandToggledOn;
 
-			Singleton<SolmeLixStop>.Instance.UpdateSourceData(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), buttonType, active);
+			Singleton<EFGameStop>.Instance.UpdateSourceData(Singleton<TableManager>.Instance.TableIDFromTableGID(Model.TableGID), buttonType, active);
 		}
 
 		public void UpdateHSMStatus(bool active)

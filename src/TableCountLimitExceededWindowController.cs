@@ -11,6 +11,6 @@ public class TableCountLimitExceededWindowController<TModel> : Controller<TModel
         ConnectionManager.Instance.DisconnectFromTable(tableGID);
 
         // Reported with the source "too_many_tables_window" and false as its last argument.
-        AnalyticsManager.Instance.Send(SolmeLixStop.Instance.CreateCloseTableEvent(TableManager.Instance.TableIDFromTableGID(tableGID), "too_many_tables_window", false));
+        AnalyticsManager.Instance.Send(EFGameStop.Instance.CreateCloseTableEvent(TableManager.Instance.TableIDFromTableGID(tableGID), "too_many_tables_window", false));
     }
 }

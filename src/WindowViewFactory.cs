@@ -206,7 +206,7 @@ public class WindowViewFactory : Singleton<WindowViewFactory>
         {
             // The analytics event is sent before disconnecting, while the table id can still be
             // resolved from tableGID.
-            Singleton<AnalyticsManager>.Instance.Send(Singleton<SolmeLixStop>.Instance.CreateCloseTableEvent(Singleton<TableManager>.Instance.TableIDFromTableGID(tableGID), "close_table", false));
+            Singleton<AnalyticsManager>.Instance.Send(Singleton<EFGameStop>.Instance.CreateCloseTableEvent(Singleton<TableManager>.Instance.TableIDFromTableGID(tableGID), "close_table", false));
 
             Singleton<ConnectionManager>.Instance.DisconnectFromTable(tableGID);
         });

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Builds events for leaving tables and for arena and tournament results, and keeps the sit-out and
 /// stand-up source for each table by table ID.
 /// </summary>
-public class SolmeLixStop : EventFactoryBase<SolmeLixStop>
+public class EFGameStop : EventFactoryBase<EFGameStop>
 {
     public const string GAME_STOP_FORCED = "forced";
     public const string GAME_STOP_SIT_OUT_NEXT_HAND = "sit_out_next_hand";
@@ -158,7 +158,7 @@ public class EFGameStopTableInfo
 
     public void Reset()
     {
-        StandUpSource = SolmeLixStop.GAME_STOP_FORCED;
-        SitOutSource = SolmeLixStop.GAME_STOP_FORCED;
+        StandUpSource = EFGameStop.GAME_STOP_FORCED;
+        SitOutSource = EFGameStop.GAME_STOP_FORCED;
     }
 }
