@@ -245,7 +245,7 @@ public class EFGame : EventFactoryBase<EFGame>
         // active slots including the player gives 3 opponents.
         tableInfo.OpponentsCount = tableInfo.TakePartInGame ? -1 : 0;
         // Assumes PlayersTakePartInGame has at least 10 entries.
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < GameInterfaceConfig.MAX_SLOTS; i++)
         {
             if (config.PlayersTakePartInGame[i])
             {

@@ -221,7 +221,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
             {
                 // Positions of 10 or more are skipped as not shown.
                 var slotIndex = GameTableViewUtilities.BoardIndexToViewIndexTransform(i, _slotSeatOffset, _slotCount);
-                if (slotIndex < 10)
+                if (slotIndex < GameTableLogic.MAX_SLOTS)
                 {
                     var playerBet = _playerBetsController[slotIndex];
                     if (playerBet != null)
@@ -272,7 +272,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
             if (moneyMove.PlayersMoneySlot[i] > 0)
             {
                 var slotIndex = GameTableViewUtilities.BoardIndexToViewIndexTransform(i, _slotSeatOffset, _slotCount);
-                if (slotIndex < 10)
+                if (slotIndex < GameTableLogic.MAX_SLOTS)
                 {
                     TablePotController animatedBet = CreatePot(originTransform, _betPrefab);
                     _animatedBets.Add(animatedBet);
@@ -413,7 +413,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
     {
         // получить индекс в зоне контроля
         int pos = GameTableViewUtilities.BoardIndexToViewIndexTransform(index, _slotSeatOffset, _slotCount);
-        if (pos < 10)
+        if (pos < GameTableLogic.MAX_SLOTS)
         {
             PlayPlayerBetChipsSound(_playerBetsController[pos].Counter, value);
             _playerBetsController[pos].Counter = value;
