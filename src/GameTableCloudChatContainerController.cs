@@ -2,9 +2,8 @@ public class GameTableCloudChatContainerController<TModel> : Controller<TModel> 
 {
     public void HideCloudChatPanel()
     {
-        var def = Singleton<TableManager>.Instance.GetGameTableLogic(Model.TableGID);
         // -1, -1 clears the table's chat slot, which closes the panel.
-        def.UpdateTableCloudChatSlot(-1, -1);
+        Singleton<TableManager>.Instance.GetGameTableLogic(Model.TableGID).UpdateTableCloudChatSlot(-1, -1);
     }
 
     public void SendCloudChatMessage(CloudChatMessage messageType)
@@ -12,8 +11,7 @@ public class GameTableCloudChatContainerController<TModel> : Controller<TModel> 
         // The same string is sent to the table and to analytics; an unmapped message type sends an
         // empty string.
         Singleton<ConnectionManager>.Instance.GetTableConnection(Model.TableGID).SendCloudChatMessage(Singleton<PlayerManager>.Instance.OurPlayerID.Value, Model.MessageToPlayerID, GetMessage(messageType));
-        var analytics = Singleton<EFSocial>.Instance.CreateSocialTableChatEvent(GetMessage(messageType));
-        Singleton<AnalyticsManager>.Instance.Send(analytics);
+        Singleton<AnalyticsManager>.Instance.Send(Singleton<EFSocial>.Instance.CreateSocialTableChatEvent(GetMessage(messageType)));
         // The panel closes after every send, whether the send worked or not.
         HideCloudChatPanel();
     }

@@ -48,11 +48,10 @@ public class GameTablePlayerSlotController<TModel> : PlayerSlotController<TModel
 			PlayerSlotLogic playerSlotLogic = tableLogic.GetPlayerSlotLogic(i);
 			if (playerSlotLogic.PlayerID > 0 && playerSlotLogic.PlayerID != Singleton<PlayerManager>.Instance.OurPlayerID.Value)
 			{
-				Buddy item = new Buddy
+				observableList.Add(new Buddy
 				{
 					ID = playerSlotLogic.PlayerID
-				};
-				observableList.Add(item);
+				});
 			}
 		}
 		Singleton<ViewsManager>.Instance.ShowProfileView(observableList, PlayersPanelType.TABLE_PLAYERS_PANEL, Model.PlayerID);

@@ -378,8 +378,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
     /// </summary>
     private TablePotController CreatePot(Transform placeholder, TablePotController prefab)
     {
-        GameObject gameObject = Instantiate(prefab.gameObject);
-        TablePotController pot = gameObject.GetComponent<TablePotController>();
+        TablePotController pot = Instantiate(prefab.gameObject).GetComponent<TablePotController>();
         pot.transform.SetParent(transform, false);
         pot.transform.position = placeholder.position;
         pot.transform.rotation = placeholder.rotation;

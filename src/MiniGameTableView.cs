@@ -171,8 +171,7 @@ public class MiniGameTableView : View<MiniGameTableModel, MiniGameTableControlle
 				Singleton<SoundManager>.Instance.PlaySound(SoundName.slot_timer, SoundType.SFX, Model.TableGID);
 			}
 			// Fill is remaining over maximum, so 5 s left out of 20 gives 0.25.
-			float fillAmount = Model.TimeToMakeMove.Value / Model.MaxTimeToMakeMove;
-			_timer.fillAmount = fillAmount;
+			_timer.fillAmount = Model.TimeToMakeMove.Value / Model.MaxTimeToMakeMove;
 		}
 		UpdateTimerPanelState();
 	}
