@@ -63,11 +63,11 @@ public class GameTableHeroSlotView : GameTablePlayerSlotView
 		// only when a connection for this table exists.
 		if (_currentState == SlotState.SITTING_DOWN && Singleton<ConnectionManager>.Instance.GetTableConnection(Model.TableGID.Value) is TableConnection tableConnection)
 		{
-			bool hSMActive = Singleton<ClientSettingsService>.Instance.HSMActive.Value;
-			tableConnection.SetHandStrengthMeter(hSMActive);
+			bool hsmActive = Singleton<ClientSettingsService>.Instance.HSMActive.Value;
+			tableConnection.SetHandStrengthMeter(hsmActive);
 			// Turning the setting off also forces the meter model to DISABLED so it does not keep
 			// its old state.
-			if (!hSMActive && Model.HandStrengthMeterModel != null)
+			if (!hsmActive && Model.HandStrengthMeterModel != null)
 			{
 				Model.HandStrengthMeterModel.State.Value = HandStrengthMeterStateType.DISABLED;
 			}

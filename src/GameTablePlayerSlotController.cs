@@ -42,18 +42,18 @@ public class GameTablePlayerSlotController<TModel> : PlayerSlotController<TModel
 		}
 		// The profile list holds every other seated player at the table, with PlayerID 0 or less
 		// counting as an empty seat and the player's own ID left out.
-		ObservableList<Buddy> observableList = new ObservableList<Buddy>();
+		ObservableList<Buddy> tablePlayers = new ObservableList<Buddy>();
 		for (int i = 0; i < tableLogic.SlotCount; i++)
 		{
 			PlayerSlotLogic playerSlotLogic = tableLogic.GetPlayerSlotLogic(i);
 			if (playerSlotLogic.PlayerID > 0 && playerSlotLogic.PlayerID != Singleton<PlayerManager>.Instance.OurPlayerID.Value)
 			{
-				observableList.Add(new Buddy
+				tablePlayers.Add(new Buddy
 				{
 					ID = playerSlotLogic.PlayerID
 				});
 			}
 		}
-		Singleton<ViewsManager>.Instance.ShowProfileView(observableList, PlayersPanelType.TABLE_PLAYERS_PANEL, Model.PlayerID);
+		Singleton<ViewsManager>.Instance.ShowProfileView(tablePlayers, PlayersPanelType.TABLE_PLAYERS_PANEL, Model.PlayerID);
 	}
 }

@@ -645,8 +645,8 @@ public class GameTablePlayerSlotView : PlayerSlotView<GameTablePlayerSlotModel, 
         {
         // The displayed stack leaves out chips already bet this hand. It is clamped at 0 so that a
         // bet larger than Money never shows a negative amount.
-        long mySuperMoney = Model.Money.Value - Model.BetsHand.Value;
-        _moneyText.TargetValue = (mySuperMoney > 0) ? mySuperMoney : 0;
+        long displayedStack = Model.Money.Value - Model.BetsHand.Value;
+        _moneyText.TargetValue = (displayedStack > 0) ? displayedStack : 0;
         }
 
     private void SetCardRenderer(CardSet cardSet)

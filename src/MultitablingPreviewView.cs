@@ -87,25 +87,25 @@ public class MultitablingPreviewView : View<MultitablingPreviewModel, Multitabli
 	{
 		// Free slots are the cap minus open tables, clamped to 0..cap; with cap 4 and 3 tables one
 		// placeholder button remains.
-		int num = Mathf.Clamp(_maxButtonsCount - _miniTableList.GetItemsCount(), 0, _maxButtonsCount);
+		int placeholderCount = Mathf.Clamp(_maxButtonsCount - _miniTableList.GetItemsCount(), 0, _maxButtonsCount);
 		int childCount = _openTableList.childCount;
 		// Only the gap is created or destroyed, so existing buttons are reused rather than
 		// rebuilt.
-		for (int i = 0; i < num - childCount; i++)
+		for (int i = 0; i < placeholderCount - childCount; i++)
 		{
 			Button button = Object.Instantiate(_openTableButtonPrefab, _openTableList);
 			button.onClick.AddListener(OnOpenNewTableClick);
 		}
-		for (int j = 0; j < childCount - num; j++)
+		for (int j = 0; j < childCount - placeholderCount; j++)
 		{
-			Button component = _openTableList.GetChild(j).GetComponent<Button>();
-			component.onClick.RemoveAllListeners();
-			Object.Destroy(component.gameObject);
+			Button openTableButton = _openTableList.GetChild(j).GetComponent<Button>();
+			openTableButton.onClick.RemoveAllListeners();
+			Object.Destroy(openTableButton.gameObject);
 		}
 		// With at most one table the single open-new-table button is shown instead of the
 		// placeholder row.
-		bool flag = _miniTableList.GetItemsCount() <= 1;
-		_openNewTableButton.gameObject.SetActive(flag);
-		_openTableList.gameObject.SetActive(!flag);
+		bool atMostOneTable = _miniTableList.GetItemsCount() <= 1;
+		_openNewTableButton.gameObject.SetActive(atMostOneTable);
+		_openTableList.gameObject.SetActive(!atMostOneTable);
 	}
 }

@@ -98,10 +98,10 @@ public class StackImageController : MonoBehaviour
                     // height is set only on the row where filling stopped.
                     if (createdElements >= keys.Count || (_maxElemnts > 0 && createdElements >= _maxElemnts))
                     {
-                        LayoutElement colLayoutElement = row.AddComponent<LayoutElement>();
+                        LayoutElement rowLayoutElement = row.AddComponent<LayoutElement>();
 
                         // Example: images 20 high, 5 per column, spacing 2 give 5*20 + 2*4 = 108.
-                        colLayoutElement.preferredHeight = stackImage.preferredHeight * _maxInColumn + (_columnSpacing * (_maxInColumn - 1));
+                        rowLayoutElement.preferredHeight = stackImage.preferredHeight * _maxInColumn + (_columnSpacing * (_maxInColumn - 1));
 
                         return;
                     }

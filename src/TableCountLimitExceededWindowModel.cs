@@ -169,9 +169,9 @@ public static class TableCountLimitExceededWindowService
         {
             // The newest queued request is handled first; the open view is reused with a new
             // model.
-            WaitingTableConfig waitingTableModel = _waitingTableConfigList[_waitingTableConfigList.Count - 1];
-            InitWindow(waitingTableModel.Connection, waitingTableModel.Model);
-            _waitingTableConfigList.Remove(waitingTableModel);
+            WaitingTableConfig waitingTableConfig = _waitingTableConfigList[_waitingTableConfigList.Count - 1];
+            InitWindow(waitingTableConfig.Connection, waitingTableConfig.Model);
+            _waitingTableConfigList.Remove(waitingTableConfig);
             return;
         }
 
