@@ -105,7 +105,7 @@ public class GameTableHeroSlotView : GameTablePlayerSlotView
 		RectTransform dealerButtonPosition = gameTableView.GetDealerButtonPosition(gameTableView.AbsoluteToRelativePosition(Model.DealerPosition));
 		// A deal needs the dealer button as the animation start, so with no button position the
 		// deal is skipped; a fold still runs with a null position.
-		if (!(dealerButtonPosition != null) && value)
+		if (dealerButtonPosition == null && value)
 		{
 			return;
 		}

@@ -96,7 +96,7 @@ public class PlayerList : InfiniteList<BuddyModel, BuddyView, InfiniteListItemCo
 
     protected override bool IsScrollAutoMovePermitted()
     {
-        return !(_lastAddedItem == null);
+        return _lastAddedItem != null;
     }
 
     protected override void OnViewCreate(BuddyView view)
