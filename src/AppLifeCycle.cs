@@ -66,11 +66,11 @@ public abstract class AppLifeCycle : MonoBehaviour
     {
         // All analytics event factories get the same player and session values; this is called
         // again once the real session data arrives.
-        Singleton<SolmeLixPreparation>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
+        Singleton<EFGamePreparation>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
             newUserInfo, gameNumber);
-        Singleton<SolmeLix>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
+        Singleton<EFGame>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
             gameNumber);
-        Singleton<SolmeLixStop>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
+        Singleton<EFGameStop>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone,
             newUserInfo, gameNumber);
         Singleton<EFView>.Instance.Initialize(playerID, affiliateID, localeChain, accessSource, timeZone, newUserInfo,
             gameNumber);

@@ -63,11 +63,11 @@ public class GameTableHeroSlotView : GameTablePlayerSlotView
 		// only when a connection for this table exists.
 		if (_currentState == SlotState.SITTING_DOWN && Singleton<ConnectionManager>.Instance.GetTableConnection(Model.TableGID.Value) is TableConnection tableConnection)
 		{
-			bool hSMActive = Singleton<ClientSettingsService>.Instance.HSMActive.Value;
-			tableConnection.SetHandStrengthMeter(hSMActive);
+			bool hsmActive = Singleton<ClientSettingsService>.Instance.HSMActive.Value;
+			tableConnection.SetHandStrengthMeter(hsmActive);
 			// Turning the setting off also forces the meter model to DISABLED so it does not keep
 			// its old state.
-			if (!hSMActive && Model.HandStrengthMeterModel != null)
+			if (!hsmActive && Model.HandStrengthMeterModel != null)
 			{
 				Model.HandStrengthMeterModel.State.Value = HandStrengthMeterStateType.DISABLED;
 			}
@@ -105,7 +105,7 @@ public class GameTableHeroSlotView : GameTablePlayerSlotView
 		RectTransform dealerButtonPosition = gameTableView.GetDealerButtonPosition(gameTableView.AbsoluteToRelativePosition(Model.DealerPosition));
 		// A deal needs the dealer button as the animation start, so with no button position the
 		// deal is skipped; a fold still runs with a null position.
-		if (!(dealerButtonPosition != null) && value)
+		if (dealerButtonPosition == null && value)
 		{
 			return;
 		}

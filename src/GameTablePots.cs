@@ -221,7 +221,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
             {
                 // Positions of 10 or more are skipped as not shown.
                 var slotIndex = GameTableViewUtilities.BoardIndexToViewIndexTransform(i, _slotSeatOffset, _slotCount);
-                if (slotIndex < 10)
+                if (slotIndex < GameTableLogic.MAX_SLOTS)
                 {
                     var playerBet = _playerBetsController[slotIndex];
                     if (playerBet != null)
@@ -272,7 +272,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
             if (moneyMove.PlayersMoneySlot[i] > 0)
             {
                 var slotIndex = GameTableViewUtilities.BoardIndexToViewIndexTransform(i, _slotSeatOffset, _slotCount);
-                if (slotIndex < 10)
+                if (slotIndex < GameTableLogic.MAX_SLOTS)
                 {
                     TablePotController animatedBet = CreatePot(originTransform, _betPrefab);
                     _animatedBets.Add(animatedBet);
@@ -378,8 +378,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
     /// </summary>
     private TablePotController CreatePot(Transform placeholder, TablePotController prefab)
     {
-        GameObject gameObject = Instantiate(prefab.gameObject);
-        TablePotController pot = gameObject.GetComponent<TablePotController>();
+        TablePotController pot = Instantiate(prefab.gameObject).GetComponent<TablePotController>();
         pot.transform.SetParent(transform, false);
         pot.transform.position = placeholder.position;
         pot.transform.rotation = placeholder.rotation;
@@ -413,7 +412,7 @@ public class GameTablePotsView : View<GameTablePotsModel, EmptyController<GameTa
     {
         // получить индекс в зоне контроля
         int pos = GameTableViewUtilities.BoardIndexToViewIndexTransform(index, _slotSeatOffset, _slotCount);
-        if (pos < 10)
+        if (pos < GameTableLogic.MAX_SLOTS)
         {
             PlayPlayerBetChipsSound(_playerBetsController[pos].Counter, value);
             _playerBetsController[pos].Counter = value;

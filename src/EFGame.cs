@@ -5,13 +5,13 @@ using System.Collections.Generic;
 /// Builds table-play events and keeps per-table hand state, so that each hand is reported as
 /// started once and then ended once.
 /// </summary>
-public class SolmeLix : EventFactoryBase<SolmeLix>
+public class EFGame : EventFactoryBase<EFGame>
 {
     /// <summary>
     /// Holds one state entry per open table. Entries are created on first use by CheckTable and
     /// dropped by CloseTable.
     /// </summary>
-    private Dictionary<GameTableLogic, SolmeLixTableInfo> _tables = new Dictionary<GameTableLogic, SolmeLixTableInfo>();
+    private Dictionary<GameTableLogic, EFGameTableInfo> _tables = new Dictionary<GameTableLogic, EFGameTableInfo>();
 
     private long _freeBankroll
     {
@@ -42,7 +42,7 @@ public class SolmeLix : EventFactoryBase<SolmeLix>
     /// </summary>
     public AnalyticsEvent CreateHandStartedEvent(GameTableLogic gameTableLogic)
     {
-        SolmeLixTableInfo tableInfo;
+        EFGameTableInfo tableInfo;
         if (!_tables.TryGetValue(gameTableLogic, out tableInfo))
         {
             return null;
@@ -93,7 +93,7 @@ public class SolmeLix : EventFactoryBase<SolmeLix>
     /// </summary>
     public AnalyticsEvent CreateHandEndedEvent(GameTableLogic gameTableLogic)
     {
-        SolmeLixTableInfo tableInfo;
+        EFGameTableInfo tableInfo;
         if (!_tables.TryGetValue(gameTableLogic, out tableInfo))
         {
             return null;
@@ -162,7 +162,7 @@ public class SolmeLix : EventFactoryBase<SolmeLix>
 
     public AnalyticsEvent CreateHandActionEvent(GameTableLogic gameTableLogic, PokerQueryType type, long value, bool autoAction)
     {
-        SolmeLixTableInfo tableInfo;
+        EFGameTableInfo tableInfo;
         if (!_tables.TryGetValue(gameTableLogic, out tableInfo))
         {
             return null;
@@ -245,7 +245,7 @@ public class SolmeLix : EventFactoryBase<SolmeLix>
         // active slots including the player gives 3 opponents.
         tableInfo.OpponentsCount = tableInfo.TakePartInGame ? -1 : 0;
         // Assumes PlayersTakePartInGame has at least 10 entries.
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < GameInterfaceConfig.MAX_SLOTS; i++)
         {
             if (config.PlayersTakePartInGame[i])
             {
@@ -318,16 +318,16 @@ public class SolmeLix : EventFactoryBase<SolmeLix>
     {
         if (_tables.ContainsKey(gameTableLogic) == false)
         {
-            _tables.Add(gameTableLogic, new SolmeLixTableInfo());
+            _tables.Add(gameTableLogic, new EFGameTableInfo());
         }
     }
 }
 
 /// <summary>
-/// Per-table hand state read by SolmeLix. The flags and rake values decide when the hand events may
+/// Per-table hand state read by EFGame. The flags and rake values decide when the hand events may
 /// be built.
 /// </summary>
-public class SolmeLixTableInfo
+public class EFGameTableInfo
 {
     public string handID;
     public string handIDSent;
